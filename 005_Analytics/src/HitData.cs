@@ -1,0 +1,26 @@
+using UnityEngine;
+
+/// <summary>
+/// Per-attack settings asset. Hit reads id_Hurt, IsDodgeable, IsKnockAttack and PushbackPower from
+/// it.
+/// </summary>
+public class HitData : ScriptableObject
+{
+	public float HitRange;
+
+	[Tooltip("Default damage (i.e. not normal flow)")]
+	public int Damage;
+
+	public HurtID id_Hurt;
+
+	public bool IsDodgeable;
+
+	public bool IsKnockAttack;
+
+	public float PushbackPower = 1f;
+
+	public virtual int GetDamage()
+	{
+		return 999999;
+	}
+}

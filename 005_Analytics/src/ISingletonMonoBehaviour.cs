@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>
+/// Has no access modifier, so it is internal to its assembly.
+/// </summary>
+interface ISingletonMonoBehaviour { bool isSingletonObject { get; } }
