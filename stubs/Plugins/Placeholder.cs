@@ -1,0 +1,1 @@
+namespace I2.Loc { }
