@@ -51,7 +51,7 @@ namespace BelmeZa
 
         public static DampFloat Start(float aSpeed, float aDeceleration, float aCurrentTime, float aCurrentPosition)
         {
-            aDeceleration = (aSpeed > 0) ? -Mathf.Abs(aDeceleration) : Mathf.Abs(aDeceleration);
+            aDeceleration = (aSpeed < 0) ? -Mathf.Abs(aDeceleration) : Mathf.Abs(aDeceleration);
 
             var TargetPosition = EndPosition(aSpeed, aDeceleration, aCurrentPosition);
             return StartWithEndPosition(aSpeed, aCurrentTime, aCurrentPosition, TargetPosition);

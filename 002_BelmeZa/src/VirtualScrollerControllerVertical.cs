@@ -16,8 +16,9 @@ namespace BelmeZa
             base.Init(aConfig);
             m_ScrollDirection = VirtualScrollListEnum.EScrollDirection.Vertical;
             m_ScrollSpeedScaler = new Vector2(0, m_Config.ScrollSpeed);
-            // Fetched without consulting UseScrollbar. Later paths still check for null.
-            m_Scrollbar = m_Config.Scrollbar<IVirtualScrollbar>();
+            // Without UseScrollbar, m_Scrollbar stays null. Every scrollbar path checks for that.
+            if (m_Config.UseScrollbar)
+                m_Scrollbar = m_Config.Scrollbar<IVirtualScrollbar>();
         }
 
         protected override void OnDestroy()

@@ -216,7 +216,7 @@ namespace BelmeZa
 			Data.RegisterDataLoader(m_Loader);
 			
 			InitFileWriter();
-			ProfileManager.InstanceQuick.Register(GetType().Name, BundleLoad, BundleSave, BundleReset, ProfileManager.EPlayMode.Both);
+			ProfileManager.InstanceQuick.Register(GetType().Name, BundleLoad, BundleSave, BundleReset, ProfileManager.EPlayMode.Both, SERIALIZE_VERSION);
 		}
 
 		protected override void OnDestroy()

@@ -21,6 +21,8 @@ public enum AI_Summon_ID
     Call,
     Witches,
     GoBack,
+    Spider,
+    Shadow_Trap_Fire,
 
     Count
 }

@@ -349,7 +349,7 @@ public class BattleLoaderTemp : MonoSingleton<BattleLoaderTemp>
             {
                 // The prefab is loaded before instantiating and disposed right after its copy
                 // exists.
-                yield return EToaMap.GetValue(currentToaId).m_Prefab.Load();
+                yield return EToaMap.GetValue(currentToaId).ToaPrefab.Load();
 
                 Vector3 spawnPosition = m_PlayerStartPos.position;
                 // Toas and enemies are created inactive, far from the arena. They are moved to
@@ -357,8 +357,8 @@ public class BattleLoaderTemp : MonoSingleton<BattleLoaderTemp>
                 spawnPosition.x += 1000000f;
                 spawnPosition.y += 1000000f;
 
-                GameObject toa = (GameObject)Instantiate(EToaMap.GetValue(currentToaId).m_Prefab.target, spawnPosition, m_PlayerStartPos.rotation);
-                EToaMap.GetValue(currentToaId).m_Prefab.Dispose();
+                GameObject toa = (GameObject)Instantiate(EToaMap.GetValue(currentToaId).ToaPrefab.target, spawnPosition, m_PlayerStartPos.rotation);
+                EToaMap.GetValue(currentToaId).ToaPrefab.Dispose();
                 toa.SetActive(false);
                 // Dictionary.Add throws if the same toa id appears twice in the battlefield list.
                 m_GameObjectPerToa.Add(currentToaId, toa);
@@ -1468,7 +1468,7 @@ public class BattleLoaderTemp : MonoSingleton<BattleLoaderTemp>
 
         // A null scene keeps the current scene. The result screen follows through the
         // m_ComicStripsEnded callback.
-        TransitionManager.Instance.DoTransitionToSceneWithScreen(null, EScreen.ComicStrips, default(Color?), comicStripStruct, false);
+        TransitionManager.Instance.DoTransitionToSceneWithScreen(null, EScreen.ComicStrips, null, comicStripStruct, false);
     }
 
     private void showResultScreen()

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Collections;
 
 using BelmeZa;
-using Analytics;
 
 /// <summary>
 /// Drives the campaign map: builds a lookup of the 30 battlefield buttons, shows each as reached,

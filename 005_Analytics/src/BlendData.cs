@@ -28,7 +28,7 @@ public class BlendData
             float blendRatio = 0f;
             // A cut has no in-between: the ratio becomes 1 after the first update with nonzero
             // frame time.
-            if (mBlendType == EBlendType.EBLEND_CUT)
+            if (mBlendType == EBlendType.CUT)
             {
                 if (mCurBlendTime > 0f)
                     blendRatio = 1f;

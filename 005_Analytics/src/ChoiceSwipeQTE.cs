@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using BelmeZa;
 
 /// <summary>
 /// Swipe QTE where the player picks one of the shown directions. Swipes are read only between Begin

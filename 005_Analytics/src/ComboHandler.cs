@@ -324,7 +324,7 @@ public class ComboHandler : MonoBehaviour
         }
         else if(m_CurrentAttackData.NextAttackOptions.Count > 0)
         {
-            if (m_CurrentAttackData.NextAttackOptions[0].QTE_ForThisAttack == NextAttackQTE_Params.ENextAttackQTE_Params.Normal)
+            if (m_CurrentAttackData.NextAttackOptions[0].QTE_ForThisAttack == QTE_Type.SimpleSwipe)
             {
                 if(IsSwipeUnlocked(m_CurrentAttackData.NextAttackOptions[0].QTE_Params.Direction) &&
                     (m_LastAttackHit_Consecutive == AttackID.Attack_Weak_Ground_102 || m_LastAttackHit_Consecutive == AttackID.Attack_Dodge_900) &&
@@ -398,14 +398,14 @@ public class ComboHandler : MonoBehaviour
     }
 
     /// <summary>
-    /// Returns null when the direction is locked or no Normal next option uses it; requires
+    /// Returns null when the direction is locked or no SimpleSwipe next option uses it; requires
     /// m_CurrentAttackData to be set.
     /// </summary>
     private AttackData GetNextSimpleSwipeCombo(SwipeDirection aSwipeDirection)
     {
         if (IsSwipeUnlocked(aSwipeDirection) == false)
             return null;
-        return m_CurrentAttackData.NextAttackOptions.Find(a => a.QTE_ForThisAttack == NextAttackQTE_Params.ENextAttackQTE_Params.Normal 
+        return m_CurrentAttackData.NextAttackOptions.Find(a => a.QTE_ForThisAttack == QTE_Type.SimpleSwipe 
                                                             && a.QTE_Params.Direction == aSwipeDirection);
     }
 
@@ -483,9 +483,9 @@ public class ComboHandler : MonoBehaviour
     {
         UnregisterQTEEvent();
 
-        // Null when no Normal option matches the chosen direction, which ends the chain at
+        // Null when no SimpleSwipe option matches the chosen direction, which ends the chain at
         // ChainAttack.
-        m_NextAttackData = m_CurrentAttackData.NextAttackOptions.Find(a => a.QTE_ForThisAttack == NextAttackQTE_Params.ENextAttackQTE_Params.Normal 
+        m_NextAttackData = m_CurrentAttackData.NextAttackOptions.Find(a => a.QTE_ForThisAttack == QTE_Type.SimpleSwipe 
                                                                             && a.QTE_Params.Direction == aChoice);
     }
 

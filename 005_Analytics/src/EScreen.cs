@@ -49,4 +49,7 @@ public enum EScreen {
 	ToaSelector,
 	CompleteGamePopup,
 	WhatNewPopup,
+// RESTART FROM RESULT
+	FightScreen,
+	TutorialFightScreen,
 }

@@ -125,7 +125,7 @@ public class FxListener : MonoBehaviour
 		GameObject fxObject;
 
 		//Spawn the desired prefab, pooled or not
-		if (fx.Poolgroup != PoolUtil.EPoolGroup.None && !m_IgnorePool)
+		if (fx.Poolgroup != PoolUtil.EPoolGroup.NOT_POOLED && !m_IgnorePool)
 		{
 			fxObject = PoolUtil.SpawnPooledObject(fx.Poolgroup, fx.PrefabWhenPooled, position, rotation);
 		}
@@ -180,7 +180,7 @@ public class FxListener : MonoBehaviour
 		{
 			if (m_ActiveFX[i].fxInstance != null && !m_ActiveFX[i].fxInstance.IsAlive())
 			{
-				if (m_ActiveFX[i].poolgroup != PoolUtil.EPoolGroup.None && !m_IgnorePool)
+				if (m_ActiveFX[i].poolgroup != PoolUtil.EPoolGroup.NOT_POOLED && !m_IgnorePool)
 				{
 					PoolUtil.PoolObject(m_ActiveFX[i].poolgroup, m_ActiveFX[i].gameObject);
 				}

@@ -48,7 +48,7 @@ public class HealthDoubleSlider : MonoBehaviour
 			yield return null;
 		}
 		
-		if(m_FightSide == FightSide.Player)
+		if(m_FightSide == FightSide.Left)
 		{
 			BattleLoaderTemp.Instance.OnToaChange += onHealthOwnerChange;
 			m_HealthHandler = BattleLoaderTemp.Instance.CurrentToa.GetComponent<HealthHandler>();
@@ -72,7 +72,7 @@ public class HealthDoubleSlider : MonoBehaviour
 	{
 		if(BattleLoaderTemp.IsInstantiated)
 		{
-			if(m_FightSide == FightSide.Player)
+			if(m_FightSide == FightSide.Left)
 			{
 				BattleLoaderTemp.Instance.OnToaChange -= onHealthOwnerChange;
 			}

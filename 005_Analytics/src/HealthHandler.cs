@@ -183,6 +183,6 @@ public class HealthHandler : MonoBehaviour
 
     public float CurrentHealth
     {
-        get { return 999999f; }
+        get { return m_Health; }
     }
 }

@@ -20,7 +20,7 @@ public class Hit
 	{
 		get
 		{
-			return 99999f;
+			return this.BaseHit.HitRange;
 		}
 	}
 
@@ -60,7 +60,7 @@ public class Hit
 	{
 		get
 		{
-			return 999999;
+			return this.BaseHit.GetDamage() + this.DamageModifier;
 		}
 	}
 }

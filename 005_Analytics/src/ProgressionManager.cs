@@ -212,7 +212,7 @@ public class ProgressionManager : MonoSingleton<ProgressionManager>
 
     public List<ProgressionStatsValues.EnemyAtDifficulty> GetCurrentTutorialFightEnemies()
     {
-        return m_ProgressionStatsValues.m_BattlefieldFights[TutorialManager.Instance.GetCurrentLevel() - 1].GetFightWithId(TutorialManager.Instance.GetCurrentFight()).m_Enemies;
+        return m_ProgressionStatsValues.m_BattlefieldFights[(int)TutorialManager.Instance.GetCurrentLevel() - 1].GetFightWithId((int)TutorialManager.Instance.GetCurrentFight()).m_Enemies;
     }
 
     public List<int> GetCurrentBattlefieldRewards()

@@ -1,5 +1,4 @@
 using BelmeZa;
-using BelmeZa.ScreenManager;
 
 using System;
 

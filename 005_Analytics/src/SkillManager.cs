@@ -30,7 +30,7 @@ public class SkillManager : BelmeZa.MonoSingleton<SkillManager>
 
 	public int GetSpentCrystalForUpgrade(EUpgrade aUpgrade)
 	{
-		return 999999;
+		return m_CrystalSpentPerUpgradeCategory[(int)aUpgrade];
 	}
 
 	public void SetSpentCrystalForUpgrade(EUpgrade aUpgrade, int aAmount)

@@ -47,44 +47,44 @@ public class SkillModifierSO : SODataAccess<SkillModifierSO>
     public List<SummonCooldownModifier> SummonCooldownReduction;
     public List<UnityDurationModifier> UnityDurationMultiplier;    
 
-    /// <summary>
-    /// Fixed value for the test build; aBaseHp is not used.
-    /// </summary>
     public static float GetImprovedHP(float aBaseHp)
     {
-        return 999999;
+        return aBaseHp * GetOwnedModifierValue(Instance.HPUpgrade);
     }
 
     public static float GetSecondBreathHP(float aBaseHp)
     {
-        return 999999;
+        return aBaseHp * GetOwnedModifierValue(Instance.SecondBreath);
     }
 
     public static float GetUnityFormTime(float aBaseTime)
     {
-        SkillModifierSO instance = Instance;
-        List<UnityDurationModifier> unityFormMultiplier = instance.UnityDurationMultiplier;
-        float retUnityMultiplier = 1.0f;
-        if (unityFormMultiplier != null && unityFormMultiplier.Count > 0)
-        {
-            // Scanning backwards, the last owned skill in the list wins, so list order ranks the
-            // upgrades.
-            for (int i = unityFormMultiplier.Count - 1; i >= 0; --i)
-            {
-                if (BelmeZa.MonoSingleton<SkillManager>.Instance.HasSkill(unityFormMultiplier[i].SkillId))
-                {
-                    retUnityMultiplier = unityFormMultiplier[i].Value;
-                    break;
-                }
-            }
-        }
         // Base 10 with multiplier 1.5 gives 15; with no owned skill the base is returned
         // unchanged.
-        return aBaseTime * retUnityMultiplier;
+        return aBaseTime * GetOwnedModifierValue(Instance.UnityDurationMultiplier);
     }
 
     public static float GetSummonCooldown(float aBaseTime)
     {
-        return 0.1f;
+        return aBaseTime * GetOwnedModifierValue(Instance.SummonCooldownReduction);
+    }
+
+    private static float GetOwnedModifierValue<T>(List<T> aModifiers) where T : SkillModifier
+    {
+        float retMultiplier = 1.0f;
+        if (aModifiers != null && aModifiers.Count > 0)
+        {
+            // Scanning backwards, the last owned skill in the list wins, so list order ranks the
+            // upgrades.
+            for (int i = aModifiers.Count - 1; i >= 0; --i)
+            {
+                if (BelmeZa.MonoSingleton<SkillManager>.Instance.HasSkill(aModifiers[i].SkillId))
+                {
+                    retMultiplier = aModifiers[i].Value;
+                    break;
+                }
+            }
+        }
+        return retMultiplier;
     }
 }

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using BelmeZa;
-using PlayerProfile = PlayerProfileOld;
 
 /// <summary>
 /// Lets the player choose the next hero in a tag-team swap; the back button is deliberately left

@@ -124,7 +124,7 @@ public class TugOfWarHandler : MonoSingleton<TugOfWarHandler>
         qteParams.EnemyForceCurve           = ClashData.QTE_EnemyForceCurve;
 
         QTEWindowHandler qteWindowHandler  = BattleLoaderTemp.Instance.CurrentToa.GetComponent<QTEWindowHandler>();
-        qteWindowHandler.StartQTE( qteParams );
+        qteWindowHandler.StartQTE( qteParams, 0f, 1f );
 
         // Handlers are subscribed after StartQTE and removed in UnregisterQTE, which must run on
         // both outcomes or a later clash would fire them twice.

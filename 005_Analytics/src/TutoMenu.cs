@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using I2.Loc;
-using Analytics;
 using BelmeZa;
 
 /// <summary>

@@ -345,7 +345,7 @@ public class UnityHandler : MonoBehaviour
 
     IsQTEStarted = true;
     // The QTE runs at m_QTETimeScale, e.g. 0.1, so a 1 s window feels ten times longer.
-    m_QTEWindowHandler.StartQTE(qteParams, timeScale:m_QTETimeScale);
+    m_QTEWindowHandler.StartQTE(qteParams, 0f, m_QTETimeScale);
     m_QTEWindowHandler.QTECompleted += OnQTECompleted;
   }
 

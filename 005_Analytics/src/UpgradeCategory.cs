@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using BelmeZa;
 
 public class UpgradeCategory : MonoBehaviour
 {
@@ -67,9 +68,9 @@ public class UpgradeCategory : MonoBehaviour
             m_Costs[i].m_Panel.gameObject.SetActive(aListOfButtonStatus[i] != EUpgradeButtonStatus.BOUGHT);
 
             // On battlefield 1 the marker stays hidden until the tutorial is past
-            // UPGRADE_ALLTABS_BATTLEFIELD1.
+            // BuySkillComplete.
             if (aListOfButtonStatus[i] == EUpgradeButtonStatus.AVAILABLE)
-                if (MonoSingleton<ProgressionManager>.Instance.CurrentBattlefieldId != 1 || MonoSingleton<TutorialManager>.Instance.CurrentStep > ETutorialStep.UPGRADE_ALLTABS_BATTLEFIELD1)
+                if (MonoSingleton<ProgressionManager>.Instance.CurrentBattlefieldId != 1 || MonoSingleton<TutorialManager>.Instance.CurrentStep > ETutorialStep.BuySkillComplete)
                 {
                     m_Notif.SetActive(true);
                     // With several AVAILABLE levels the marker ends on the last one.

@@ -1,0 +1,2 @@
+// The game namespace that UpgradeMenu and UpgradeMenuStruct import and use nothing from.
+namespace UI.BattleImpl { }

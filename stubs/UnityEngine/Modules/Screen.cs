@@ -1,0 +1,31 @@
+// Stand-in for the Unity engine's Screen: a window size the host sets (1280x720 unless told).
+namespace UnityEngine
+{
+	public struct Resolution
+	{
+		public int width;
+		public int height;
+		public int refreshRate;
+	}
+
+	public static class Screen
+	{
+		public static int width { get; private set; } = 1280;
+		public static int height { get; private set; } = 720;
+
+		public static Resolution currentResolution
+		{
+			get { return new Resolution { width = width, height = height, refreshRate = 60 }; }
+		}
+
+		// Obsolete in Unity 5, still read and written by the game's free camera.
+		public static bool lockCursor { get; set; }
+
+		// The host's way to change the screen size.
+		public static void SetResolution(int aWidth, int aHeight, bool aFullscreen)
+		{
+			width = aWidth;
+			height = aHeight;
+		}
+	}
+}
