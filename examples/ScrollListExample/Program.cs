@@ -19,6 +19,8 @@ static class Program
 
 	static void Main()
 	{
+		// The example's own assets sit apart from the game's.
+		EngineHost.ResourcesPath = System.IO.Path.Combine(AppContext.BaseDirectory, "ExampleResources");
 		// The list: a 300x400 mask holding the list's components, with the content and a scrollbar
 		// below it. Built inactive, so the config's Awake finds every component.
 		var List = new GameObject("List", typeof(RectTransform));

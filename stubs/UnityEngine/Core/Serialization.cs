@@ -73,7 +73,12 @@ namespace UnityEngine
 			Type found;
 			if (!s_Types.TryGetValue(aName, out found))
 			{
-				Type[] types = AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic).SelectMany(a => a.GetTypes()).ToArray();
+				// Only the engine and the assemblies built on it: a host (a test runner) loads others
+				// that use the same simple names.
+				Assembly engine = typeof(Object).Assembly;
+				Type[] types = AppDomain.CurrentDomain.GetAssemblies()
+					.Where(a => !a.IsDynamic && (a == engine || a.GetReferencedAssemblies().Any(r => r.Name == engine.GetName().Name)))
+					.SelectMany(a => a.GetTypes()).ToArray();
 				found = types.FirstOrDefault(t => t.FullName == aName) ?? types.FirstOrDefault(t => t.Name == aName);
 				if (found != null)
 				{

@@ -1,0 +1,58 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using BelmeZa;
+using UnityEngine;
+using Xunit;
+
+public class ScrollListTests
+{
+	[Fact]
+	public void ExampleListShowsAWindowThatFollowsEachMove()
+	{
+		// The example builds the list from the scroll list's own components and prints the entries
+		// that hold a view after each move.
+		EngineHost.Reset();
+		var Output = new StringWriter();
+		var Previous = Console.Out;
+		Console.SetOut(Output);
+		try
+		{
+			Assembly.Load("ScrollListExample").EntryPoint.Invoke(null, Array.Empty<object>());
+		}
+		finally
+		{
+			Console.SetOut(Previous);
+			EngineHost.ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
+		}
+		var Windows = Output.ToString().Split('\n').Where(aLine => aLine.Contains("visible:"))
+			.Select(aLine => aLine.Substring(aLine.IndexOf("visible:") + 8).Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(aEntry => int.Parse(aEntry.TrimStart('#'))).ToArray())
+			.ToArray();
+
+		Assert.Equal(5, Windows.Length);
+		Assert.Equal(Enumerable.Range(0, 8), Windows[0]);
+		// Drag, wheel and scrollbar each move the window further down; views are recycled, so the
+		// window never holds more than the viewport needs.
+		for (var i = 1; i < 4; i++)
+		{
+			Assert.True(Windows[i][0] > Windows[i - 1][0]);
+			Assert.True(Windows[i].Length <= 9);
+		}
+		Assert.Contains(30, Windows[4]);
+	}
+
+	[Theory]
+	[InlineData(10f, 5f)]
+	[InlineData(-10f, 5f)]
+	public void DampFloatDeceleratesTowardTheDirectionOfTheSpeed(float aSpeed, float aDeceleration)
+	{
+		// Speed 10 with deceleration 5 peaks at t = 1, at 5 from the start, on the side of the speed.
+		var Damp = DampFloat.Start(aSpeed, aDeceleration, 0f, 0f);
+		float Value;
+		Assert.False(Damp.Update(0.5f, out Value));
+		Assert.Equal(Math.Sign(aSpeed) * 3.75f, Value, 3);
+		Assert.True(Damp.Update(1.5f, out Value));
+		Assert.Equal(Math.Sign(aSpeed) * 5f, Value, 3);
+	}
+}
