@@ -57,6 +57,7 @@ namespace BelmeZa
 				lType.GetProperty("Instance", lStatic).GetValue(null);
 			}
 
+			global::Debug.GetInternalLogger(typeof(ManagerLauncher)).Debug("Managers launched: " + string.Join(", ", lManagers.ConvertAll(aType => aType.Name)));
 			IsInit = true;
 			if (OnManagersLaunched != null)
 			{

@@ -31,7 +31,8 @@ public class SaveProgression : BaseSavegame<SaveProgression> {
 
     }
 
-    void Start() {
+    // Loaded when created, so that the manager creating it (in its Init) reads the save in its Start.
+    protected override void Init() {
         BelmeZa.ProfileManager.InstanceQuick.Register(PROFILE_SAVE_NAME, new Action<BinaryReader, int>(OnLoad), new Action<BinaryWriter>(OnSave), new Action(OnReset), VERSION, USER_FOLDER, false);
         BelmeZa.ELoadResult res = BelmeZa.ProfileManager.InstanceQuick.LoadDataFromFile(PROFILE_SAVE_NAME, USER_FOLDER);
 
@@ -72,10 +73,6 @@ public class SaveProgression : BaseSavegame<SaveProgression> {
         m_LastReachedBattlefieldId = BelmeZa.MonoSingleton<ProgressionManager>.Instance.LastReachedBattlefieldId;
         m_LastUnlockedBattlefieldId = BelmeZa.MonoSingleton<ProgressionManager>.Instance.LastUnlockedBattlefieldId;
         SaveAll();
-    }
-
-    protected override void Init() {
-
     }
 
     public void RegisterProgressionManager() {

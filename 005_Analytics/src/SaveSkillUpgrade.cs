@@ -23,7 +23,8 @@ public class SaveSkillUpgrade : BaseSavegame<SaveSkillUpgrade> {
 
     }
 
-    void Start() {
+    // Loaded when created, so that the manager creating it (in its Init) reads the save in its Start.
+    protected override void Init() {
         BelmeZa.ProfileManager.InstanceQuick.Register(PROFILE_SAVE_NAME, new Action<BinaryReader, int>(OnLoad), new Action<BinaryWriter>(OnSave), new Action(OnReset), VERSION, USER_FOLDER, false);
         BelmeZa.ELoadResult res = BelmeZa.ProfileManager.InstanceQuick.LoadDataFromFile(PROFILE_SAVE_NAME, USER_FOLDER);
 
@@ -44,9 +45,6 @@ public class SaveSkillUpgrade : BaseSavegame<SaveSkillUpgrade> {
             BelmeZa.MonoSingleton<CurrencyManager>.Instance.OnUnspentCrystalValueChanged -= onUnspentCrytalValueChanged;
 
         base.OnDestroy();
-    }
-
-    protected override void Init() {
     }
 
     public void RegisterSkillManager() {

@@ -70,6 +70,7 @@ namespace BelmeZa
 					lCategory.Name = lInfo.m_Category;
 				}
 				m_Banks.Add(lInfo);
+				s_Log.Debug("LoadSoundBanks -- " + lPrefab.name + " loaded into " + lInfo.m_Category + ".");
 			}
 		}
 

@@ -144,6 +144,15 @@ namespace UnityEngine
 			}
 			Component component = (Component)Activator.CreateInstance(aType, true);
 			component.m_GameObject = aOwner;
+			// As Unity's serializer does, a new component's serialized strings, lists and arrays are
+			// empty rather than null.
+			foreach (System.Reflection.FieldInfo field in Serializer.Fields(aType))
+			{
+				if (field.DeclaringType.Assembly != typeof(Object).Assembly && field.GetValue(component) == null && (field.FieldType == typeof(string) || field.FieldType.IsArray || field.FieldType.IsGenericType))
+				{
+					field.SetValue(component, field.FieldType == typeof(string) ? "" : field.FieldType.IsArray ? Array.CreateInstance(field.FieldType.GetElementType(), 0) : Activator.CreateInstance(field.FieldType));
+				}
+			}
 			aOwner.m_Components.Add(component);
 			MonoBehaviour behaviour = component as MonoBehaviour;
 			if (behaviour != null && aOwner.m_InScene)
