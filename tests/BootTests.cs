@@ -23,13 +23,14 @@ public class BootTests : IDisposable
 		Forget();
 	}
 
-	private static void Forget()
+	internal static void Forget()
 	{
 		EngineHost.Reset();
 		const BindingFlags lStatic = BindingFlags.NonPublic | BindingFlags.Static;
 		typeof(RDataDictionary).GetField("s_Values", lStatic).SetValue(null, null);
 		typeof(EScreenMap).GetField("m_Mapper", lStatic).SetValue(null, null);
 		typeof(ESoundBankMap).GetField("m_Mapper", lStatic).SetValue(null, null);
+		typeof(EComicStripMap).GetField("m_Mapper", lStatic).SetValue(null, null);
 		// The analytics singleton, once destroyed, stays gone for the rest of the process.
 		typeof(Analytics.MonoSingleton<Analytics.Flurry>).GetField("s_IsDestroyed", lStatic).SetValue(null, false);
 	}

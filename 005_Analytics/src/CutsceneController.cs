@@ -250,7 +250,7 @@ public class CutsceneController : MonoBehaviour
     void MoveTo(string aVector3)
     {
         Vector3 vec3 = new Vector3();
-        Function_Util.Parse(vec3, aVector3);
+        Function_Util.Parse(ref vec3, aVector3);
         transform.position = vec3;
     }
 

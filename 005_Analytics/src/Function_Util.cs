@@ -111,10 +111,9 @@ public static class Function_Util
     }
 
     /// <summary>
-    /// Expects "(x,y,z)". Vector3 is a struct passed by value, so the parsed values do not reach
-    /// the caller.
+    /// Expects "(x,y,z)".
     /// </summary>
-    public static void Parse(this Vector3 aVec3, string aVec3String)
+    public static void Parse(this ref Vector3 aVec3, string aVec3String)
     {
         string[] content = aVec3String.Substring(1, aVec3String.Length - 2).Split(',');
         aVec3.x = float.Parse(content[0]);

@@ -10,7 +10,7 @@ namespace UnityEngine
 		// Frames a host drag takes between press and release.
 		const int DRAG_STEPS = 4;
 
-		// Queues pointer down, up and click on the active object named aName; false when no such object can take it.
+		// Queues pointer down, up and click on the active object named aName (a name or the end of a path); false when no such object can take it.
 		public static bool Click(string aName)
 		{
 			var lTarget = FindPointerTarget(aName, true);
@@ -48,7 +48,7 @@ namespace UnityEngine
 			foreach (var lTransform in Object.FindObjectsOfType<Transform>())
 			{
 				var lObject = lTransform.gameObject;
-				if (lObject.name != aName || !lObject.activeInHierarchy || !CanReach(lObject, aClick))
+				if (!IsNamed(lTransform, aName) || !lObject.activeInHierarchy || !CanReach(lObject, aClick))
 					continue;
 				var lOrder = RenderOrder(lTransform);
 				if (lBest == null || Compare(lOrder, lBestOrder) > 0)
@@ -58,6 +58,16 @@ namespace UnityEngine
 				}
 			}
 			return lBest;
+		}
+
+		// aName is the object's name, or the end of its path ("Panel/Button") where several share a name.
+		static bool IsNamed(Transform aTransform, string aName)
+		{
+			var lNames = aName.Split('/');
+			for (var i = lNames.Length - 1; i >= 0; i--, aTransform = aTransform.parent)
+				if (aTransform == null || aTransform.name != lNames[i])
+					return false;
+			return true;
 		}
 
 		// Every canvas above is enabled, the nearest raycaster (if any) is enabled, every canvas group above
