@@ -69,9 +69,10 @@ public static class Program
 				case "":
 					break;
 				case "click":
-					if (!EngineHost.Click(lRest))
+					// A UI object of that name, else an IMGUI button with that label (the cheat console's).
+					if (!EngineHost.Click(lRest) && !EngineHost.PressGUIButton(lRest))
 					{
-						Console.WriteLine("No active object named '" + lRest + "' takes a click.");
+						Console.WriteLine("No active object or button named '" + lRest + "' takes a click.");
 					}
 					break;
 				case "back":
