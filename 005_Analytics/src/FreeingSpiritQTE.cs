@@ -171,7 +171,7 @@ public class FreeingSpiritQTE : MonoBehaviour, IQTE
     private void CompletedWithFailure()
     {
         QTECompleted(BaseQTEEventArgs.Failure);
-        m_TapController.SetTrigger(FeedbackGood);
+        m_TapController.SetTrigger(FeedbackBad);
         Abort();
 
         if ( MonoSingleton<TutorialManager>.Instance.CurrentStep == ETutorialStep.FreeSpirit )

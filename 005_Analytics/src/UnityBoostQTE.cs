@@ -80,7 +80,7 @@ public class UnityBoostQTE : CircleDetector, IQTE
 			
             // Because of the easing, the ring, and so End, lags a few frames behind the last
             // circle.
-            if (m_ProgressCirclePicture.fillAmount == 1)
+            if (Mathf.Approximately(m_ProgressCirclePicture.fillAmount, 1))
 				End();
 
 			if (m_Timer >= m_Duration)

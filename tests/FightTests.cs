@@ -1,0 +1,416 @@
+using System.Collections.Generic;
+using BelmeZa;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class FightTests : FightTest
+{
+	private static TacticSetup Tactic(int aScore, params ActionData[] aActions)
+	{
+		TacticData lData = ScriptableObject.CreateInstance<TacticData>();
+		lData.Actions = new List<ActionData>(aActions);
+		return new TacticSetup { m_Tactic = lData, m_DefaultScore = aScore, m_ScoreAddedWhenSuccess = 2 };
+	}
+
+	private static ActionData Act(AI_Action aType, AttackData aAttack = null)
+	{
+		ActionData lAction = ScriptableObject.CreateInstance<ActionData>();
+		lAction.ActionType = aType;
+		lAction.Attack = aAttack;
+		return lAction;
+	}
+
+	private QTEWindowHandler Window { get { return m_Toa.GetComponent<QTEWindowHandler>(); } }
+
+	private bool Prompt(QTE_Type aType)
+	{
+		return Window.IsQTEStarted && QTEScreen.ActiveScreen.CurrentQTEType == aType;
+	}
+
+	private void TapWhenPrompted(QTE_Type aType = QTE_Type.SimpleTap)
+	{
+		Assert.True(RunUntil(() => Prompt(aType)), "no " + aType + " prompt");
+		EngineHost.Tap(100f, 100f);
+	}
+
+	/// <summary>
+	/// The lead tap on Ready, a timed tap, a tap chain 100, 101, 102, then a choice of the swipes the
+	/// owned combo skills unlock:
+	/// Right (COMBO_MOVE_1) and Up (COMBO_MOVE_2) for 20 crystals spent, Right only for 10.
+	/// </summary>
+	[Theory]
+	[InlineData(20, 640f, 300f, 640f, 600f, 890f)]
+	[InlineData(20, 300f, 360f, 700f, 360f, 890f)]
+	[InlineData(10, 640f, 300f, 640f, 600f, 940f)]
+	public void WeakChain_EndsInAChoiceOfTheUnlockedSwipes(int aSpent, float aX1, float aY1, float aX2, float aY2, float aEnemyHealth)
+	{
+		NewFight();
+		m_Skills.SetSpentCrystalForUpgrade(EUpgrade.ATTACK, aSpent);
+		foreach (float lHealth in new[] { 990f, 970f, 940f })
+		{
+			TapWhenPrompted(lHealth == 970f ? QTE_Type.TimedTap : QTE_Type.SimpleTap);
+			Assert.True(RunUntil(() => Health(m_Enemy) == lHealth), "chain broke before " + lHealth);
+		}
+		Assert.True(RunUntil(() => Prompt(QTE_Type.ChoiceSwipe)));
+		Assert.Equal(aSpent > 10, m_Screen.ChoiceSwipe.Up.activeSelf);
+		Assert.True(m_Screen.ChoiceSwipe.Right.activeSelf);
+		EngineHost.Swipe(aX1, aY1, aX2, aY2);
+		EngineHost.Run(2f);
+		Assert.Equal(aEnemyHealth, Health(m_Enemy));
+	}
+
+	/// <summary>
+	/// The enemy's dodge opportunity gives the Toa a timed tap: missed, the dodge fails; taken, the
+	/// Toa dodges, or counters with its dodge attack once it owns a retribution skill.
+	/// </summary>
+	[Theory]
+	[InlineData(false, 0, "Hurt", 1000f)]
+	[InlineData(true, 0, "Dodge", 1000f)]
+	[InlineData(true, 10, "Attack", 960f)]
+	public void DodgeOpportunity_TheTimedTapDecidesTheDodge(bool aTap, int aDefenseSpent, string aState, float aEnemyHealth)
+	{
+		NewFight();
+		m_Skills.SetSpentCrystalForUpgrade(EUpgrade.DEFENSE, aDefenseSpent);
+		m_Enemy.GetComponent<AIController>().OpponentDodgeOpportunityStart();
+		Assert.True(Prompt(QTE_Type.TimedTap));
+		if (aTap)
+		{
+			EngineHost.Tap(100f, 100f);
+		}
+		Assert.True(RunUntil(() => InState(m_Toa, aState)));
+		EngineHost.Run(1f);
+		Assert.Equal(aEnemyHealth, Health(m_Enemy));
+	}
+
+	/// <summary>
+	/// On Ready the enemy takes the tactic with the best score; its attack lands once in range and
+	/// the tactic earns its success points.
+	/// </summary>
+	[Theory]
+	[InlineData(5, 1, 960f)]
+	[InlineData(1, 5, 940f)]
+	public void EnemyAI_PlaysTheBestScoredTactic(int aScoreA, int aScoreB, float aToaHealth)
+	{
+		TacticSetup lA = Tactic(aScoreA, Act(AI_Action.Attack, NewAttack(AttackID.Attack_Weak_Ground_100, NewHit(40))));
+		TacticSetup lB = Tactic(aScoreB, Act(AI_Action.Attack, NewAttack(AttackID.Attack_Weak_Ground_101, NewHit(60))));
+		NewFight(lA, lB);
+		TacticSetup lChosen = m_Enemy.GetComponent<AIController>().CurrentTactic;
+		int lScore = lChosen.m_CurrentScore;
+		Assert.True(RunUntil(() => Health(m_Toa) < 1000f));
+		Assert.Equal(aToaHealth, Health(m_Toa));
+		Assert.Equal(aScoreA > aScoreB ? lA : lB, lChosen);
+		Assert.Equal(lScore + 2, lChosen.m_CurrentScore);
+	}
+
+	/// <summary>
+	/// An enemy waiting to counter, or to break the combo, takes the Toa's dodgeable hit as its cue:
+	/// the hit is lost and the enemy's own attack lands instead.
+	/// </summary>
+	[Theory]
+	[InlineData(AI_Action.CounterAttack)]
+	[InlineData(AI_Action.ComboBreaker)]
+	public void EnemyCounter_TurnsTheToaHitIntoItsOwnAttack(AI_Action aAction)
+	{
+		AttackData lAnswer = NewAttack(AttackID.Attack_Weak_Ground_101, NewHit(60));
+		ActionData lWait = Act(aAction, aAction == AI_Action.ComboBreaker ? lAnswer : null);
+		lWait.CounterAttack = ScriptableObject.CreateInstance<ActionCounterData>();
+		lWait.CounterAttack.AttackData = lAnswer;
+		lWait.CounterAttack.WaitTimeCounterAttack = 5f;
+		lWait.ComboBreaker = ScriptableObject.CreateInstance<ActionBreakerData>();
+		lWait.ComboBreaker.Duration = 5f;
+		NewFight(Tactic(1, lWait));
+		TapWhenPrompted();
+		Assert.True(RunUntil(() => Health(m_Toa) < 1000f));
+		Assert.Equal(940f, Health(m_Toa));
+		Assert.Equal(1000f, Health(m_Enemy));
+	}
+
+	[Fact]
+	public void EnemyBlock_CutsTheToaHitByItsEfficiency()
+	{
+		ActionData lBlock = Act(AI_Action.Block);
+		lBlock.Block = ScriptableObject.CreateInstance<ActionBlockData>();
+		lBlock.Block.m_TimeBlock = 5f;
+		lBlock.Block.m_WaitTimeAttack = 5f;
+		lBlock.Block.m_Efficiency = 0.75f;
+		NewFight(Tactic(1, lBlock));
+		Assert.True(RunUntil(() => m_Enemy.GetComponent<BlockHandler>().IsBlocking));
+		TapWhenPrompted();
+		Assert.True(RunUntil(() => Health(m_Enemy) < 1000f));
+		Assert.Equal(997.5f, Health(m_Enemy));
+	}
+
+	/// <summary>
+	/// A hit that may not kill leaves the Toa at 1; a killing one ends the Toa; an enemy is never
+	/// spared.
+	/// </summary>
+	[Theory]
+	[InlineData(true, false, EHitResult.SUFFERED_DAMAGE | EHitResult.DEATH_PREVENTED, 1f)]
+	[InlineData(true, true, EHitResult.SUFFERED_DAMAGE | EHitResult.CAUSED_DEATH, 0f)]
+	[InlineData(false, false, EHitResult.SUFFERED_DAMAGE | EHitResult.CAUSED_DEATH, 0f)]
+	public void ReceiveHit_KillsUnlessTheHitMayNotKillAPlayer(bool aOnToa, bool aCanKill, EHitResult aResult, float aHealth)
+	{
+		NewFight();
+		GameObject lTarget = aOnToa ? m_Toa : m_Enemy;
+		GameObject lSource = aOnToa ? m_Enemy : m_Toa;
+		lTarget.GetComponent<HealthHandler>().SetInitialLife_Partially(1000f, 50f);
+		Hit lHit = new Hit { BaseHit = NewHit(80), CanKill = aCanKill, HitSourcePosition = lSource.transform.position };
+		Assert.Equal(aResult, lTarget.GetComponent<HurtHandler>().ReceiveHit(lHit));
+		Assert.Equal(aHealth, Health(lTarget));
+	}
+
+	/// <summary>
+	/// With the second breath skill a killing blow sends the Toa to its knees instead: a quarter of
+	/// its health comes back, and once the bar has filled it stands up; without it the Toa dies.
+	/// </summary>
+	[Theory]
+	[InlineData(30, 250f, 1)]
+	[InlineData(20, 0f, 0)]
+	public void SecondBreath_RevivesTheToaOnceWithTheSkill(int aDefenseBought, float aHealth, int aAliveToas)
+	{
+		m_DefenseBought = aDefenseBought;
+		NewFight();
+		m_Toa.GetComponent<HealthHandler>().SetInitialLife_Partially(1000f, 50f);
+		Hit lHit = new Hit { BaseHit = NewHit(80), CanKill = true, HitSourcePosition = m_Enemy.transform.position };
+		m_Toa.GetComponent<HurtHandler>().ReceiveHit(lHit);
+		EngineHost.Run(1f);
+		Assert.Equal(aHealth, Health(m_Toa));
+		Assert.Equal(aAliveToas, ProgressionManager.Instance.RemainingAliveTOAAmount);
+		if (aHealth > 0f)
+		{
+			Assert.True(InState(m_Toa, "Loss_Idle"));
+			m_Toa.GetComponent<SecondBreathHandler>().HealthBarFullyLerped();
+			Assert.True(RunUntil(() => InState(m_Toa, "Ready")));
+		}
+	}
+
+	/// <summary>
+	/// The killing blow on the enemy spills its crystal reward, which flies to the Toa and is
+	/// counted for the fight.
+	/// </summary>
+	[Fact]
+	public void EnemyDeath_SpillsItsCrystalsIntoTheToa()
+	{
+		NewFight();
+		m_Enemy.GetComponent<HealthHandler>().SetInitialLife_Partially(1000f, 10f);
+		TapWhenPrompted();
+		Assert.True(RunUntil(() => m_Loader.m_CrystalGOList[0].activeSelf));
+		Assert.Equal(0f, Health(m_Enemy));
+		Assert.Equal(3, ProgressionManager.Instance.WonCrystalsFromEnemyInFight);
+		Assert.All(m_Loader.m_CrystalGOList, c => Assert.True(c.activeSelf && c.transform.position.y > 0f));
+		Assert.True(RunUntil(() => !m_Loader.m_CrystalGOList.Exists(c => c.activeSelf), 8f));
+		Assert.All(m_Loader.m_CrystalFXGOList, c => Assert.Equal(m_Toa.transform.position, c.transform.position));
+	}
+
+	/// <summary>
+	/// After the fight the result screen pays the crystal bonus of each objective met for the first
+	/// time plus the crystals taken from enemies, and reveals the new stars one after the other.
+	/// </summary>
+	[Theory]
+	[InlineData(false, 33, 30)]
+	[InlineData(true, 3, 0)]
+	public void ResultScreen_PaysNewStarsAndEnemyCrystals(bool aStarsOwned, int aCrystals, int aShownBonus)
+	{
+		ProgressionManager lProgression = Add<ProgressionManager>(null, "Progression");
+		lProgression.m_ProgressionStatsValues = ScriptableObject.CreateInstance<ProgressionStatsValues>();
+		lProgression.m_ProgressionStatsValues.m_BattlefieldFights = new List<ProgressionStatsValues.BattlefieldWithFights>();
+		for (int i = 0; i < 4; i++)
+		{
+			lProgression.m_ProgressionStatsValues.m_BattlefieldFights.Add(new ProgressionStatsValues.BattlefieldWithFights { m_StarCrystalBonus = new List<int> { 10, 20, 30 } });
+		}
+		NewSkills();
+		EngineHost.Step();
+		lProgression.StartBattlefield(3);
+		List<bool> lObjectives = new List<bool> { true, true, false };
+		if (aStarsOwned)
+		{
+			lProgression.SetNewStarsForCurrentBattlefield(lObjectives);
+		}
+
+		ResultScreen lScreen = Add<ResultScreen>(null, "ResultScreen", false);
+		GameObject lRoot = lScreen.gameObject;
+		lScreen.m_WinGO = new GameObject("Win");
+		lScreen.m_LoseGO = new GameObject("Lose");
+		lScreen.m_CompletedObjectiveStars = new List<GameObject>();
+		lScreen.m_UncompletedObjectiveStars = new List<GameObject>();
+		lScreen.m_BonusForObjectiveText = new List<Text>();
+		for (int i = 0; i < 3; i++)
+		{
+			lScreen.m_CompletedObjectiveStars.Add(Add<Animator>(lRoot, "Star" + i).gameObject);
+			lScreen.m_UncompletedObjectiveStars.Add(new GameObject("NoStar" + i));
+			lScreen.m_BonusForObjectiveText.Add(Add<Text>(lRoot, "Bonus" + i));
+		}
+		lScreen.m_RewardAmountGO = Add<Text>(lRoot, "Reward");
+		lScreen.m_BonusAmountGO = Add<Text>(lRoot, "Bonus");
+		lScreen.m_RewardGO = new GameObject("RewardShown");
+		lScreen.m_NoRewardGO = new GameObject("NoReward");
+		lScreen.m_BonusGO = new GameObject("BonusShown");
+		lScreen.m_NoBonusGO = new GameObject("NoBonus");
+		lScreen.m_TextObjectiveThree = Add<Text>(lRoot, "Objective3");
+		lScreen.m_UpgradeButton = new GameObject("Upgrade");
+		lScreen.m_ReplayButton = Add<ButtonIgloo>(lRoot, "Replay");
+		lScreen.m_NextButton = Add<ButtonIgloo>(lRoot, "Next");
+		lScreen.m_NextButton.gameObject.AddComponent<ScreenShowerWithCallback>();
+		lScreen.m_TutorialFeedbackData = new RData();
+		Set(lScreen.m_TutorialFeedbackData, "m_Target", new GameObject("Feedback"));
+		lScreen.InitInfos(new ResultScreenStruct { m_HasWon = true, m_ObjectiveCompleted = lObjectives, m_CrystalAcquiredFromEnemy = 3 });
+		lRoot.SetActive(true);
+		EngineHost.Step();
+
+		Assert.Equal(aCrystals, CurrencyManager.Instance.UnspentCrystal);
+		Assert.Equal(!aStarsOwned, !lScreen.m_CompletedObjectiveStars[1].activeSelf);
+		EngineHost.Run(6f);
+		Assert.Equal(new[] { true, true, false }, lScreen.m_CompletedObjectiveStars.ConvertAll(g => g.activeSelf));
+		Assert.Equal(new List<bool> { true, true, false }, lProgression.GetCurrentBattlefieldStars());
+		Assert.Equal(aShownBonus.ToString(), lScreen.m_RewardAmountGO.text);
+		Assert.Equal("3", lScreen.m_BonusAmountGO.text);
+	}
+
+	/// <summary>
+	/// A clash waits for the Toa's hit, then a tug of war: taps beat the enemy's force, none lose.
+	/// </summary>
+	[Theory]
+	[InlineData(4, true)]
+	[InlineData(0, false)]
+	public void Clash_TheTugOfWarTapsDecideTheWinner(int aTaps, bool aToaWins)
+	{
+		ActionData lClash = Act(AI_Action.Clash);
+		lClash.Clash = ScriptableObject.CreateInstance<ActionClashData>();
+		lClash.Clash.WaitTimeAttack = 5f;
+		lClash.Clash.QTE_EnemyForceCurve = Line(1f, 1f, 2f);
+		lClash.Clash.QTE_PlayerForcePerTap = 2f;
+		lClash.Clash.QTE_ForceToReach = 5f;
+		NewFight(Tactic(1, lClash));
+		TapWhenPrompted();
+		Assert.True(RunUntil(() => Prompt(QTE_Type.TugOfWar)));
+		Assert.Equal(1000f, Health(m_Enemy));
+		for (int i = 0; i < aTaps; i++)
+		{
+			EngineHost.Tap(100f, 100f);
+		}
+		Assert.True(RunUntil(() => !TugOfWarHandler.Instance.IsTugOfWarActive));
+		Assert.Equal(aToaWins, m_Toa.GetComponent<Animator>().GetBool("IsTugOfWarWin"));
+		Assert.Equal(!aToaWins, m_Enemy.GetComponent<Animator>().GetBool("IsTugOfWarWin"));
+	}
+
+	/// <summary>
+	/// The enemy's shadow trap holds the Toa and drains its health while the freeing prompt runs:
+	/// taps free it, otherwise the drain stops at 1 health and the prompt ends as a failure.
+	/// </summary>
+	[Theory]
+	[InlineData(4, "Good")]
+	[InlineData(0, "Bad")]
+	public void ShadowTrap_TapsFreeTheToaBeforeTheDrain(int aTaps, string aFeedback)
+	{
+		EnemySummonData lData = ScriptableObject.CreateInstance<EnemySummonData>();
+		lData.SummonId = AI_Summon_ID.Shadow_Trap_Fire;
+		lData.Hit = NewHit(20);
+		lData.Hit.id_Hurt = HurtID.Hurt_Spirit_Trap_Fire_901;
+		lData.HPDepleter = true;
+		lData.DamagePerSecond = 600f;
+		lData.QTE_ForceToReach = 5f;
+		lData.QTE_PlayerForcePerTap = 2f;
+		lData.QTE_OpposedForceSpeed = 1f;
+		ActionData lSummon = Act(AI_Action.Summon);
+		lSummon.Summon = lData;
+		lSummon.DelayBeforeAction = 0.5f;
+
+		GameObject lTrap = new GameObject("ShadowTrap");
+		lTrap.SetActive(false);
+		Animator lTrapAnimator = Anim(lTrap, St("Idle", "", 1f, To("Attack", "Start")),
+			St("Attack", "SummonAttack", 0.2f, To("Done", "Stop")), St("Done", "SummonAttackDone", 0.2f));
+		EnemySummonHandler.SummonAI lSummonAI = new EnemySummonHandler.SummonAI { m_SummonId = AI_Summon_ID.Shadow_Trap_Fire,
+			m_Summon = lTrap, m_SummonAnimator = lTrapAnimator, m_StateEventDispatcher = lTrap.AddComponent<AnimatorStateChangeDispatcher>() };
+		NewFight(Tactic(1, lSummon));
+		m_Enemy.GetComponent<EnemySummonHandler>().m_Summons.Add(lSummonAI);
+
+		Assert.True(RunUntil(() => Prompt(QTE_Type.FreeingSpirit)));
+		Assert.True(InState(m_Toa, "HurtSummon"));
+		for (int i = 0; i < aTaps; i++)
+		{
+			EngineHost.Tap(100f, 100f);
+		}
+		Assert.True(RunUntil(() => !m_Enemy.GetComponent<EnemySummonHandler>().SummonActive));
+		EngineHost.Run(0.2f);
+		Assert.True(InState(m_Toa, "Ready"));
+		Assert.Equal(aTaps > 0, Health(m_Toa) > 1f);
+		Assert.True(m_Screen.FreeingSpirit.m_TapController.GetCurrentAnimatorStateInfo(0).IsTag(aFeedback));
+	}
+
+	/// <summary>
+	/// A swipe prompt reads the finger's direction: the asked one succeeds, another fails; the
+	/// summon boost counts only right swipes.
+	/// </summary>
+	[Theory]
+	[InlineData(QTE_Type.SimpleSwipe, 1, 300f, 700f, true, 0f)]
+	[InlineData(QTE_Type.SimpleSwipe, 1, 700f, 300f, false, 0f)]
+	[InlineData(QTE_Type.SummonBoost, 2, 700f, 300f, false, 0f)]
+	public void SwipePrompts_ReadTheSwipeDirection(QTE_Type aType, int aSwipes, float aFromX, float aToX, bool aSuccess, float aBoost)
+	{
+		NewFight();
+		BaseQTEEventArgs lResult = null;
+		Window.StartQTE(new BaseQTEParams { QTEType = aType, Direction = SwipeDirection.Right, Duration = 1.5f }, 3f, 1f);
+		Window.QTECompleted += r => lResult = r;
+		for (int i = 0; i < aSwipes; i++)
+		{
+			EngineHost.Swipe(aFromX, 360f, aToX, 360f);
+			EngineHost.Run(0.3f);
+		}
+		Assert.True(RunUntil(() => lResult != null));
+		Assert.Equal(aSuccess, lResult.IsSuccess);
+		Assert.Equal(aBoost, (lResult as SummonBoostQTEEventArgs)?.boostMultiplier ?? 0f);
+	}
+
+	/// <summary>
+	/// The summon cutscene, placed where its clip says, opens the boost prompt, where right swipes
+	/// raise the summoner's damage multiplier for the summon's own hit.
+	/// </summary>
+	[Theory]
+	[InlineData(2, 800f)]
+	[InlineData(0, 900f)]
+	public void Summon_RightSwipesBoostTheSummonHit(int aSwipes, float aEnemyHealth)
+	{
+		NewFight();
+		Cutscene(ECutsceneId.SUMMON_IKIR, (0.05f, "MoveTo", "(1,0,2)"), (0.1f, "SendCustomAnimEvent", "StartQTE"),
+			(0.5f, "SendCustomAnimEvent", "SummonHit"), (1f, "End", null));
+		SummonHandler lSummon = m_Toa.GetComponent<SummonHandler>();
+		lSummon.StartSummon();
+		Assert.True(RunUntil(() => Prompt(QTE_Type.SummonBoost)));
+		Assert.Equal(new Vector3(1f, 0f, 2f), Object.FindObjectOfType<CutsceneController>().transform.position);
+		for (int i = 0; i < aSwipes; i++)
+		{
+			EngineHost.Swipe(300f, 360f, 700f, 360f);
+		}
+		Assert.True(RunUntil(() => !lSummon.IsInSummon, 5f));
+		Assert.Equal(aEnemyHealth, Health(m_Enemy));
+	}
+
+	/// <summary>
+	/// With a full meter the unity cutscene opens the circle prompt; the circles drawn set the
+	/// form's attack bonus, which the Toa's hits carry once the form runs.
+	/// </summary>
+	[Fact]
+	public void UnityForm_CirclesDrawnBoostTheToaHits()
+	{
+		NewFight();
+		Cutscene(ECutsceneId.UNITY_TAHU, (0.1f, "SendCustomAnimEvent", "StartQTE"), (1f, "End", null));
+		UnityHandler lUnity = m_Toa.GetComponent<UnityHandler>();
+		lUnity.m_QTEDuration = 30f;
+		lUnity.ForceUnityReady();
+		lUnity.StartUnity();
+		Assert.True(RunUntil(() => Prompt(QTE_Type.UnityBoost)));
+		List<Vector2> lCircle = new List<Vector2>();
+		for (int i = 0; i <= 24; i++)
+		{
+			float lAngle = i * Mathf.PI / 6f;
+			lCircle.Add(new Vector2(640f + 200f * Mathf.Cos(lAngle), 360f + 200f * Mathf.Sin(lAngle)));
+		}
+		Draw(lCircle.ToArray());
+		Assert.True(RunUntil(() => lUnity.IsInUnityForm, 5f));
+		Assert.Equal(1.5f, lUnity.DamageMultiplier);
+		TapWhenPrompted();
+		Assert.True(RunUntil(() => Health(m_Enemy) < 1000f));
+		Assert.Equal(985f, Health(m_Enemy));
+	}
+}
