@@ -49,7 +49,6 @@ public enum EScreen {
 	ToaSelector,
 	CompleteGamePopup,
 	WhatNewPopup,
-// RESTART FROM RESULT
 	FightScreen,
 	TutorialFightScreen,
 }

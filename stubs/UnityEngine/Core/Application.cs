@@ -74,10 +74,12 @@ namespace UnityEngine
 
 		internal static void Log(LogType aType, string aMessage, string aStackTrace)
 		{
-			if (Debug.unityLogger.logEnabled)
+			// A disabled logger drops the message: nothing is printed and no listener hears of it.
+			if (!Debug.unityLogger.logEnabled)
 			{
-				Console.WriteLine(aType == LogType.Log ? aMessage : aType == LogType.Exception ? aMessage + "\n" + aStackTrace : aType + ": " + aMessage);
+				return;
 			}
+			Console.WriteLine(aType == LogType.Log ? aMessage : aType == LogType.Exception ? aMessage + "\n" + aStackTrace : aType + ": " + aMessage);
 			logMessageReceived?.Invoke(aMessage, aStackTrace, aType);
 		}
 	}

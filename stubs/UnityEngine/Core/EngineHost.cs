@@ -100,11 +100,15 @@ namespace UnityEngine
 
 		public static void Reset()
 		{
-			foreach (GameObject go in s_SceneObjects.ToArray())
+			// Objects that OnDestroy handlers create while the scene is torn down go as well.
+			for (int pass = 0; pass < 8 && s_SceneObjects.Count > 0; pass++)
 			{
-				if (go.m_Transform.parent == null)
+				foreach (GameObject go in s_SceneObjects.ToArray())
 				{
-					DestroyNow(go);
+					if (go.m_Transform.parent == null)
+					{
+						DestroyNow(go);
+					}
 				}
 			}
 			s_SceneObjects.Clear();
