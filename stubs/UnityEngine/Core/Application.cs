@@ -201,21 +201,6 @@ namespace UnityEngine
 			Set(aKey, aValue);
 		}
 
-		public static bool HasKey(string aKey)
-		{
-			return Values.ContainsKey(aKey);
-		}
-
-		public static void DeleteKey(string aKey)
-		{
-			Values.Remove(aKey);
-		}
-
-		public static void DeleteAll()
-		{
-			Values.Clear();
-		}
-
 		public static void Save()
 		{
 			Directory.CreateDirectory(EngineHost.DataPath);

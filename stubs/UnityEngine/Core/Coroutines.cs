@@ -68,8 +68,6 @@ namespace UnityEngine
 			get { return m_Progress; }
 		}
 
-		public bool allowSceneActivation { get; set; } = true;
-
 		internal void Complete()
 		{
 			m_Progress = 1f;

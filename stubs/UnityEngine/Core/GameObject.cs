@@ -310,11 +310,6 @@ namespace UnityEngine
 			return FindGameObjectsWithTag(aTag).FirstOrDefault();
 		}
 
-		public static GameObject FindGameObjectWithTag(string aTag)
-		{
-			return FindWithTag(aTag);
-		}
-
 		public static GameObject[] FindGameObjectsWithTag(string aTag)
 		{
 			return EngineHost.s_SceneObjects.Where(go => !go.m_Destroyed && go.tag == aTag && go.activeInHierarchy).ToArray();

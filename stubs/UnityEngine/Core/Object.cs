@@ -35,11 +35,6 @@ namespace UnityEngine
 
 		public HideFlags hideFlags { get; set; }
 
-		public int GetInstanceID()
-		{
-			return m_InstanceID;
-		}
-
 		static bool IsNull(Object aObject)
 		{
 			return (object)aObject == null || aObject.m_Destroyed;

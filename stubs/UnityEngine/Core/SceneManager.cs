@@ -13,11 +13,6 @@ namespace UnityEngine.SceneManagement
 			return new Scene { name = Application.s_LoadedLevelName };
 		}
 
-		public static void LoadScene(string aName)
-		{
-			LoadSceneAsync(aName);
-		}
-
 		public static AsyncOperation LoadSceneAsync(string aName)
 		{
 			AsyncOperation operation = new AsyncOperation();

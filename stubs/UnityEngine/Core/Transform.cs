@@ -135,18 +135,6 @@ namespace UnityEngine
 			return Find(aPath);
 		}
 
-		public bool IsChildOf(Transform aParent)
-		{
-			for (Transform t = this; t != null; t = t.m_Parent)
-			{
-				if (t == aParent)
-				{
-					return true;
-				}
-			}
-			return false;
-		}
-
 		public int GetSiblingIndex()
 		{
 			return m_Parent == null ? 0 : m_Parent.m_Children.IndexOf(this);
@@ -159,16 +147,6 @@ namespace UnityEngine
 				m_Parent.m_Children.Remove(this);
 				m_Parent.m_Children.Insert(Mathf.Clamp(aIndex, 0, m_Parent.m_Children.Count), this);
 			}
-		}
-
-		public void SetAsFirstSibling()
-		{
-			SetSiblingIndex(0);
-		}
-
-		public void SetAsLastSibling()
-		{
-			SetSiblingIndex(int.MaxValue);
 		}
 
 		public virtual Vector3 localPosition
@@ -187,12 +165,6 @@ namespace UnityEngine
 		{
 			get { return m_LocalScale; }
 			set { m_LocalScale = value; }
-		}
-
-		public Vector3 localEulerAngles
-		{
-			get { return m_LocalRotation.eulerAngles; }
-			set { m_LocalRotation = Quaternion.Euler(value); }
 		}
 
 		public Vector3 position
@@ -249,11 +221,6 @@ namespace UnityEngine
 		public Vector3 TransformDirection(Vector3 aDirection)
 		{
 			return rotation * aDirection;
-		}
-
-		public Vector3 InverseTransformDirection(Vector3 aDirection)
-		{
-			return Quaternion.Inverse(rotation) * aDirection;
 		}
 
 		public void Translate(Vector3 aTranslation, Space aRelativeTo = Space.Self)
@@ -321,29 +288,11 @@ namespace UnityEngine
 
 	public sealed class RectTransform : Transform
 	{
-		public enum Axis
-		{
-			Horizontal = 0,
-			Vertical = 1
-		}
-
 		[SerializeField] Vector2 m_AnchorMin = new Vector2(0.5f, 0.5f);
 		[SerializeField] Vector2 m_AnchorMax = new Vector2(0.5f, 0.5f);
 		[SerializeField] Vector2 m_AnchoredPosition = Vector2.zero;
 		[SerializeField] Vector2 m_SizeDelta = new Vector2(100f, 100f);
 		[SerializeField] Vector2 m_Pivot = new Vector2(0.5f, 0.5f);
-
-		public Vector2 anchorMin
-		{
-			get { return m_AnchorMin; }
-			set { m_AnchorMin = value; }
-		}
-
-		public Vector2 anchorMax
-		{
-			get { return m_AnchorMax; }
-			set { m_AnchorMax = value; }
-		}
 
 		public Vector2 anchoredPosition
 		{
@@ -414,19 +363,6 @@ namespace UnityEngine
 				Vector2 reference = AnchorReference();
 				m_AnchoredPosition = new Vector2(value.x - reference.x, value.y - reference.y);
 				m_LocalPosition = new Vector3(0f, 0f, value.z);
-			}
-		}
-
-		public void SetSizeWithCurrentAnchors(Axis aAxis, float aSize)
-		{
-			Rect parentRect = ParentRect();
-			if (aAxis == Axis.Horizontal)
-			{
-				m_SizeDelta.x = aSize - parentRect.width * (m_AnchorMax.x - m_AnchorMin.x);
-			}
-			else
-			{
-				m_SizeDelta.y = aSize - parentRect.height * (m_AnchorMax.y - m_AnchorMin.y);
 			}
 		}
 

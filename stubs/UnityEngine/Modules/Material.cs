@@ -30,14 +30,10 @@ namespace UnityEngine
 		public bool HasProperty(string aName) { return Array.IndexOf(m_Properties, aName) >= 0; }
 
 		public void SetFloat(string aName, float aValue) { m_Floats[aName] = aValue; }
-		public float GetFloat(string aName) { return m_Floats.TryGetValue(aName, out float lValue) ? lValue : 0f; }
 		public void SetColor(string aName, Color aValue) { m_Colors[aName] = aValue; }
-		public Color GetColor(string aName) { return m_Colors.TryGetValue(aName, out Color lValue) ? lValue : Color.clear; }
 		public void SetTexture(string aName, Texture aValue) { m_Textures[aName] = aValue; }
-		public Texture GetTexture(string aName) { return m_Textures.TryGetValue(aName, out Texture lValue) ? lValue : null; }
 
 		public void EnableKeyword(string aKeyword) { m_Keywords.Add(aKeyword); }
 		public void DisableKeyword(string aKeyword) { m_Keywords.Remove(aKeyword); }
-		public bool IsKeywordEnabled(string aKeyword) { return m_Keywords.Contains(aKeyword); }
 	}
 }

@@ -21,11 +21,5 @@ namespace UnityEngine
 		// Obsolete in Unity 5, still read and written by the game's free camera.
 		public static bool lockCursor { get; set; }
 
-		// The host's way to change the screen size.
-		public static void SetResolution(int aWidth, int aHeight, bool aFullscreen)
-		{
-			width = aWidth;
-			height = aHeight;
-		}
 	}
 }

@@ -14,8 +14,6 @@ namespace UnityEngine
 		[SerializeField] private Texture2D m_Texture;
 		[SerializeField] private Rect m_Rect;
 		[SerializeField] private Vector2 m_Pivot = new Vector2(0.5f, 0.5f);
-		[SerializeField] private float m_PixelsPerUnit = 100f;
-		[SerializeField] private Vector4 m_Border;
 
 		private Sprite()
 		{
@@ -38,13 +36,11 @@ namespace UnityEngine
 				Debug.LogError("Could not create sprite (" + aRect.x + ", " + aRect.y + ", " + aRect.width + ", " + aRect.height + ") from a " + aTexture.width + "x" + aTexture.height + " texture.");
 				return null;
 			}
-			return new Sprite { m_Texture = aTexture, m_Rect = aRect, m_Pivot = aPivot, m_PixelsPerUnit = aPixelsPerUnit, m_Border = aBorder };
+			return new Sprite { m_Texture = aTexture, m_Rect = aRect, m_Pivot = aPivot };
 		}
 
 		public Texture2D texture { get { return m_Texture; } }
 		public Rect rect { get { return m_Rect; } }
-		public float pixelsPerUnit { get { return m_PixelsPerUnit; } }
-		public Vector4 border { get { return m_Border; } }
 
 		// In pixels from the rect's bottom-left corner, as Unity gives it.
 		public Vector2 pivot { get { return new Vector2(m_Pivot.x * m_Rect.width, m_Pivot.y * m_Rect.height); } }

@@ -71,8 +71,6 @@ namespace UnityEngine
 
 		public Color GetColor() { return m_Color; }
 		public void SetColor(Color aColor) { m_Color = aColor; }
-		public float GetAlpha() { return m_Color.a; }
-		public void SetAlpha(float aAlpha) { m_Color.a = aAlpha; }
 	}
 
 	public interface ICanvasRaycastFilter

@@ -22,11 +22,6 @@ namespace UnityEngine.EventSystems
 
 		public BaseEventData(EventSystem aEventSystem) { m_EventSystem = aEventSystem; }
 
-		public GameObject selectedObject
-		{
-			get { return m_EventSystem.currentSelectedGameObject; }
-			set { m_EventSystem.SetSelectedGameObject(value, this); }
-		}
 	}
 
 	public class PointerEventData : BaseEventData
@@ -35,7 +30,6 @@ namespace UnityEngine.EventSystems
 
 		public PointerEventData(EventSystem aEventSystem) : base(aEventSystem) { }
 
-		public int pointerId { get; set; }
 		public InputButton button { get; set; }
 		public Vector2 position { get; set; }
 		public Vector2 delta { get; set; }
