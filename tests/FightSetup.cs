@@ -6,6 +6,7 @@ using BelmeZa;
 using UnityEngine;
 using UnityEngine.UI;
 using static UnityEngine.RuntimeAnimatorController;
+using static TestSetup;
 
 /// <summary>
 /// What the arena scene would hold, joined as BattleLoaderTemp joins it: a Toa and an enemy (ids set
@@ -13,7 +14,6 @@ using static UnityEngine.RuntimeAnimatorController;
 /// </summary>
 public abstract class FightTest : IDisposable
 {
-	protected const BindingFlags ANY = BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static;
 	protected GameObject m_Toa;
 	protected GameObject m_Enemy;
 	protected QTEScreen m_Screen;
@@ -30,31 +30,6 @@ public abstract class FightTest : IDisposable
 	public void Dispose()
 	{
 		Forget();
-	}
-
-	private static void Forget()
-	{
-		EngineHost.Reset();
-		TapDetector.ToggleFightInput(true);
-		typeof(Analytics.MonoSingleton<Analytics.Flurry>).GetField("s_IsDestroyed", ANY).SetValue(null, false);
-		Set(typeof(ECutsceneMap), "m_Mapper", null);
-	}
-
-	protected static void Set(object aTarget, string aField, object aValue)
-	{
-		Type lType = aTarget as Type ?? aTarget.GetType();
-		for (; lType != null; lType = lType.BaseType)
-		{
-			FieldInfo lField = lType.GetField(aField, ANY);
-			PropertyInfo lProp = lField == null ? lType.GetProperty(aField, ANY) : null;
-			if (lField != null || lProp != null)
-			{
-				object lOn = aTarget is Type ? null : aTarget;
-				if (lField != null) lField.SetValue(lOn, aValue); else lProp.SetValue(lOn, aValue);
-				return;
-			}
-		}
-		throw new MissingFieldException(aField);
 	}
 
 	protected static T Add<T>(GameObject aParent, string aName, bool aActive = true) where T : Component

@@ -3,6 +3,7 @@ using BelmeZa;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static TestSetup;
 
 public class FightTests : FightTest
 {

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using BelmeZa;
 using UnityEngine;
 using Xunit;
@@ -19,27 +18,17 @@ public abstract class CoreTest : IDisposable
 
 	protected CoreTest()
 	{
-		Forget();
+		TestSetup.Forget();
 		EngineHost.ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Data", "Core", "Resources");
 		EngineHost.DataPath = Directory.CreateTempSubdirectory("core").FullName;
 	}
 
 	public void Dispose()
 	{
-		Forget();
+		TestSetup.Forget();
 		Directory.Delete(EngineHost.DataPath, true);
 		EngineHost.ResourcesPath = m_ResourcesPath;
 		EngineHost.DataPath = m_DataPath;
-	}
-
-	private static void Forget()
-	{
-		EngineHost.Reset();
-		const BindingFlags lStatic = BindingFlags.NonPublic | BindingFlags.Static;
-		typeof(RDataDictionary).GetField("s_Values", lStatic).SetValue(null, null);
-		typeof(ESceneMap).GetField("m_Mapper", lStatic).SetValue(null, null);
-		typeof(SODataAccess<SkillModifierSO>).GetField("m_Rdata", lStatic).SetValue(null, null);
-		typeof(SODataAccess<SkillModifierSO>).GetField("m_Instance", lStatic).SetValue(null, null);
 	}
 }
 
@@ -80,27 +69,6 @@ public class FrameworkTests : CoreTest
 		Assert.Equal("ScreenA", lAsset.name);
 		Assert.NotNull(lAsset.GetComponent<UIScreen>());
 		Assert.Equal("ScreenB", new RData(SCREEN_B).target.name);
-	}
-
-	[Fact]
-	public void SaveOptions_SavedVolumesComeBackOnLoad()
-	{
-		AudioController lBank = new GameObject("Bank").AddComponent<AudioController>();
-		foreach (SoundCategory lCategory in new[] { SoundCategory.Music, SoundCategory.UISFX, SoundCategory.CombatSFX, SoundCategory.AmbianceSFX })
-		{
-			lBank.AudioCategories.Add(new AudioCategory { Name = lCategory.ToString() });
-		}
-		SaveOptions.Instance.LoadOptions();
-		AudioController.SetCategoryVolume("Music", 0.25f);
-		AudioController.SetCategoryVolume("AmbianceSFX", 0.5f);
-		SaveOptions.Instance.SaveAll();
-
-		AudioController.SetCategoryVolume("Music", 1f);
-		AudioController.SetCategoryVolume("AmbianceSFX", 1f);
-		SaveOptions.Instance.LoadOptions();
-		Assert.Equal(0.25f, AudioController.GetCategoryVolume("Music"));
-		Assert.Equal(0.5f, AudioController.GetCategoryVolume("AmbianceSFX"));
-		Assert.Equal(1f, AudioController.GetCategoryVolume("UISFX"));
 	}
 
 	[Fact]

@@ -1,6 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -11,20 +9,8 @@ using Object = UnityEngine.Object;
 /// The main menu flow as a player clicks through it, on the game's own assets: title, comic strips,
 /// campaign map, battlefield info, heroes, fight selector, pause, and the back key.
 /// </summary>
-public class MenuFlowTests : IDisposable
+public class MenuFlowTests : BootedTest
 {
-	public MenuFlowTests()
-	{
-		BootTests.Forget();
-		EngineHost.ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
-		Assert.True(Program.Boot(Directory.CreateTempSubdirectory("flow").FullName, true));
-	}
-
-	public void Dispose()
-	{
-		BootTests.Forget();
-	}
-
 	private static void Click(string aName, float aSeconds = 2f)
 	{
 		Assert.True(EngineHost.Click(aName), aName);

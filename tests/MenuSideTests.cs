@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using BelmeZa;
 using UnityEngine;
 using UnityEngine.UI;
@@ -9,26 +7,17 @@ using Xunit;
 /// The side screens of the battlefield selector (upgrade shop, options, language, credits, help,
 /// popups, quit confirmation), opened from the selector, on the game's own assets.
 /// </summary>
-public class MenuSideTests : IDisposable
+public class MenuSideTests : BootedTest
 {
-	private readonly string m_Data = Directory.CreateTempSubdirectory("side").FullName;
-
-	public MenuSideTests()
-	{
-		EngineHost.ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
-		Boot();
-	}
-
-	public void Dispose()
+	public override void Dispose()
 	{
 		I2.Loc.LocalizationManager.CurrentLanguageCode = "en-US";
-		BootTests.Forget();
+		base.Dispose();
 	}
 
-	private void Boot()
+	protected override void Boot()
 	{
-		BootTests.Forget();
-		Assert.True(Program.Boot(m_Data, true));
+		base.Boot();
 		// Shown as the selector shows itself again on returning from the upgrade menu.
 		ScreenManager.Instance.ShowScreen(EScreenMap.Value[EScreen.BattlefieldSelector].m_Screen, EScreenMap.Value[EScreen.BattlefieldSelector].m_Layer);
 		EngineHost.Run(1f);

@@ -1,7 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Reflection;
 using BelmeZa;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -12,23 +9,21 @@ using Object = UnityEngine.Object;
 /// Jobs that run on the booted game (debug build): the cheat console as a person clicks it, the
 /// analytics events of the start, and the first tutorial's steps.
 /// </summary>
-public class MiscBootTests : IDisposable
+public class MiscBootTests : BootedTest
 {
 	private readonly List<string> m_Log = new List<string>();
 
-	public MiscBootTests()
+	protected override void Boot()
 	{
-		BootTests.Forget();
-		EngineHost.ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
 		Application.logMessageReceived += OnLog;
-		Assert.True(Program.Boot(Directory.CreateTempSubdirectory("misc").FullName, true));
+		base.Boot();
 	}
 
-	public void Dispose()
+	public override void Dispose()
 	{
 		Application.logMessageReceived -= OnLog;
 		UnityEngine.Debug.unityLogger.logEnabled = true;
-		BootTests.Forget();
+		base.Dispose();
 	}
 
 	private void OnLog(string aMessage, string aStack, LogType aType)
@@ -124,7 +119,7 @@ public class MiscBootTests : IDisposable
 		GameObject lEnemy = new GameObject("Enemy");
 		lEnemy.AddComponent<Character>();
 		lEnemy.AddComponent<HealthHandler>().SetInitialLife_Partially(1000f, 1000f);
-		typeof(BattleLoaderTemp).GetField("m_EnemiesGO", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(lLoader, new[] { lEnemy });
+		TestSetup.Set(lLoader, "m_EnemiesGO", new[] { lEnemy });
 
 		TutorialManager lTutorial = TutorialManager.Instance;
 		Assert.True(lTutorial.IsTutorialCompleted);

@@ -1,13 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using Analytics;
 using BelmeZa;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 using static UnityEngine.RuntimeAnimatorController;
+using static TestSetup;
 using Object = UnityEngine.Object;
 
 /// <summary>
@@ -22,7 +22,7 @@ public class MiscTests : IDisposable
 
 	public MiscTests()
 	{
-		Forget();
+		TestSetup.Forget();
 		EngineHost.ResourcesPath = s_Data;
 		EngineHost.DataPath = Directory.CreateTempSubdirectory("misc").FullName;
 		EngineHost.IsDebugBuild = false;
@@ -33,13 +33,7 @@ public class MiscTests : IDisposable
 	{
 		Application.logMessageReceived -= OnLog;
 		EngineHost.IsDebugBuild = m_WasDebugBuild;
-		Forget();
-	}
-
-	private static void Forget()
-	{
-		BootTests.Forget();
-		typeof(ECutsceneMap).GetField("m_Mapper", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		TestSetup.Forget();
 	}
 
 	private void OnLog(string aMessage, string aStack, LogType aType)
@@ -227,11 +221,6 @@ public class MiscTests : IDisposable
 		lCharacter.m_AnchorPosition.SetParent(lFighter.transform, false);
 		lCharacter.m_AnchorPosition.localPosition = new Vector3(0f, 0f, 0.5f);
 		return lFighter;
-	}
-
-	private static void Set(object aTarget, string aField, object aValue)
-	{
-		aTarget.GetType().GetField(aField, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(aTarget, aValue);
 	}
 
 	[Fact]

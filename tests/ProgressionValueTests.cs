@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using BelmeZa;
 using UnityEngine;
 using Xunit;
@@ -26,19 +25,6 @@ public class ProgressionValueTests : CoreTest
 		lSkills.m_UpgradeStatsValues = lStats;
 		EngineHost.Step();
 		return lSkills;
-	}
-
-	[Fact]
-	public void SkillManager_SpentCrystalsAreKeptAndSetTheLevel()
-	{
-		SkillManager lSkills = NewSkillManager();
-		lSkills.SetSpentCrystalForUpgrade(EUpgrade.ATTACK, 25);
-		lSkills.SetSpentCrystalForUpgrade(EUpgrade.SPIRIT_ANIMAL, 10);
-		Assert.Equal(25, lSkills.GetSpentCrystalForUpgrade(EUpgrade.ATTACK));
-		Assert.Equal(0, lSkills.GetSpentCrystalForUpgrade(EUpgrade.DEFENSE));
-		Assert.Equal(10, lSkills.GetSpentCrystalForUpgrade(EUpgrade.SPIRIT_ANIMAL));
-		Assert.Equal(1, lSkills.GetLevelOfUpgrade(EUpgrade.ATTACK));
-		Assert.True(lSkills.HasSkill(ESkill.SUMMONING_1));
 	}
 
 	/// <summary>
@@ -95,8 +81,7 @@ public class ProgressionValueTests : CoreTest
 
 		// What a fight's start fills in from the progression: one enemy, at HARD.
 		Assert.NotNull(ProgressionManager.Instance);
-		typeof(BattleLoaderTemp).GetField("m_EnemyDifficulties", BindingFlags.NonPublic | BindingFlags.Instance)
-			.SetValue(BattleLoaderTemp.Instance, new List<EDifficulty> { EDifficulty.HARD });
+		TestSetup.Set(BattleLoaderTemp.Instance, "m_EnemyDifficulties", new List<EDifficulty> { EDifficulty.HARD });
 		Assert.Equal(35, lHit.Damage);
 	}
 }

@@ -61,7 +61,7 @@ namespace BelmeZa
 			Register(aName, aLoad, aSave, aReset, EPlayMode.Both, aVersion);
 		}
 
-		public void Register(string aName, Action<BinaryReader, int> aLoad, Action<BinaryWriter> aSave, Action aReset, EPlayMode aPlayMode, int aVersion = 0)
+		public void Register(string aName, Action<BinaryReader, int> aLoad, Action<BinaryWriter> aSave, Action aReset, EPlayMode aPlayMode, int aVersion)
 		{
 			m_Parts[aName] = new Part { m_Load = aLoad, m_Save = aSave, m_Reset = aReset, m_Version = aVersion, m_PlayMode = aPlayMode };
 		}

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Per-attack wrapper around a HitData. Most properties forward to BaseHit, so BaseHit must be set
+/// Per-attack wrapper around a HitData. Its properties forward to BaseHit, so BaseHit must be set
 /// before any of them is read.
 /// </summary>
 public class Hit

@@ -25,10 +25,9 @@ namespace BelmeZa
 		}
 
 		/// <summary>
-		/// A UIScreenLoading prefab that covers ChangeLevel; without it ChangeLevel shows nothing.
+		/// A UIScreenLoading prefab that covers ChangeLevel from the Overlay layer; without it ChangeLevel shows nothing.
 		/// </summary>
 		public RData m_LoadingScreen;
-		public Layer m_LoadingScreenLayer = Layer.Overlay;
 
 		private class OpenScreen
 		{
@@ -130,14 +129,19 @@ namespace BelmeZa
 
 		private Coroutine HideScreens(Predicate<OpenScreen> aMatch)
 		{
+			HideOpenScreens(aMatch);
+			// Destroy takes effect at the end of the frame.
+			return StartCoroutine(WaitFrame());
+		}
+
+		private void HideOpenScreens(Predicate<OpenScreen> aMatch)
+		{
 			// Screens destroyed some other way are dropped here too.
 			m_OpenScreens.RemoveAll(aOpen => aOpen.m_Screen == null);
 			foreach (OpenScreen lOpen in m_OpenScreens.FindAll(aMatch))
 			{
 				HideScreen(lOpen.m_Screen);
 			}
-			// Destroy takes effect at the end of the frame.
-			return StartCoroutine(WaitFrame());
 		}
 
 		private IEnumerator WaitFrame()
@@ -163,11 +167,7 @@ namespace BelmeZa
 
 			if (aHideOthers)
 			{
-				m_OpenScreens.RemoveAll(aOpen => aOpen.m_Screen == null);
-				foreach (OpenScreen lOpen in m_OpenScreens.FindAll(aOpen => aOpen.m_Layer == aLayer))
-				{
-					HideScreen(lOpen.m_Screen);
-				}
+				HideOpenScreens(aOpen => aOpen.m_Layer == aLayer);
 			}
 			m_OpenScreens.Add(new OpenScreen { m_Data = aScreen, m_Layer = aLayer, m_Screen = lScreen });
 
@@ -209,7 +209,7 @@ namespace BelmeZa
 		private IEnumerator ChangeLevel_Internal(RData aLevel)
 		{
 			UIScreenLoading lLoading = null;
-			yield return ShowScreen(m_LoadingScreen, null, aShown => lLoading = aShown as UIScreenLoading, m_LoadingScreenLayer);
+			yield return ShowScreen(m_LoadingScreen, null, aShown => lLoading = aShown as UIScreenLoading, Layer.Overlay);
 			if (lLoading == null)
 			{
 				yield return ChangeLevelWithoutTransition(aLevel);

@@ -23,7 +23,6 @@ namespace BelmeZa
 		/// </summary>
 		public Animator m_Animator;
 
-		public bool IsIntroDone { get; private set; }
 		public bool IsOutroDone { get; private set; }
 
 		public virtual Coroutine StartIntro()
@@ -38,11 +37,7 @@ namespace BelmeZa
 
 		protected virtual void OnAnimationDoneCall(bool aIsIntro)
 		{
-			if (aIsIntro)
-			{
-				IsIntroDone = true;
-			}
-			else
+			if (!aIsIntro)
 			{
 				IsOutroDone = true;
 			}

@@ -12,35 +12,24 @@ namespace UnityEngine
 		internal int m_FullPath;
 		internal int m_Name;
 		internal int m_Tag;
-		internal float m_Length;
 		internal float m_NormalizedTime;
-		internal bool m_Loop;
 
 		public bool IsName(string name) { var lHash = Animator.StringToHash(name); return lHash == m_FullPath || lHash == m_Name; }
 		public bool IsTag(string tag) { return Animator.StringToHash(tag) == m_Tag; }
-		public int fullPathHash { get { return m_FullPath; } }
-		public int shortNameHash { get { return m_Name; } }
-		public int tagHash { get { return m_Tag; } }
 		public float normalizedTime { get { return m_NormalizedTime; } }
-		public float length { get { return m_Length; } }
-		public bool loop { get { return m_Loop; } }
 	}
 
 	public sealed class AnimationEvent
 	{
-		public string functionName;
-		public float time;
 		public string stringParameter;
 		public float floatParameter;
 		public int intParameter;
 		public Object objectReferenceParameter;
-		public AnimatorStateInfo animatorStateInfo;
 	}
 
 	public abstract class StateMachineBehaviour : ScriptableObject
 	{
 		public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-		public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
 		public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
 		public virtual void OnStateMachineEnter(Animator animator, int stateMachinePathHash) { }
 		public virtual void OnStateMachineExit(Animator animator, int stateMachinePathHash) { }
@@ -160,9 +149,7 @@ namespace UnityEngine
 				m_FullPath = StringToHash("Base Layer." + aState.name),
 				m_Name = StringToHash(aState.name),
 				m_Tag = StringToHash(aState.tag ?? string.Empty),
-				m_Length = aState.length,
 				m_NormalizedTime = aTime,
-				m_Loop = aState.loop,
 			};
 		}
 
@@ -207,14 +194,14 @@ namespace UnityEngine
 				var lState = m_PlayState;
 				m_PlayState = null;
 				if (!m_EnterPending)
-					CallBehaviours(m_State, 2);
+					CallBehaviours(m_State, false);
 				Enter(lState, m_PlayTime);
 				m_EnterPending = true;
 			}
 			if (m_EnterPending)
 			{
 				m_EnterPending = false;
-				CallBehaviours(m_State, 0);
+				CallBehaviours(m_State, true);
 			}
 			m_Time = m_State.length > 0f ? m_Time + aDeltaTime / m_State.length : 1f;
 			if (!m_State.loop)
@@ -223,7 +210,6 @@ namespace UnityEngine
 			m_EventsFrom = m_Time;
 			if (this == null || !enabled || !gameObject.activeInHierarchy)
 				return;
-			CallBehaviours(m_State, 1);
 			var lTransition = FindTransition(m_Controller.FindState(RuntimeAnimatorController.ANY_STATE), true) ?? FindTransition(m_State, false);
 			if (lTransition == null)
 				return;
@@ -233,8 +219,8 @@ namespace UnityEngine
 			m_InTransition = true;
 			var lLeft = m_State;
 			Enter(m_Controller.FindState(lTransition.to), 0f);
-			CallBehaviours(lLeft, 2);
-			CallBehaviours(m_State, 0);
+			CallBehaviours(lLeft, false);
+			CallBehaviours(m_State, true);
 		}
 
 		void Enter(State aState, float aTime)
@@ -277,22 +263,20 @@ namespace UnityEngine
 			}
 		}
 
-		// aPhase: 0 enter, 1 update, 2 exit.
-		void CallBehaviours(State aState, int aPhase)
+		// OnStateEnter (aEnter) or OnStateExit; a state left by a transition exits with the info it had.
+		void CallBehaviours(State aState, bool aEnter)
 		{
 			if (aState == null || aState.behaviours == null)
 				return;
-			var lInfo = GetCurrentAnimatorStateInfo(0);
+			var lInfo = !aEnter && m_InTransition ? m_LeftInfo : Info(aState, m_Time);
 			foreach (var lBehaviour in aState.behaviours.ToArray())
 			{
 				if (lBehaviour == null)
 					continue;
-				if (aPhase == 0)
-					lBehaviour.OnStateEnter(this, m_InTransition ? Info(aState, m_Time) : lInfo, 0);
-				else if (aPhase == 1)
-					lBehaviour.OnStateUpdate(this, lInfo, 0);
+				if (aEnter)
+					lBehaviour.OnStateEnter(this, lInfo, 0);
 				else
-					lBehaviour.OnStateExit(this, m_InTransition ? m_LeftInfo : lInfo, 0);
+					lBehaviour.OnStateExit(this, lInfo, 0);
 			}
 		}
 
@@ -319,13 +303,10 @@ namespace UnityEngine
 			float lFloat;
 			var lEvent = new AnimationEvent
 			{
-				functionName = aEvent.function,
-				time = aEvent.time * m_State.length,
 				stringParameter = lText,
 				intParameter = int.TryParse(lText, NumberStyles.Integer, CultureInfo.InvariantCulture, out lInt) ? lInt : aEvent.intParameter,
 				floatParameter = float.TryParse(lText, NumberStyles.Float, CultureInfo.InvariantCulture, out lFloat) ? lFloat : 0f,
 				objectReferenceParameter = aEvent.objectReferenceParameter,
-				animatorStateInfo = Info(m_State, m_Time),
 			};
 			Type lArgType = null;
 			foreach (var lBehaviour in GetComponents<MonoBehaviour>())

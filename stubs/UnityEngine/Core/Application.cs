@@ -103,19 +103,9 @@ namespace UnityEngine
 			Application.Log(LogType.Log, aMessage?.ToString() ?? "Null", "");
 		}
 
-		public static void Log(object aMessage, Object aContext)
-		{
-			Log(aMessage);
-		}
-
 		public static void LogWarning(object aMessage)
 		{
 			Application.Log(LogType.Warning, aMessage?.ToString() ?? "Null", "");
-		}
-
-		public static void LogWarning(object aMessage, Object aContext)
-		{
-			LogWarning(aMessage);
 		}
 
 		public static void LogError(object aMessage)

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's script attributes (inspector hints do nothing; RequireComponent is honoured by AddComponent).
+// Stand-in for the Unity engine's script attributes: inspector hints that do nothing.
 using System;
 
 namespace UnityEngine
@@ -41,39 +41,6 @@ namespace UnityEngine
 	public sealed class ContextMenu : Attribute
 	{
 		public ContextMenu(string aItemName)
-		{
-		}
-	}
-
-	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-	public sealed class RequireComponent : Attribute
-	{
-		internal readonly Type m_Type0;
-		internal readonly Type m_Type1;
-		internal readonly Type m_Type2;
-
-		public RequireComponent(Type aRequiredComponent, Type aRequiredComponent2 = null, Type aRequiredComponent3 = null)
-		{
-			m_Type0 = aRequiredComponent;
-			m_Type1 = aRequiredComponent2;
-			m_Type2 = aRequiredComponent3;
-		}
-	}
-
-	[AttributeUsage(AttributeTargets.Class)]
-	public sealed class DisallowMultipleComponent : Attribute
-	{
-	}
-
-	[AttributeUsage(AttributeTargets.Class)]
-	public sealed class ExecuteInEditMode : Attribute
-	{
-	}
-
-	[AttributeUsage(AttributeTargets.Class)]
-	public sealed class AddComponentMenu : Attribute
-	{
-		public AddComponentMenu(string aMenuName)
 		{
 		}
 	}

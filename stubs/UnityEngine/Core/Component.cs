@@ -46,34 +46,14 @@ namespace UnityEngine
 			return m_GameObject.GetComponent<T>();
 		}
 
-		public Component[] GetComponents(Type aType)
-		{
-			return m_GameObject.GetComponents(aType);
-		}
-
 		public T[] GetComponents<T>()
 		{
 			return m_GameObject.GetComponents<T>();
 		}
 
-		public void GetComponents<T>(List<T> aResults)
-		{
-			m_GameObject.GetComponents(aResults);
-		}
-
-		public Component GetComponentInChildren(Type aType, bool aIncludeInactive = false)
-		{
-			return m_GameObject.GetComponentInChildren(aType, aIncludeInactive);
-		}
-
 		public T GetComponentInChildren<T>(bool aIncludeInactive = false)
 		{
 			return m_GameObject.GetComponentInChildren<T>(aIncludeInactive);
-		}
-
-		public Component[] GetComponentsInChildren(Type aType, bool aIncludeInactive = false)
-		{
-			return m_GameObject.GetComponentsInChildren(aType, aIncludeInactive);
 		}
 
 		public T[] GetComponentsInChildren<T>(bool aIncludeInactive = false)
@@ -86,29 +66,9 @@ namespace UnityEngine
 			m_GameObject.GetComponentsInChildren(aIncludeInactive, aResults);
 		}
 
-		public Component GetComponentInParent(Type aType)
-		{
-			return m_GameObject.GetComponentInParent(aType);
-		}
-
 		public T GetComponentInParent<T>()
 		{
 			return m_GameObject.GetComponentInParent<T>();
-		}
-
-		public T[] GetComponentsInParent<T>(bool aIncludeInactive = false)
-		{
-			return m_GameObject.GetComponentsInParent<T>(aIncludeInactive);
-		}
-
-		public void SendMessage(string aMethodName, object aValue = null, SendMessageOptions aOptions = SendMessageOptions.RequireReceiver)
-		{
-			m_GameObject.SendMessage(aMethodName, aValue, aOptions);
-		}
-
-		public void SendMessage(string aMethodName, SendMessageOptions aOptions)
-		{
-			m_GameObject.SendMessage(aMethodName, null, aOptions);
 		}
 
 		public void BroadcastMessage(string aMethodName, object aValue = null, SendMessageOptions aOptions = SendMessageOptions.RequireReceiver)
@@ -119,11 +79,6 @@ namespace UnityEngine
 		public void BroadcastMessage(string aMethodName, SendMessageOptions aOptions)
 		{
 			m_GameObject.BroadcastMessage(aMethodName, null, aOptions);
-		}
-
-		public void SendMessageUpwards(string aMethodName, object aValue = null, SendMessageOptions aOptions = SendMessageOptions.RequireReceiver)
-		{
-			m_GameObject.SendMessageUpwards(aMethodName, aValue, aOptions);
 		}
 	}
 
@@ -163,7 +118,7 @@ namespace UnityEngine
 
 		public Coroutine StartCoroutine(IEnumerator aRoutine)
 		{
-			return EngineHost.StartCoroutine(this, aRoutine, null);
+			return EngineHost.StartCoroutine(this, aRoutine);
 		}
 
 		public Coroutine StartCoroutine(string aMethodName, object aValue = null)
@@ -174,32 +129,12 @@ namespace UnityEngine
 				Debug.LogError("Coroutine '" + aMethodName + "' couldn't be started!");
 				return null;
 			}
-			return EngineHost.StartCoroutine(this, (IEnumerator)method.Invoke(this, method.GetParameters().Length == 1 ? new[] { aValue } : null), aMethodName);
-		}
-
-		public void StopCoroutine(IEnumerator aRoutine)
-		{
-			EngineHost.StopCoroutines(this, c => c.m_Routine == aRoutine);
-		}
-
-		public void StopCoroutine(Coroutine aRoutine)
-		{
-			EngineHost.StopCoroutines(this, c => c == aRoutine);
-		}
-
-		public void StopCoroutine(string aMethodName)
-		{
-			EngineHost.StopCoroutines(this, c => c.m_MethodName == aMethodName);
+			return EngineHost.StartCoroutine(this, (IEnumerator)method.Invoke(this, method.GetParameters().Length == 1 ? new[] { aValue } : null));
 		}
 
 		public void StopAllCoroutines()
 		{
-			EngineHost.StopCoroutines(this, c => true);
-		}
-
-		public static void print(object aMessage)
-		{
-			Debug.Log(aMessage);
+			EngineHost.StopCoroutines(this);
 		}
 	}
 }

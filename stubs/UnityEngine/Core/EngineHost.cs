@@ -37,10 +37,10 @@ namespace UnityEngine
 				{
 					s_StartQueue.RemoveAt(i--);
 					behaviour.m_Started = true;
-					IEnumerator routine = SendToBehaviour(behaviour, "Start") as IEnumerator;
+					IEnumerator routine = Send(behaviour, "Start") as IEnumerator;
 					if (routine != null)
 					{
-						StartCoroutine(behaviour, routine, null);
+						StartCoroutine(behaviour, routine);
 					}
 				}
 			}
@@ -127,15 +127,6 @@ namespace UnityEngine
 			QuitRequested = false;
 		}
 
-		public static void Pause(bool aPaused)
-		{
-			foreach (MonoBehaviour behaviour in s_Behaviours.ToArray())
-			{
-				SendToRunning(behaviour, "OnApplicationPause", aPaused);
-				SendToRunning(behaviour, "OnApplicationFocus", !aPaused);
-			}
-		}
-
 		internal static Component CreateComponent(GameObject aOwner, Type aType)
 		{
 			if (aType == typeof(RectTransform) && aOwner.m_Transform != null && !(aOwner.m_Transform is RectTransform))
@@ -181,7 +172,7 @@ namespace UnityEngine
 			}
 			aBehaviour.m_Awoken = true;
 			s_StartQueue.Add(aBehaviour);
-			SendToBehaviour(aBehaviour, "Awake");
+			Send(aBehaviour, "Awake");
 			if (aBehaviour.enabled && !aBehaviour.m_Destroyed && aBehaviour.gameObject.activeInHierarchy)
 			{
 				SetEnabledState(aBehaviour, true);
@@ -193,7 +184,7 @@ namespace UnityEngine
 			if (aBehaviour.m_EnableCalled != aEnabled)
 			{
 				aBehaviour.m_EnableCalled = aEnabled;
-				SendToBehaviour(aBehaviour, aEnabled ? "OnEnable" : "OnDisable");
+				Send(aBehaviour, aEnabled ? "OnEnable" : "OnDisable");
 			}
 		}
 
@@ -227,7 +218,7 @@ namespace UnityEngine
 		{
 			foreach (MonoBehaviour behaviour in aObject.m_Components.OfType<MonoBehaviour>().ToArray())
 			{
-				StopCoroutines(behaviour, c => true);
+				StopCoroutines(behaviour);
 				if (behaviour.m_Awoken)
 				{
 					SetEnabledState(behaviour, false);
@@ -289,8 +280,8 @@ namespace UnityEngine
 			}
 			else if (aObject is ScriptableObject)
 			{
-				ScriptableObject.Send(aObject, "OnDisable");
-				ScriptableObject.Send(aObject, "OnDestroy");
+				Send(aObject, "OnDisable");
+				Send(aObject, "OnDestroy");
 			}
 			aObject.m_Destroyed = true;
 		}
@@ -300,11 +291,11 @@ namespace UnityEngine
 			MonoBehaviour behaviour = aComponent as MonoBehaviour;
 			if (behaviour != null)
 			{
-				StopCoroutines(behaviour, c => true);
+				StopCoroutines(behaviour);
 				if (behaviour.m_Awoken)
 				{
 					SetEnabledState(behaviour, false);
-					SendToBehaviour(behaviour, "OnDestroy");
+					Send(behaviour, "OnDestroy");
 				}
 				s_Behaviours.Remove(behaviour);
 				s_StartQueue.Remove(behaviour);
@@ -349,17 +340,17 @@ namespace UnityEngine
 			}
 		}
 
-		static object SendToBehaviour(MonoBehaviour aBehaviour, string aName, object aValue = null)
+		internal static object Send(Object aTarget, string aName)
 		{
-			MethodInfo method = FindMessage(aBehaviour.GetType(), aName);
-			return method == null ? null : Call(aBehaviour, method, aValue);
+			MethodInfo method = FindMessage(aTarget.GetType(), aName);
+			return method == null ? null : Call(aTarget, method, null);
 		}
 
-		static void SendToRunning(MonoBehaviour aBehaviour, string aName, object aValue = null)
+		static void SendToRunning(MonoBehaviour aBehaviour, string aName)
 		{
 			if (!aBehaviour.m_Destroyed && aBehaviour.m_Started && aBehaviour.isActiveAndEnabled)
 			{
-				SendToBehaviour(aBehaviour, aName, aValue);
+				Send(aBehaviour, aName);
 			}
 		}
 
@@ -371,25 +362,25 @@ namespace UnityEngine
 			}
 		}
 
-		internal static Coroutine StartCoroutine(MonoBehaviour aOwner, IEnumerator aRoutine, string aMethodName)
+		internal static Coroutine StartCoroutine(MonoBehaviour aOwner, IEnumerator aRoutine)
 		{
 			if (!aOwner.gameObject.activeInHierarchy || !aOwner.gameObject.m_InScene)
 			{
 				Debug.LogError("Coroutine couldn't be started because the game object '" + aOwner.name + "' is inactive!");
 				return null;
 			}
-			Coroutine coroutine = new Coroutine { m_Owner = aOwner, m_Routine = aRoutine, m_MethodName = aMethodName };
+			Coroutine coroutine = new Coroutine { m_Owner = aOwner };
 			coroutine.m_Stack.Push(aRoutine);
 			s_Coroutines.Add(coroutine);
 			Resume(coroutine);
 			return coroutine;
 		}
 
-		internal static void StopCoroutines(MonoBehaviour aOwner, Func<Coroutine, bool> aMatch)
+		internal static void StopCoroutines(MonoBehaviour aOwner)
 		{
 			foreach (Coroutine coroutine in s_Coroutines.ToArray())
 			{
-				if (coroutine.m_Owner == (object)aOwner && aMatch(coroutine))
+				if (coroutine.m_Owner == (object)aOwner)
 				{
 					coroutine.m_Done = true;
 					s_Coroutines.Remove(coroutine);

@@ -20,10 +20,6 @@ namespace UnityEngine
 		internal bool m_InScene;
 		internal bool m_DontDestroy;
 
-		public GameObject() : this("New Game Object")
-		{
-		}
-
 		public GameObject(string aName) : this(aName, true)
 		{
 		}
@@ -103,16 +99,6 @@ namespace UnityEngine
 
 		public Component AddComponent(Type aType)
 		{
-			foreach (RequireComponent require in aType.GetCustomAttributes(typeof(RequireComponent), true))
-			{
-				foreach (Type required in new[] { require.m_Type0, require.m_Type1, require.m_Type2 })
-				{
-					if (required != null && GetComponent(required) == null)
-					{
-						AddComponent(required);
-					}
-				}
-			}
 			Component component = EngineHost.CreateComponent(this, aType);
 			if (m_InScene && activeInHierarchy)
 			{
@@ -136,20 +122,9 @@ namespace UnityEngine
 			return (T)(object)GetComponent(typeof(T));
 		}
 
-		public Component[] GetComponents(Type aType)
-		{
-			return m_Components.Where(c => aType.IsInstanceOfType(c)).ToArray();
-		}
-
 		public T[] GetComponents<T>()
 		{
 			return m_Components.OfType<T>().ToArray();
-		}
-
-		public void GetComponents<T>(List<T> aResults)
-		{
-			aResults.Clear();
-			aResults.AddRange(m_Components.OfType<T>());
 		}
 
 		public Component GetComponentInChildren(Type aType, bool aIncludeInactive = false)
@@ -229,11 +204,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void SendMessage(string aMethodName, SendMessageOptions aOptions)
-		{
-			SendMessage(aMethodName, null, aOptions);
-		}
-
 		public void BroadcastMessage(string aMethodName, object aValue = null, SendMessageOptions aOptions = SendMessageOptions.RequireReceiver)
 		{
 			bool received = false;
@@ -244,24 +214,6 @@ namespace UnityEngine
 			if (!received && aOptions == SendMessageOptions.RequireReceiver)
 			{
 				Debug.LogError("BroadcastMessage " + aMethodName + " has no receiver!");
-			}
-		}
-
-		public void BroadcastMessage(string aMethodName, SendMessageOptions aOptions)
-		{
-			BroadcastMessage(aMethodName, null, aOptions);
-		}
-
-		public void SendMessageUpwards(string aMethodName, object aValue = null, SendMessageOptions aOptions = SendMessageOptions.RequireReceiver)
-		{
-			bool received = false;
-			for (Transform t = m_Transform; t != null; t = t.parent)
-			{
-				received |= t.gameObject.Deliver(aMethodName, aValue);
-			}
-			if (!received && aOptions == SendMessageOptions.RequireReceiver)
-			{
-				Debug.LogError("SendMessageUpwards " + aMethodName + " has no receiver!");
 			}
 		}
 
@@ -303,16 +255,6 @@ namespace UnityEngine
 				return null;
 			}
 			return EngineHost.s_SceneObjects.FirstOrDefault(go => !go.m_Destroyed && go.name == aName && go.activeInHierarchy);
-		}
-
-		public static GameObject FindWithTag(string aTag)
-		{
-			return FindGameObjectsWithTag(aTag).FirstOrDefault();
-		}
-
-		public static GameObject[] FindGameObjectsWithTag(string aTag)
-		{
-			return EngineHost.s_SceneObjects.Where(go => !go.m_Destroyed && go.tag == aTag && go.activeInHierarchy).ToArray();
 		}
 	}
 }

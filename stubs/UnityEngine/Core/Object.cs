@@ -112,27 +112,17 @@ namespace UnityEngine
 
 		public static Object Instantiate(Object aOriginal)
 		{
-			return Serializer.Clone(aOriginal, null, false, null);
+			return Serializer.Clone(aOriginal, null, null);
 		}
 
 		public static Object Instantiate(Object aOriginal, Transform aParent)
 		{
-			return Serializer.Clone(aOriginal, aParent, false, null);
-		}
-
-		public static Object Instantiate(Object aOriginal, Transform aParent, bool aInstantiateInWorldSpace)
-		{
-			return Serializer.Clone(aOriginal, aParent, aInstantiateInWorldSpace, null);
+			return Serializer.Clone(aOriginal, aParent, null);
 		}
 
 		public static Object Instantiate(Object aOriginal, Vector3 aPosition, Quaternion aRotation)
 		{
-			return Serializer.Clone(aOriginal, null, true, t => { t.position = aPosition; t.rotation = aRotation; });
-		}
-
-		public static Object Instantiate(Object aOriginal, Vector3 aPosition, Quaternion aRotation, Transform aParent)
-		{
-			return Serializer.Clone(aOriginal, aParent, true, t => { t.position = aPosition; t.rotation = aRotation; });
+			return Serializer.Clone(aOriginal, null, t => { t.position = aPosition; t.rotation = aRotation; });
 		}
 
 		public static T Instantiate<T>(T aOriginal) where T : Object
@@ -143,16 +133,6 @@ namespace UnityEngine
 		public static T Instantiate<T>(T aOriginal, Transform aParent) where T : Object
 		{
 			return (T)Instantiate((Object)aOriginal, aParent);
-		}
-
-		public static T Instantiate<T>(T aOriginal, Vector3 aPosition, Quaternion aRotation) where T : Object
-		{
-			return (T)Instantiate((Object)aOriginal, aPosition, aRotation);
-		}
-
-		public static T Instantiate<T>(T aOriginal, Vector3 aPosition, Quaternion aRotation, Transform aParent) where T : Object
-		{
-			return (T)Instantiate((Object)aOriginal, aPosition, aRotation, aParent);
 		}
 
 		public static Object FindObjectOfType(Type aType)

@@ -21,8 +21,7 @@ namespace UnityEngine
 		public static ScriptableObject CreateInstance(Type aType)
 		{
 			ScriptableObject instance = (ScriptableObject)Serializer.Create(aType);
-			Send(instance, "Awake");
-			Send(instance, "OnEnable");
+			Awaken(instance);
 			return instance;
 		}
 
@@ -31,24 +30,17 @@ namespace UnityEngine
 			return (T)CreateInstance(typeof(T));
 		}
 
-		internal static void Send(Object aTarget, string aName)
+		// A new or loaded instance hears Awake, then OnEnable.
+		internal static void Awaken(Object aInstance)
 		{
-			MethodInfo method = EngineHost.FindMessage(aTarget.GetType(), aName);
-			if (method != null)
-			{
-				EngineHost.Call(aTarget, method, null);
-			}
+			EngineHost.Send(aInstance, "Awake");
+			EngineHost.Send(aInstance, "OnEnable");
 		}
 	}
 
 	public static class Resources
 	{
 		internal static readonly Dictionary<string, Object> s_Cache = new Dictionary<string, Object>();
-
-		public static Object Load(string aPath)
-		{
-			return Load(aPath, typeof(Object));
-		}
 
 		public static T Load<T>(string aPath) where T : Object
 		{
@@ -68,12 +60,6 @@ namespace UnityEngine
 				asset = new AssetReader(aPath, aPath).Read(File.ReadAllText(file));
 			}
 			return AssetReader.As(asset, aType);
-		}
-
-		// An asset of a bundle: the same JSON format, not kept in the Resources cache.
-		internal static Object Host_FromJson(string aJson, Type aType, string aName)
-		{
-			return AssetReader.As(new AssetReader(aName, null).Read(aJson), aType);
 		}
 
 		public static void UnloadAsset(Object aAsset)
@@ -128,8 +114,7 @@ namespace UnityEngine
 				Serializer.AfterDeserialize(m_Created);
 				foreach (ScriptableObject loaded in m_Created.OfType<ScriptableObject>())
 				{
-					ScriptableObject.Send(loaded, "Awake");
-					ScriptableObject.Send(loaded, "OnEnable");
+					ScriptableObject.Awaken(loaded);
 				}
 				return asset;
 			}
@@ -182,9 +167,8 @@ namespace UnityEngine
 						Debug.LogError(m_Path + ": unknown component type " + typeName);
 						continue;
 					}
-					// The transform, or a component that a RequireComponent already added, is filled rather than added again.
-					Component component = go.m_Components.FirstOrDefault(c => c.GetType() == type && !aPending.Exists(p => ReferenceEquals(p.Item1, c)))
-						?? (type == typeof(RectTransform) ? EngineHost.CreateComponent(go, type) : go.AddComponent(type));
+					// The transform is filled rather than added again.
+					Component component = type == typeof(Transform) ? go.m_Transform : EngineHost.CreateComponent(go, type);
 					aPending.Add((component, data));
 				}
 			}

@@ -88,7 +88,7 @@ namespace UnityEngine
 			return found;
 		}
 
-		internal static Object Clone(Object aOriginal, Transform aParent, bool aWorldPositionStays, Action<Transform> aPlace)
+		internal static Object Clone(Object aOriginal, Transform aParent, Action<Transform> aPlace)
 		{
 			if (aOriginal == null)
 			{
@@ -106,8 +106,7 @@ namespace UnityEngine
 				created.Add(copy);
 				copy.name = aOriginal.name + "(Clone)";
 				AfterDeserialize(created);
-				ScriptableObject.Send(copy, "Awake");
-				ScriptableObject.Send(copy, "OnEnable");
+				ScriptableObject.Awaken(copy);
 				return copy;
 			}
 			List<Component> sources = new List<Component>();
@@ -122,7 +121,7 @@ namespace UnityEngine
 			AfterDeserialize(created);
 			if (aParent != null)
 			{
-				root.m_Transform.SetParent(aParent, aWorldPositionStays);
+				root.m_Transform.SetParent(aParent, false);
 			}
 			aPlace?.Invoke(root.m_Transform);
 			if (aParent == null || aParent.gameObject.m_InScene)

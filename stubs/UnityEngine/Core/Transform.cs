@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine's Transform: hierarchy and local/world positions, rotations and scales (no rendering).
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -11,7 +10,7 @@ namespace UnityEngine
 		Self = 1
 	}
 
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		[SerializeField] internal Vector3 m_LocalPosition = Vector3.zero;
 		[SerializeField] internal Quaternion m_LocalRotation = Quaternion.identity;
@@ -38,11 +37,6 @@ namespace UnityEngine
 		public Transform GetChild(int aIndex)
 		{
 			return m_Children[aIndex];
-		}
-
-		public IEnumerator GetEnumerator()
-		{
-			return m_Children.ToList().GetEnumerator();
 		}
 
 		public void SetParent(Transform aParent)
@@ -140,15 +134,6 @@ namespace UnityEngine
 			return m_Parent == null ? 0 : m_Parent.m_Children.IndexOf(this);
 		}
 
-		public void SetSiblingIndex(int aIndex)
-		{
-			if (m_Parent != null)
-			{
-				m_Parent.m_Children.Remove(this);
-				m_Parent.m_Children.Insert(Mathf.Clamp(aIndex, 0, m_Parent.m_Children.Count), this);
-			}
-		}
-
 		public virtual Vector3 localPosition
 		{
 			get { return m_LocalPosition; }
@@ -223,61 +208,32 @@ namespace UnityEngine
 			return rotation * aDirection;
 		}
 
-		public void Translate(Vector3 aTranslation, Space aRelativeTo = Space.Self)
-		{
-			position += aRelativeTo == Space.Self ? TransformDirection(aTranslation) : aTranslation;
-		}
-
-		public void Translate(float aX, float aY, float aZ, Space aRelativeTo = Space.Self)
-		{
-			Translate(new Vector3(aX, aY, aZ), aRelativeTo);
-		}
-
 		public void Translate(float aX, float aY, float aZ, Transform aRelativeTo)
 		{
 			Vector3 translation = new Vector3(aX, aY, aZ);
 			position += aRelativeTo != null ? aRelativeTo.TransformDirection(translation) : translation;
 		}
 
-		public void Rotate(Vector3 aEulers, Space aRelativeTo = Space.Self)
-		{
-			Quaternion turn = Quaternion.Euler(aEulers);
-			if (aRelativeTo == Space.Self)
-			{
-				m_LocalRotation = m_LocalRotation * turn;
-			}
-			else
-			{
-				rotation = turn * rotation;
-			}
-		}
-
 		public void Rotate(float aX, float aY, float aZ, Space aRelativeTo = Space.Self)
 		{
-			Rotate(new Vector3(aX, aY, aZ), aRelativeTo);
+			Turn(Quaternion.Euler(aX, aY, aZ), aRelativeTo);
 		}
 
 		public void Rotate(Vector3 aAxis, float aAngle, Space aRelativeTo = Space.Self)
 		{
-			Quaternion turn = Quaternion.AngleAxis(aAngle, aAxis);
+			Turn(Quaternion.AngleAxis(aAngle, aAxis), aRelativeTo);
+		}
+
+		void Turn(Quaternion aTurn, Space aRelativeTo)
+		{
 			if (aRelativeTo == Space.Self)
 			{
-				m_LocalRotation = m_LocalRotation * turn;
+				m_LocalRotation = m_LocalRotation * aTurn;
 			}
 			else
 			{
-				rotation = turn * rotation;
+				rotation = aTurn * rotation;
 			}
-		}
-
-		public void LookAt(Vector3 aTarget)
-		{
-			rotation = Quaternion.LookRotation(aTarget - position, Vector3.up);
-		}
-
-		public void LookAt(Transform aTarget)
-		{
-			LookAt(aTarget.position);
 		}
 
 		static float Divide(float aValue, float aBy)
@@ -304,12 +260,6 @@ namespace UnityEngine
 		{
 			get { return m_SizeDelta; }
 			set { m_SizeDelta = value; }
-		}
-
-		public Vector2 pivot
-		{
-			get { return m_Pivot; }
-			set { m_Pivot = value; }
 		}
 
 		Rect ParentRect()

@@ -18,14 +18,6 @@ namespace UnityEngine
 			inTangent = 0f;
 			outTangent = 0f;
 		}
-
-		public Keyframe(float aTime, float aValue, float aInTangent, float aOutTangent)
-		{
-			time = aTime;
-			value = aValue;
-			inTangent = aInTangent;
-			outTangent = aOutTangent;
-		}
 	}
 
 	[Serializable]

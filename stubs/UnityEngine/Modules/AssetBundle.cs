@@ -54,7 +54,8 @@ namespace UnityEngine
 			Object lAsset;
 			if (!m_Loaded.TryGetValue(lKey, out lAsset) || lAsset == null)
 			{
-				lAsset = Resources.Host_FromJson(m_Assets[lKey], typeof(Object), Path.GetFileNameWithoutExtension(lKey));
+				// The same JSON format as Resources, not kept in its cache.
+				lAsset = new AssetReader(Path.GetFileNameWithoutExtension(lKey)).Read(m_Assets[lKey]);
 				m_Loaded[lKey] = lAsset;
 			}
 			return AssetReader.As(lAsset, aType);

@@ -30,7 +30,6 @@ namespace UnityEngine
 		public static Color green { get { return new Color(0f, 1f, 0f, 1f); } }
 		public static Color blue { get { return new Color(0f, 0f, 1f, 1f); } }
 		public static Color yellow { get { return new Color(1f, 0.921568632f, 0.0156862754f, 1f); } }
-		public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
 
 		public static Color Lerp(Color aA, Color aB, float aT)
 		{
@@ -38,12 +37,7 @@ namespace UnityEngine
 			return new Color(aA.r + (aB.r - aA.r) * aT, aA.g + (aB.g - aA.g) * aT, aA.b + (aB.b - aA.b) * aT, aA.a + (aB.a - aA.a) * aT);
 		}
 
-		public static Color operator +(Color aA, Color aB) { return new Color(aA.r + aB.r, aA.g + aB.g, aA.b + aB.b, aA.a + aB.a); }
-		public static Color operator -(Color aA, Color aB) { return new Color(aA.r - aB.r, aA.g - aB.g, aA.b - aB.b, aA.a - aB.a); }
-		public static Color operator *(Color aA, Color aB) { return new Color(aA.r * aB.r, aA.g * aB.g, aA.b * aB.b, aA.a * aB.a); }
 		public static Color operator *(Color aA, float aB) { return new Color(aA.r * aB, aA.g * aB, aA.b * aB, aA.a * aB); }
-		public static Color operator *(float aB, Color aA) { return new Color(aA.r * aB, aA.g * aB, aA.b * aB, aA.a * aB); }
-		public static Color operator /(Color aA, float aB) { return new Color(aA.r / aB, aA.g / aB, aA.b / aB, aA.a / aB); }
 		public static bool operator ==(Color aA, Color aB) { return aA.r == aB.r && aA.g == aB.g && aA.b == aB.b && aA.a == aB.a; }
 		public static bool operator !=(Color aA, Color aB) { return !(aA == aB); }
 

@@ -25,7 +25,6 @@ namespace UnityEngine
 		public static float Max(float aA, float aB) { return aA > aB ? aA : aB; }
 		public static int Max(int aA, int aB) { return aA > aB ? aA : aB; }
 		public static float Floor(float aF) { return (float)Math.Floor(aF); }
-		public static float Round(float aF) { return (float)Math.Round(aF); }
 		public static int FloorToInt(float aF) { return (int)Math.Floor(aF); }
 		public static int CeilToInt(float aF) { return (int)Math.Ceiling(aF); }
 		public static int RoundToInt(float aF) { return (int)Math.Round(aF); }
@@ -36,7 +35,6 @@ namespace UnityEngine
 		public static float Clamp01(float aValue) { return aValue < 0f ? 0f : aValue > 1f ? 1f : aValue; }
 
 		public static float Lerp(float aA, float aB, float aT) { return aA + (aB - aA) * Clamp01(aT); }
-		public static float InverseLerp(float aA, float aB, float aValue) { return aA != aB ? Clamp01((aValue - aA) / (aB - aA)) : 0f; }
 
 		public static float LerpAngle(float aA, float aB, float aT)
 		{
@@ -55,16 +53,6 @@ namespace UnityEngine
 		public static bool Approximately(float aA, float aB)
 		{
 			return Math.Abs(aB - aA) < Math.Max(1e-6f * Math.Max(Math.Abs(aA), Math.Abs(aB)), Epsilon * 8f);
-		}
-
-		public static float SmoothDamp(float aCurrent, float aTarget, ref float aCurrentVelocity, float aSmoothTime)
-		{
-			return SmoothDamp(aCurrent, aTarget, ref aCurrentVelocity, aSmoothTime, Infinity, Time.deltaTime);
-		}
-
-		public static float SmoothDamp(float aCurrent, float aTarget, ref float aCurrentVelocity, float aSmoothTime, float aMaxSpeed)
-		{
-			return SmoothDamp(aCurrent, aTarget, ref aCurrentVelocity, aSmoothTime, aMaxSpeed, Time.deltaTime);
 		}
 
 		// Critically damped spring, as Unity's (Game Programming Gems 4, 1.10).

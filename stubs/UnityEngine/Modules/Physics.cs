@@ -28,7 +28,6 @@ namespace UnityEngine
 		[SerializeField] private Vector3 m_Center;
 		[SerializeField] private Vector3 m_Size = Vector3.one;
 
-		public Vector3 center { get { return m_Center; } set { m_Center = value; } }
 		public Vector3 size { get { return m_Size; } set { m_Size = value; } }
 
 		// Slab test in the box's local space; a ray starting inside the box does not hit it, as in Unity.

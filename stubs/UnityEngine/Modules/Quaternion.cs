@@ -122,11 +122,6 @@ namespace UnityEngine
 			return new Quaternion((aZ.x + aX.z) / lS2, (aZ.y + aY.z) / lS2, 0.25f * lS2, (aX.y - aY.x) / lS2).normalized;
 		}
 
-		public void SetLookRotation(Vector3 aView)
-		{
-			this = LookRotation(aView);
-		}
-
 		public void SetLookRotation(Vector3 aView, Vector3 aUp)
 		{
 			this = LookRotation(aView, aUp);

@@ -20,10 +20,6 @@ namespace UnityEngine
 			height = aHeight;
 		}
 
-		public Rect(Vector2 aPosition, Vector2 aSize) : this(aPosition.x, aPosition.y, aSize.x, aSize.y)
-		{
-		}
-
 		public Vector2 position { get { return new Vector2(x, y); } set { x = value.x; y = value.y; } }
 		public Vector2 size { get { return new Vector2(width, height); } set { width = value.x; height = value.y; } }
 		public Vector2 center
@@ -31,8 +27,6 @@ namespace UnityEngine
 			get { return new Vector2(x + width / 2f, y + height / 2f); }
 			set { x = value.x - width / 2f; y = value.y - height / 2f; }
 		}
-		public Vector2 min { get { return new Vector2(xMin, yMin); } }
-		public Vector2 max { get { return new Vector2(xMax, yMax); } }
 
 		// Setting a min edge keeps the opposite edge where it was.
 		public float xMin { get { return Math.Min(x, x + width); } set { float lMax = xMax; x = value; width = lMax - x; } }
@@ -43,11 +37,6 @@ namespace UnityEngine
 		public bool Contains(Vector2 aPoint)
 		{
 			return aPoint.x >= xMin && aPoint.x < xMax && aPoint.y >= yMin && aPoint.y < yMax;
-		}
-
-		public bool Contains(Vector3 aPoint)
-		{
-			return Contains((Vector2)aPoint);
 		}
 
 		public static bool operator ==(Rect aA, Rect aB) { return aA.x == aB.x && aA.y == aB.y && aA.width == aB.width && aA.height == aB.height; }

@@ -60,11 +60,6 @@ namespace UnityEngine
 		public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
 		public Vector3 normalized { get { return Normalize(this); } }
 
-		public void Normalize()
-		{
-			this = Normalize(this);
-		}
-
 		private static Vector3 Normalize(Vector3 aV)
 		{
 			float lMag = aV.magnitude;

@@ -4,17 +4,11 @@ using UnityEngine.UI;
 
 namespace UnityEngine
 {
-	public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
-
 	public class Canvas : Behaviour
 	{
-		[SerializeField] private RenderMode m_RenderMode;
 		[SerializeField] private Camera m_Camera;
-		[SerializeField] private int m_SortingOrder;
 
-		public RenderMode renderMode { get { return m_RenderMode; } set { m_RenderMode = value; } }
 		public Camera worldCamera { get { return m_Camera; } set { m_Camera = value; } }
-		public int sortingOrder { get { return m_SortingOrder; } set { m_SortingOrder = value; } }
 
 		// Rebuilds the meshes of every graphic marked dirty.
 		public static void ForceUpdateCanvases() { Graphic.Host_Rebuild(); }
@@ -22,14 +16,7 @@ namespace UnityEngine
 
 	public class CanvasGroup : Behaviour
 	{
-		[SerializeField] private float m_Alpha = 1f;
 		[SerializeField] private bool m_Interactable = true;
-		[SerializeField] private bool m_BlocksRaycasts = true;
-		[SerializeField] private bool m_IgnoreParentGroups;
-
-		public float alpha { get { return m_Alpha; } set { m_Alpha = Mathf.Clamp01(value); } }
-		public bool blocksRaycasts { get { return m_BlocksRaycasts; } set { m_BlocksRaycasts = value; } }
-		public bool ignoreParentGroups { get { return m_IgnoreParentGroups; } set { m_IgnoreParentGroups = value; } }
 
 		// The selectables below take the change at once (disabled look, or back), as Unity tells them.
 		public bool interactable
@@ -45,21 +32,13 @@ namespace UnityEngine
 			}
 		}
 
-		// Whether the groups from aTransform up allow interaction (aRaycasts: allow raycasts), up to a group that ignores its parents.
-		internal static bool Host_Allows(Transform aTransform, bool aRaycasts)
+		// Whether every enabled group from aTransform up allows interaction.
+		internal static bool Host_Allows(Transform aTransform)
 		{
 			for (var lTransform = aTransform; lTransform != null; lTransform = lTransform.parent)
-			{
 				foreach (var lGroup in lTransform.GetComponents<CanvasGroup>())
-				{
-					if (!lGroup.enabled)
-						continue;
-					if (!(aRaycasts ? lGroup.blocksRaycasts : lGroup.interactable))
+					if (lGroup.enabled && !lGroup.m_Interactable)
 						return false;
-					if (lGroup.ignoreParentGroups)
-						return true;
-				}
-			}
 			return true;
 		}
 	}

@@ -40,7 +40,7 @@ namespace UnityEngine
 		}
 
 		// Of the active objects named aName that a pointer can reach and that handle a click (or a drag),
-		// the one drawn last: highest canvas sorting order, then latest in hierarchy order.
+		// the one drawn last: latest in hierarchy order.
 		static GameObject FindPointerTarget(string aName, bool aClick)
 		{
 			GameObject lBest = null;
@@ -71,7 +71,7 @@ namespace UnityEngine
 		}
 
 		// Every canvas above is enabled, the nearest raycaster (if any) is enabled, every canvas group above
-		// lets raycasts through and allows interaction, a handler exists, and a selectable handling it is interactable.
+		// allows interaction, a handler exists, and a selectable handling it is interactable.
 		static bool CanReach(GameObject aObject, bool aClick)
 		{
 			foreach (var lCanvas in aObject.GetComponentsInParent<Canvas>())
@@ -80,7 +80,7 @@ namespace UnityEngine
 			var lRaycaster = aObject.GetComponentInParent<BaseRaycaster>();
 			if (lRaycaster != null && !lRaycaster.enabled)
 				return false;
-			if (!CanvasGroup.Host_Allows(aObject.transform, true) || !CanvasGroup.Host_Allows(aObject.transform, false))
+			if (!CanvasGroup.Host_Allows(aObject.transform))
 				return false;
 			var lHandler = aClick ? ExecuteEvents.GetEventHandler<IPointerClickHandler>(aObject) ?? ExecuteEvents.GetEventHandler<IPointerDownHandler>(aObject)
 				: ExecuteEvents.GetEventHandler<IDragHandler>(aObject);
@@ -95,8 +95,6 @@ namespace UnityEngine
 			var lOrder = new List<int>();
 			for (var lTransform = aTransform; lTransform != null; lTransform = lTransform.parent)
 				lOrder.Insert(0, lTransform.GetSiblingIndex());
-			var lCanvas = aTransform.GetComponentInParent<Canvas>();
-			lOrder.Insert(0, lCanvas != null ? lCanvas.sortingOrder : 0);
 			return lOrder;
 		}
 

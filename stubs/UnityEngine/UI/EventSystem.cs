@@ -113,18 +113,14 @@ namespace UnityEngine.EventSystems
 		{
 			if (aTarget == null || !aTarget.activeInHierarchy)
 				return null;
-			var lCanvas = aTarget.GetComponentInParent<Canvas>();
 			var lData = new PointerEventData(this)
 			{
 				position = aPosition,
 				pressPosition = aPosition,
 				eligibleForClick = true,
 				useDragThreshold = true,
-				clickCount = 1,
-				pressEventCamera = lCanvas != null && lCanvas.renderMode != RenderMode.ScreenSpaceOverlay ? lCanvas.worldCamera : null,
 			};
 			// Touch input: the pointer enters the pressed object and its parents as it goes down.
-			lData.pointerEnter = aTarget;
 			for (var lTransform = aTarget.transform; lTransform != null; lTransform = lTransform.parent)
 				ExecuteEvents.Execute(lTransform.gameObject, lData, ExecuteEvents.pointerEnterHandler);
 			if (ExecuteEvents.GetEventHandler<ISelectHandler>(aTarget) != m_CurrentSelected)
@@ -173,7 +169,6 @@ namespace UnityEngine.EventSystems
 			aData.pointerDrag = null;
 			for (var lTransform = aTarget == null ? null : aTarget.transform; lTransform != null; lTransform = lTransform.parent)
 				ExecuteEvents.Execute(lTransform.gameObject, aData, ExecuteEvents.pointerExitHandler);
-			aData.pointerEnter = null;
 		}
 	}
 }

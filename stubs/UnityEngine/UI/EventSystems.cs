@@ -21,28 +21,21 @@ namespace UnityEngine.EventSystems
 		protected readonly EventSystem m_EventSystem;
 
 		public BaseEventData(EventSystem aEventSystem) { m_EventSystem = aEventSystem; }
-
 	}
 
 	public class PointerEventData : BaseEventData
 	{
-		public enum InputButton { Left, Right, Middle }
-
 		public PointerEventData(EventSystem aEventSystem) : base(aEventSystem) { }
 
-		public InputButton button { get; set; }
 		public Vector2 position { get; set; }
 		public Vector2 delta { get; set; }
 		public Vector2 pressPosition { get; set; }
 		public Vector2 scrollDelta { get; set; }
-		public GameObject pointerEnter { get; set; }
 		public GameObject pointerPress { get; set; }
 		public GameObject pointerDrag { get; set; }
-		public Camera pressEventCamera { get; set; }
 		public bool eligibleForClick { get; set; }
 		public bool dragging { get; set; }
 		public bool useDragThreshold { get; set; }
-		public int clickCount { get; set; }
 	}
 
 	public interface IEventSystemHandler { }
@@ -58,7 +51,6 @@ namespace UnityEngine.EventSystems
 	public interface IScrollHandler : IEventSystemHandler { void OnScroll(PointerEventData eventData); }
 	public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
 	public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
-	public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData eventData); }
 
 	public static class ExecuteEvents
 	{
@@ -73,10 +65,8 @@ namespace UnityEngine.EventSystems
 		public static readonly EventFunction<IBeginDragHandler> beginDragHandler = (h, e) => h.OnBeginDrag((PointerEventData)e);
 		public static readonly EventFunction<IDragHandler> dragHandler = (h, e) => h.OnDrag((PointerEventData)e);
 		public static readonly EventFunction<IEndDragHandler> endDragHandler = (h, e) => h.OnEndDrag((PointerEventData)e);
-		public static readonly EventFunction<IScrollHandler> scrollHandler = (h, e) => h.OnScroll((PointerEventData)e);
 		public static readonly EventFunction<ISelectHandler> selectHandler = (h, e) => h.OnSelect(e);
 		public static readonly EventFunction<IDeselectHandler> deselectHandler = (h, e) => h.OnDeselect(e);
-		public static readonly EventFunction<ISubmitHandler> submitHandler = (h, e) => h.OnSubmit(e);
 
 		// A component takes events when it is T and, if a Behaviour, active and enabled.
 		static bool ShouldSend<T>(Component aComponent)
@@ -111,10 +101,9 @@ namespace UnityEngine.EventSystems
 		// Sends the event to the first object from aRoot up its parents that handles it, and returns that object.
 		public static GameObject ExecuteHierarchy<T>(GameObject aRoot, BaseEventData aEventData, EventFunction<T> aFunctor) where T : IEventSystemHandler
 		{
-			for (var lTransform = aRoot == null ? null : aRoot.transform; lTransform != null; lTransform = lTransform.parent)
-				if (Execute(lTransform.gameObject, aEventData, aFunctor))
-					return lTransform.gameObject;
-			return null;
+			var lHandler = GetEventHandler<T>(aRoot);
+			Execute(lHandler, aEventData, aFunctor);
+			return lHandler;
 		}
 
 		public static bool CanHandleEvent<T>(GameObject aGameObject) where T : IEventSystemHandler

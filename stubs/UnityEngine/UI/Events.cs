@@ -11,14 +11,13 @@ namespace UnityEngine.Events
 	public delegate void UnityAction<T0>(T0 arg0);
 
 	// One call wired in the Inspector: a method of m_Target, with m_Argument (text, parsed to the method's
-	// parameter type) or m_ObjectArgument; with neither, a method taking the event's own argument gets it.
+	// parameter type); without it, a method taking the event's own argument gets it.
 	[Serializable]
 	public class PersistentCall
 	{
 		public Object m_Target;
 		public string m_MethodName;
 		public string m_Argument;
-		public Object m_ObjectArgument;
 
 		internal void Invoke(object[] aDynamicArgs)
 		{
@@ -33,9 +32,7 @@ namespace UnityEngine.Events
 				if (lParams.Length == 1)
 				{
 					var lType = lParams[0].ParameterType;
-					if (m_ObjectArgument != null && lType.IsInstanceOfType(m_ObjectArgument))
-						lArgs = new object[] { m_ObjectArgument };
-					else if (m_Argument != null)
+					if (m_Argument != null)
 						lArgs = new[] { lType == typeof(string) ? m_Argument : lType.IsEnum ? Enum.Parse(lType, m_Argument) : Convert.ChangeType(m_Argument, lType, CultureInfo.InvariantCulture) };
 					else if (aDynamicArgs.Length == 1 && (aDynamicArgs[0] == null || lType.IsInstanceOfType(aDynamicArgs[0])))
 						lArgs = aDynamicArgs;

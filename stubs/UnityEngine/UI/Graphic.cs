@@ -11,8 +11,6 @@ namespace UnityEngine.UI
 		static readonly VertexHelper s_VertexHelper = new VertexHelper();
 
 		[SerializeField] private Color m_Color = Color.white;
-		[SerializeField] private bool m_RaycastTarget = true;
-		[SerializeField] private Material m_Material;
 
 		[System.NonSerialized] private CanvasRenderer m_CanvasRenderer;
 		[System.NonSerialized] private bool m_VerticesDirty;
@@ -23,10 +21,7 @@ namespace UnityEngine.UI
 		[System.NonSerialized] private bool m_FadeIgnoreTimeScale;
 
 		public Color color { get { return m_Color; } set { if (m_Color != value) { m_Color = value; SetVerticesDirty(); } } }
-		public bool raycastTarget { get { return m_RaycastTarget; } set { m_RaycastTarget = value; } }
-		public Material material { get { return m_Material; } set { if (m_Material != value) { m_Material = value; SetMaterialDirty(); } } }
 		public RectTransform rectTransform { get { return transform as RectTransform; } }
-		public Canvas canvas { get { return GetComponentInParent<Canvas>(); } }
 
 		public CanvasRenderer canvasRenderer
 		{
@@ -48,10 +43,10 @@ namespace UnityEngine.UI
 			SetAllDirty();
 		}
 
+		// Materials are not drawn here: only the mesh is rebuilt.
 		public virtual void SetAllDirty()
 		{
 			SetVerticesDirty();
-			SetMaterialDirty();
 		}
 
 		public virtual void SetVerticesDirty()
@@ -61,9 +56,6 @@ namespace UnityEngine.UI
 			m_VerticesDirty = true;
 			s_Dirty.Add(this);
 		}
-
-		// Materials are not drawn here: nothing to rebuild.
-		public virtual void SetMaterialDirty() { }
 
 		// A quad over the rect, in the graphic's colour.
 		protected virtual void OnPopulateMesh(VertexHelper vh)
@@ -79,19 +71,10 @@ namespace UnityEngine.UI
 			vh.AddTriangle(2, 3, 0);
 		}
 
+		// Fades canvasRenderer's tint to the target (its alpha kept unless useAlpha) over duration; 0 sets it at once.
 		public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha)
 		{
-			CrossFadeColor(targetColor, duration, ignoreTimeScale, useAlpha, true);
-		}
-
-		// Fades canvasRenderer's tint to the target (only its alpha, or only its RGB, if asked) over duration; 0 sets it at once.
-		public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha, bool useRGB)
-		{
-			if (!useRGB && !useAlpha)
-				return;
 			var lCurrent = canvasRenderer.GetColor();
-			if (!useRGB)
-				targetColor = new Color(lCurrent.r, lCurrent.g, lCurrent.b, targetColor.a);
 			if (!useAlpha)
 				targetColor.a = lCurrent.a;
 			s_Fading.Remove(this);
@@ -106,11 +89,6 @@ namespace UnityEngine.UI
 			m_FadeElapsed = 0f;
 			m_FadeIgnoreTimeScale = ignoreTimeScale;
 			s_Fading.Add(this);
-		}
-
-		public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
-		{
-			CrossFadeColor(new Color(1f, 1f, 1f, alpha), duration, ignoreTimeScale, true, false);
 		}
 
 		// Once a frame (EventSystem.Host_ProcessEvents): advances the fades, then rebuilds the meshes made dirty.

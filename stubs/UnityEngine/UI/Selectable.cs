@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine's Selectable, ColorBlock, SpriteState and Button: interaction state, colour-tint and sprite-swap transitions, clicks.
 using System;
-using System.Collections;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -72,8 +71,7 @@ namespace UnityEngine.UI
 		public Transition transition { get { return m_Transition; } set { if (m_Transition != value) { m_Transition = value; OnSetProperty(); } } }
 		public ColorBlock colors { get { return m_Colors; } set { m_Colors = value; OnSetProperty(); } }
 		public SpriteState spriteState { get { return m_SpriteState; } set { m_SpriteState = value; OnSetProperty(); } }
-		public Graphic targetGraphic { get { return m_TargetGraphic; } set { if (m_TargetGraphic != value) { m_TargetGraphic = value; OnSetProperty(); } } }
-		public Image image { get { return m_TargetGraphic as Image; } set { targetGraphic = value; } }
+		public Image image { get { return m_TargetGraphic as Image; } }
 
 		public bool interactable
 		{
@@ -90,7 +88,7 @@ namespace UnityEngine.UI
 		}
 
 		// Interactable, and no enabled CanvasGroup above forbids it.
-		public virtual bool IsInteractable() { return m_Interactable && CanvasGroup.Host_Allows(transform, false); }
+		public virtual bool IsInteractable() { return m_Interactable && CanvasGroup.Host_Allows(transform); }
 
 		protected SelectionState currentSelectionState
 		{
@@ -172,8 +170,6 @@ namespace UnityEngine.UI
 
 		public virtual void OnPointerDown(PointerEventData eventData)
 		{
-			if (eventData.button != PointerEventData.InputButton.Left)
-				return;
 			if (IsInteractable())
 				EventSystem.current.SetSelectedGameObject(gameObject, eventData);
 			m_PointerDown = true;
@@ -182,8 +178,6 @@ namespace UnityEngine.UI
 
 		public virtual void OnPointerUp(PointerEventData eventData)
 		{
-			if (eventData.button != PointerEventData.InputButton.Left)
-				return;
 			m_PointerDown = false;
 			Evaluate();
 		}
@@ -213,7 +207,7 @@ namespace UnityEngine.UI
 		}
 	}
 
-	public class Button : Selectable, IPointerClickHandler, ISubmitHandler
+	public class Button : Selectable, IPointerClickHandler
 	{
 		[Serializable]
 		public class ButtonClickedEvent : UnityEvent { }
@@ -222,37 +216,10 @@ namespace UnityEngine.UI
 
 		public ButtonClickedEvent onClick { get { return m_OnClick; } set { m_OnClick = value; } }
 
-		void Press()
+		public virtual void OnPointerClick(PointerEventData eventData)
 		{
 			if (IsActive() && IsInteractable())
 				m_OnClick.Invoke();
-		}
-
-		public virtual void OnPointerClick(PointerEventData eventData)
-		{
-			if (eventData.button == PointerEventData.InputButton.Left)
-				Press();
-		}
-
-		// Submit shows the pressed state for the fade duration, then the current one.
-		public virtual void OnSubmit(BaseEventData eventData)
-		{
-			Press();
-			if (!IsActive() || !IsInteractable())
-				return;
-			DoStateTransition(SelectionState.Pressed, false);
-			StartCoroutine(OnFinishSubmit());
-		}
-
-		IEnumerator OnFinishSubmit()
-		{
-			var lElapsed = 0f;
-			while (lElapsed < colors.fadeDuration)
-			{
-				lElapsed += Time.unscaledDeltaTime;
-				yield return null;
-			}
-			DoStateTransition(currentSelectionState, false);
 		}
 	}
 }
