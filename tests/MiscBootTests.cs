@@ -44,7 +44,7 @@ public class MiscBootTests : BootedTest
 	}
 
 	[Fact]
-	public void CheatConsole_CheatsOpensIt_ArrowsTurnTheSections_ButtonsRunTheFirstCheatOfTheirLabel_GoToBF3Loads()
+	public void CheatConsole_CheatsOpensIt_ArrowsTurnTheSections_ButtonsRunTheirRowsCheat_GoToBF3Loads()
 	{
 		Assert.NotNull(Object.FindObjectOfType<FPSMeter>());
 		Press("Cheats");
@@ -58,11 +58,12 @@ public class MiscBootTests : BootedTest
 		}
 		Assert.Equal(ECheatSection.Crystal, Section);
 
-		// Every row of a callback section shows GO: the press reaches the first, "Set 0 crystals".
+		// Every row of a callback section shows GO: a press by that label reaches the first, "Set 0
+		// crystals"; a press by a row's title reaches that row's GO.
 		CurrencyManager.Instance.UnspentCrystal = 120;
 		Press("GO");
 		Assert.Equal(0, CurrencyManager.Instance.UnspentCrystal);
-		CheatModule.Instance.ActiveCheatSection.CheatList.Find(aCheat => aCheat.Title == "Add 500 crystals").Execute();
+		Press("Add 500 crystals");
 		Assert.Equal(500, CurrencyManager.Instance.UnspentCrystal);
 
 		for (int i = 0; i < 3; i++)

@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine's immediate-mode GUI: nothing is drawn; the host presses buttons by label.
+// Stand-in for the Unity engine's immediate-mode GUI: nothing is drawn; the host presses buttons by label,
+// the button's own text or the text of the label drawn just before it on the same row.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -10,6 +11,8 @@ namespace UnityEngine
 		private static HashSet<string> s_LastDrawnButtons = new HashSet<string>();
 		private static string s_PressedLabel;
 		private static bool s_PressArmed;
+		private static string s_RowLabel;
+		private static float s_RowLabelY;
 
 		public static Color color { get; set; } = Color.white;
 		public static Color backgroundColor { get; set; } = Color.white;
@@ -37,6 +40,8 @@ namespace UnityEngine
 
 		public static void Label(Rect aPosition, string aText)
 		{
+			s_RowLabel = aText.Trim();
+			s_RowLabelY = aPosition.y;
 		}
 
 		// No keyboard reaches the field, so the text comes back unchanged.
@@ -53,8 +58,13 @@ namespace UnityEngine
 		public static bool Button(Rect aPosition, string aText, GUIStyle aStyle)
 		{
 			string lLabel = aText.Trim();
+			string lRowLabel = s_RowLabelY == aPosition.y ? s_RowLabel : null;
 			s_DrawnButtons.Add(lLabel);
-			if (s_PressedLabel == lLabel)
+			if (lRowLabel != null)
+			{
+				s_DrawnButtons.Add(lRowLabel);
+			}
+			if (s_PressedLabel == lLabel || (s_PressedLabel != null && s_PressedLabel == lRowLabel))
 			{
 				s_PressedLabel = null;
 				return true;
