@@ -18,19 +18,19 @@ public class FrimaManagerLauncherAttribute : Attribute
 
 namespace BelmeZa
 {
-	/// <summary>
-	/// Marks a framework MonoSingleton that ManagerLauncher creates at launch.
-	/// </summary>
-	[AttributeUsage(AttributeTargets.Class, Inherited = false)]
-	public class AllalorManagerAttribute : Attribute
-	{
-	}
+    /// <summary>
+    /// Marks a framework MonoSingleton that ManagerLauncher creates at launch.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Class, Inherited = false)]
+    public class AllalorManagerAttribute : Attribute
+    {
+    }
 
-	/// <summary>
-	/// The marked field, property or return value may be null.
-	/// </summary>
-	[AttributeUsage(AttributeTargets.Field | AttributeTargets.Property | AttributeTargets.Method | AttributeTargets.Parameter)]
-	public class CanBeNullAttribute : Attribute
-	{
-	}
+    /// <summary>
+    /// The marked field, property or return value may be null.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property | AttributeTargets.Method | AttributeTargets.Parameter)]
+    public class CanBeNullAttribute : Attribute
+    {
+    }
 }

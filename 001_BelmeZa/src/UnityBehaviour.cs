@@ -2,13 +2,13 @@ using UnityEngine;
 
 namespace BelmeZa
 {
-	/// <summary>
-	/// MonoBehaviour base of the framework's components.
-	/// </summary>
-	public abstract class UnityBehaviour : MonoBehaviour
-	{
-		protected virtual void OnDestroy()
-		{
-		}
-	}
+    /// <summary>
+    /// MonoBehaviour base of the framework's components.
+    /// </summary>
+    public abstract class UnityBehaviour : MonoBehaviour
+    {
+        protected virtual void OnDestroy()
+        {
+        }
+    }
 }

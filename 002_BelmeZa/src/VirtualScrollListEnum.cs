@@ -1,23 +1,23 @@
 namespace BelmeZa
 {
-	public static class VirtualScrollListEnum
-	{
-		public enum EScrollTo
-		{
-			Start,
-			End
-		}
+    public static class VirtualScrollListEnum
+    {
+        public enum EScrollTo
+        {
+            Start,
+            End
+        }
 
-		public enum EScrollItemInfoState
-		{
-			Hidden,
-			Visible
-		}
+        public enum EScrollItemInfoState
+        {
+            Hidden,
+            Visible
+        }
 
-		public enum EScrollDirection
-		{
-			Horizontal,
-			Vertical
-		}
-	}
+        public enum EScrollDirection
+        {
+            Horizontal,
+            Vertical
+        }
+    }
 }

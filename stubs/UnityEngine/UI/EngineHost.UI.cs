@@ -13,60 +13,72 @@ namespace UnityEngine
 		// Queues pointer down, up and click on the active object named aName (a name or the end of a path); false when no such object can take it.
 		public static bool Click(string aName)
 		{
-			var lTarget = FindPointerTarget(aName, true);
-			if (lTarget == null)
+			GameObject target = FindPointerTarget(aName, true);
+			if (target == null)
+			{
 				return false;
-			EventSystem.Host_Queue(lTarget, new List<Vector2> { ScreenPoint(lTarget) });
+			}
+			EventSystem.Host_Queue(target, new List<Vector2> { ScreenPoint(target) });
 			return true;
 		}
 
 		// Queues pointer down at aFrom, drag steps to aTo (one a frame), end drag and up on the active object named aName.
 		public static bool Drag(string aName, Vector2 aFrom, Vector2 aTo)
 		{
-			var lTarget = FindPointerTarget(aName, false);
-			if (lTarget == null)
+			GameObject target = FindPointerTarget(aName, false);
+			if (target == null)
+			{
 				return false;
-			var lPath = new List<Vector2> { aFrom };
-			for (var i = 1; i <= DRAG_STEPS; i++)
-				lPath.Add(Vector2.Lerp(aFrom, aTo, (float)i / DRAG_STEPS));
-			EventSystem.Host_Queue(lTarget, lPath);
+			}
+			List<Vector2> path = new List<Vector2> { aFrom };
+			for (int i = 1; i <= DRAG_STEPS; i++)
+			{
+				path.Add(Vector2.Lerp(aFrom, aTo, (float)i / DRAG_STEPS));
+			}
+			EventSystem.Host_Queue(target, path);
 			return true;
 		}
 
 		static Vector2 ScreenPoint(GameObject aTarget)
 		{
-			var lPosition = aTarget.transform.position;
-			return new Vector2(lPosition.x, lPosition.y);
+			Vector3 position = aTarget.transform.position;
+			return new Vector2(position.x, position.y);
 		}
 
 		// Of the active objects named aName that a pointer can reach and that handle a click (or a drag),
 		// the one drawn last: latest in hierarchy order.
 		static GameObject FindPointerTarget(string aName, bool aClick)
 		{
-			GameObject lBest = null;
-			List<int> lBestOrder = null;
-			foreach (var lTransform in Object.FindObjectsOfType<Transform>())
+			GameObject best = null;
+			List<int> bestOrder = null;
+			foreach (Transform transform in Object.FindObjectsOfType<Transform>())
 			{
-				var lObject = lTransform.gameObject;
-				if (!IsNamed(lTransform, aName) || !lObject.activeInHierarchy || !CanReach(lObject, aClick))
-					continue;
-				var lOrder = RenderOrder(lTransform);
-				if (lBest == null || Compare(lOrder, lBestOrder) > 0)
+				GameObject go = transform.gameObject;
+				if (!IsNamed(transform, aName) || !go.activeInHierarchy || !CanReach(go, aClick))
 				{
-					lBest = lObject;
-					lBestOrder = lOrder;
+					continue;
+				}
+				List<int> order = RenderOrder(transform);
+				if (best == null || Compare(order, bestOrder) > 0)
+				{
+					best = go;
+					bestOrder = order;
 				}
 			}
-			return lBest;
+			return best;
 		}
 
 		// aName is the object's name, or the end of its path ("Panel/Button") where several share a name.
 		static bool IsNamed(Transform aTransform, string aName)
 		{
-			var lNames = aName.Split('/');
-			for (var i = lNames.Length - 1; i >= 0; i--, aTransform = aTransform.parent)
-				if (aTransform == null || aTransform.name != lNames[i])
+			string[] names = aName.Split('/');
+			for (int i = names.Length - 1; i >= 0; i--, aTransform = aTransform.parent)
+			{
+				if (aTransform == null || aTransform.name != names[i])
+				{
 					return false;
+				}
+			}
 			return true;
 		}
 
@@ -74,35 +86,51 @@ namespace UnityEngine
 		// allows interaction, a handler exists, and a selectable handling it is interactable.
 		static bool CanReach(GameObject aObject, bool aClick)
 		{
-			foreach (var lCanvas in aObject.GetComponentsInParent<Canvas>())
-				if (!lCanvas.enabled)
+			foreach (Canvas canvas in aObject.GetComponentsInParent<Canvas>())
+			{
+				if (!canvas.enabled)
+				{
 					return false;
-			var lRaycaster = aObject.GetComponentInParent<BaseRaycaster>();
-			if (lRaycaster != null && !lRaycaster.enabled)
+				}
+			}
+			BaseRaycaster raycaster = aObject.GetComponentInParent<BaseRaycaster>();
+			if (raycaster != null && !raycaster.enabled)
+			{
 				return false;
+			}
 			if (!CanvasGroup.Host_Allows(aObject.transform))
+			{
 				return false;
-			var lHandler = aClick ? ExecuteEvents.GetEventHandler<IPointerClickHandler>(aObject) ?? ExecuteEvents.GetEventHandler<IPointerDownHandler>(aObject)
+			}
+			GameObject handler = aClick ? ExecuteEvents.GetEventHandler<IPointerClickHandler>(aObject) ?? ExecuteEvents.GetEventHandler<IPointerDownHandler>(aObject)
 				: ExecuteEvents.GetEventHandler<IDragHandler>(aObject);
-			if (lHandler == null)
+			if (handler == null)
+			{
 				return false;
-			var lSelectable = lHandler.GetComponent<Selectable>();
-			return lSelectable == null || lSelectable.IsInteractable();
+			}
+			Selectable selectable = handler.GetComponent<Selectable>();
+			return selectable == null || selectable.IsInteractable();
 		}
 
 		static List<int> RenderOrder(Transform aTransform)
 		{
-			var lOrder = new List<int>();
-			for (var lTransform = aTransform; lTransform != null; lTransform = lTransform.parent)
-				lOrder.Insert(0, lTransform.GetSiblingIndex());
-			return lOrder;
+			List<int> order = new List<int>();
+			for (Transform transform = aTransform; transform != null; transform = transform.parent)
+			{
+				order.Insert(0, transform.GetSiblingIndex());
+			}
+			return order;
 		}
 
 		static int Compare(List<int> aLeft, List<int> aRight)
 		{
-			for (var i = 0; i < aLeft.Count && i < aRight.Count; i++)
+			for (int i = 0; i < aLeft.Count && i < aRight.Count; i++)
+			{
 				if (aLeft[i] != aRight[i])
+				{
 					return aLeft[i].CompareTo(aRight[i]);
+				}
+			}
 			return aLeft.Count.CompareTo(aRight.Count);
 		}
 	}
