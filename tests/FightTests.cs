@@ -414,4 +414,16 @@ public class FightTests : FightTest
 		Assert.True(RunUntil(() => Health(m_Enemy) < 1000f));
 		Assert.Equal(985f, Health(m_Enemy));
 	}
+
+	/// <summary>
+	/// A hit from beyond its range is a miss: ignored, and no harm done.
+	/// </summary>
+	[Fact]
+	public void ReceiveHit_IgnoresAHitFromOutOfRangeAsAMiss()
+	{
+		NewFight();
+		Hit lHit = new Hit { BaseHit = NewHit(80, 1f), HitSourcePosition = m_Enemy.transform.position };
+		Assert.Equal(EHitResult.IGNORED, m_Toa.GetComponent<HurtHandler>().ReceiveHit(lHit));
+		Assert.Equal(1000f, Health(m_Toa));
+	}
 }

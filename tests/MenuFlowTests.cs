@@ -87,6 +87,10 @@ public class MenuFlowTests : BootedTest
 		Assert.True(lStars.Find("IMG_Stars03_enabled").gameObject.activeSelf);
 		Assert.Equal("4/20", lMap.transform.Find("Scroll/Map/PNL_BtnFight10/BTN_Fight/PNL_StarsRequired/TXT_NumStarsRequired").GetComponent<Text>().text);
 		Assert.Equal("1 234", lMap.transform.Find("TXT_UnspentCrystals").GetComponent<Text>().text);
+		// A battlefield not reached shows its lock and takes no click; a reached one takes it.
+		Assert.True(lMap.transform.Find("Scroll/Map/PNL_BtnFight04/BTN_Fight/ICO_Lock").gameObject.activeSelf);
+		Assert.False(EngineHost.Click("PNL_BtnFight04/BTN_Fight"));
+		Assert.True(EngineHost.Click("PNL_BtnFight03/BTN_Fight"));
 	}
 
 	[Fact]

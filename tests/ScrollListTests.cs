@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -54,5 +55,43 @@ public class ScrollListTests
 		Assert.Equal(Math.Sign(aSpeed) * 3.75f, Value, 3);
 		Assert.True(Damp.Update(1.5f, out Value));
 		Assert.Equal(Math.Sign(aSpeed) * 5f, Value, 3);
+	}
+
+	[Fact]
+	public void EntriesThatExactlyFillTheViewLeaveTheScrollbarAtZero()
+	{
+		// 8 entries of 50 in a 400-high list, built as the example builds its list.
+		EngineHost.Reset();
+		EngineHost.ResourcesPath = Path.Combine(AppContext.BaseDirectory, "ExampleResources");
+		try
+		{
+			var List = new GameObject("List", typeof(RectTransform));
+			List.SetActive(false);
+			((RectTransform)List.transform).sizeDelta = new Vector2(300, 400);
+			List.AddComponent<VirtualScrollListConfig>();
+			var Controller = List.AddComponent<DefaultVirtualScrollListController>();
+			List.AddComponent<VirtualScrollerControllerVertical>();
+			List.AddComponent<VerticalScrollBehaviour>();
+			List.AddComponent<ScrollListViewport>();
+			var Content = new GameObject("Content", typeof(RectTransform));
+			Content.transform.SetParent(List.transform, false);
+			Content.AddComponent<VirtualScrollListItemContainer>();
+			var Bar = new GameObject("Scrollbar", typeof(RectTransform));
+			Bar.transform.SetParent(List.transform, false);
+			var Scrollbar = Bar.AddComponent<UnityEngine.UI.Scrollbar>();
+			Bar.AddComponent<VirtualScrollbarVertical>();
+			List.SetActive(true);
+			// The example's item prefab, 50 high.
+			var Entries = new List<IVirtualScrollEntry>();
+			for (var i = 0; i < 8; i++)
+				Entries.Add(new VirtualScrollEntry(new RData("5f12fc19221e4ebdbac0a46d99125fb9"), i));
+			Controller.AddRange(Entries);
+			EngineHost.Run(0.5f);
+			Assert.Equal(0f, Scrollbar.value);
+		}
+		finally
+		{
+			EngineHost.ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
+		}
 	}
 }

@@ -52,7 +52,7 @@ namespace BelmeZa
             // 300 / 600 = 0.5.
             var Dist = m_ItemContainer.LocalPosition.y - (m_Viewport.Top - m_ItemContainer.MaxTop);
             var All = m_ItemContainer.MaxHeight - m_Viewport.Height;
-            var Value = Mathf.Clamp01(Dist / All);
+            var Value = All > 0 ? Mathf.Clamp01(Dist / All) : 0;
             UpdateScrollbarHandle(Value);
         }
 

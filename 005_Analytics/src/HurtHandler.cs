@@ -159,7 +159,7 @@ public class HurtHandler : MonoBehaviour
 		}
 		else if (!this.IsHitInRange(aHit.HitSourcePosition, aHit.HitRange))
 		{
-			this.OnMissAttack();
+			this.OnMissAttack?.Invoke();
 			result = true;
 		}
 		else if (MonoSingleton<TugOfWarHandler>.Instance.WaitForAttack && aHit.IsDodgeable)

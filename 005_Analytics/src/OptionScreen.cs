@@ -8,7 +8,7 @@ public class OptionScreen : MonoBehaviour
 {
 	private void Start()
 	{
-		Analytics.MonoSingleton<Flurry>.Instance.LogFlowEvent(EScreen.TitleScreen);
+		Analytics.MonoSingleton<Flurry>.Instance.LogFlowEvent(EScreen.BFSelector_Options);
 		BelmeZa.MonoSingleton<InputManager>.Instance.OnBackButtonPressed += OnBackButtonPressed;
 	}
 

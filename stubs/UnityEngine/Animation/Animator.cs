@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's Animator: parameters, and the controller asset's state machine stepped once a frame (events, behaviours, transitions); no poses.
+// Stand-in for the Unity engine's Animator: parameters, and the controller asset's state machine stepped once a frame (events, behaviours, what a state sets on entering, transitions); no poses.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -201,6 +201,7 @@ namespace UnityEngine
 			if (m_EnterPending)
 			{
 				m_EnterPending = false;
+				ApplySets(m_State);
 				CallBehaviours(m_State, true);
 			}
 			m_Time = m_State.length > 0f ? m_Time + aDeltaTime / m_State.length : 1f;
@@ -220,6 +221,7 @@ namespace UnityEngine
 			var lLeft = m_State;
 			Enter(m_Controller.FindState(lTransition.to), 0f);
 			CallBehaviours(lLeft, false);
+			ApplySets(m_State);
 			CallBehaviours(m_State, true);
 		}
 
@@ -260,6 +262,19 @@ namespace UnityEngine
 				case RuntimeAnimatorController.ConditionMode.Less: return lValue < aCondition.threshold;
 				case RuntimeAnimatorController.ConditionMode.Equals: return lValue == aCondition.threshold;
 				default: return lValue != aCondition.threshold;
+			}
+		}
+
+		// What the entered state sets: a child object's active state, or its Selectable's interactable.
+		void ApplySets(State aState)
+		{
+			foreach (var lSet in aState.sets)
+			{
+				var lTarget = transform.Find(lSet.path);
+				if (lSet.property == "interactable")
+					lTarget.GetComponent<UnityEngine.UI.Selectable>().interactable = lSet.value;
+				else
+					lTarget.gameObject.SetActive(lSet.value);
 			}
 		}
 

@@ -6,6 +6,8 @@
 //    "events": [{"time" (normalised, 0..1), "function", "parameter" (text: the string argument, also the int/float one when it is a number),
 //                "intParameter" (optional, when "parameter" is not a number), "objectReferenceParameter" (optional, {"$asset"}/{"$ref"})}],
 //    "behaviours": [{"$type": a StateMachineBehaviour, its fields...}],
+//    "sets": [{"path" (a child object, from the animator's), "property": "active|interactable" (its Selectable's), "value"}]
+//            (the plainest clip: what the state sets on entering, kept after it is left),
 //    "transitions": [{"to" (state name), "conditions": [{"parameter", "mode": "If|IfNot|Greater|Less|Equals|NotEqual", "threshold"}],
 //                     "exitTime" (normalised; 0 or absent: none)}]}]}
 // The first state is the default one; a state named "Any State" holds transitions taken from any state.
@@ -64,6 +66,14 @@ namespace UnityEngine
 		}
 
 		[Serializable]
+		public class StateSet
+		{
+			public string path;
+			public string property;
+			public bool value;
+		}
+
+		[Serializable]
 		public class State
 		{
 			public string name;
@@ -72,6 +82,7 @@ namespace UnityEngine
 			public bool loop;
 			public List<StateEvent> events = new List<StateEvent>();
 			public List<StateMachineBehaviour> behaviours = new List<StateMachineBehaviour>();
+			public List<StateSet> sets = new List<StateSet>();
 			public List<Transition> transitions = new List<Transition>();
 		}
 
