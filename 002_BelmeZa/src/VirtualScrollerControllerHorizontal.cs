@@ -56,7 +56,7 @@ namespace BelmeZa
             // 300 / 600 = 0.5.
             var Dist = m_Viewport.Left - m_ItemContainer.MaxLeft - m_ItemContainer.LocalPosition.x;
             var All = m_ItemContainer.MaxWidth - m_Viewport.Width;
-            var Value = Mathf.Clamp01(Dist / All);
+            var Value = All > 0 ? Mathf.Clamp01(Dist / All) : 0;
 
             UpdateScrollbarHandle(Value);
         }
