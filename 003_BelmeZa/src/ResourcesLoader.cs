@@ -537,11 +537,10 @@ namespace BelmeZa
 			foreach (var pair in a_AssetbundleUpdate.m_BundlesInfoToUpdate)
 			{
 				// A bundle is skipped when it needs no download (empty MD5) or is already valid
-				// locally, and, if it has a streamed scene, that scene entry is valid too. Both
-				// halves must hold.
+				// and up to date locally, and, if it has a streamed scene, that scene entry is
+				// valid too. Both halves must hold.
 				if ((string.IsNullOrEmpty(pair.Value.m_MD5) || 
-					 (_bundlesInfo.ContainsKey(pair.Key) && 
-					  _bundlesInfo[pair.Key].Valid)) &&
+					 !ShouldWeUpdateThisBundle(pair.Key, pair.Value)) &&
 					 (!pair.Value.m_LinkedToStreamedScene ||
 					  (_bundlesInfo.ContainsKey(pair.Key + s_StreamedSceneTag) &&
 					   _bundlesInfo[pair.Key + s_StreamedSceneTag].Valid)))
@@ -596,19 +595,12 @@ namespace BelmeZa
 						LogAssetBundleError(AssetBundleError.DownloadFailed, bundleDownload.url, bundleDownload.error);
 						downloadFailed = true;
 					}
-					else
+					else if (bundleDownload.assetBundle == null)
 					{
-						// Reading assetBundle forces Unity to decode the bytes. An exception here
-						// marks the bundle unusable even though the transfer reported no error.
-						try
-						{
-							var assetBundle = bundleDownload.assetBundle;
-						}
-						catch (Exception)
-						{
-							LogAssetBundleError(AssetBundleError.DownloadFailed, bundleDownload.url, bundleDownload.error);
-							downloadFailed = true;
-						}
+						// Reading assetBundle forces Unity to decode the bytes. It is null when they
+						// are not a bundle, even though the transfer reported no error.
+						LogAssetBundleError(AssetBundleError.DownloadFailed, bundleDownload.url, "The downloaded file is not an asset bundle.");
+						downloadFailed = true;
 					}
 					
 					// Web player downloads go through Unity's cache and are not hashed. On other
@@ -815,6 +807,7 @@ namespace BelmeZa
 					RemoveBundleFromDisk(resourceInfosToRemove);
 				}
 			}
+			ProfileManager.InstanceQuick.SaveDataToFile(GetType().Name);
 		}
 
 		public void RemoveBundles(params string[] aResourcesInfosToUpdate)
@@ -1077,18 +1070,17 @@ namespace BelmeZa
 		}
 		
 		/// <summary>
-		/// Used by the update-content path. Only entries still invalid locally are moved out of the
-		/// temp folder and marked valid. After that, the removals are applied and the version and
-		/// profile are saved.
+		/// Used by the update-content path. Only entries still missing, invalid or out of date
+		/// locally are moved out of the temp folder and marked valid. After that, the removals are
+		/// applied and the version and profile are saved.
 		/// </summary>
 		private void FinalizeUpdate(AssetbundleUpdateContent a_UpdateContent)
 		{
 			foreach (var pair in a_UpdateContent.m_BundlesInfoToUpdate)
 			{
-				// The lookup assumes ReadNewConfig or LoadBundle already put this key in
-				// _bundlesInfo. A key missing from it throws here.
-				if (!_bundlesInfo[pair.Key].Valid)
+				if (ShouldWeUpdateThisBundle(pair.Key, pair.Value))
 				{
+					CloseOpenedBundle(pair.Key);
 					UpdateResourcesInfos(pair.Key, pair.Value);
 					
 					if (!string.IsNullOrEmpty(pair.Value.m_MD5))
@@ -1257,6 +1249,19 @@ namespace BelmeZa
 			{
 				_openedBundles[aBundleKey].CloseBundle();
 				_openedBundles.Remove(aBundleKey);
+			}
+		}
+
+		/// <summary>
+		/// Drops the timer of a bundle whose file is about to be replaced, and closes the bundle
+		/// unless a request still holds it.
+		/// </summary>
+		private void CloseOpenedBundle(string aBundleKey)
+		{
+			_openedBundlesTimer.Remove(aBundleKey);
+			if (_openedBundles.ContainsKey(aBundleKey))
+			{
+				TryCloseBundle(aBundleKey);
 			}
 		}
 		
@@ -1573,17 +1578,10 @@ namespace BelmeZa
 						LogAssetBundleError(AssetBundleError.DownloadFailed, bundleDownload.url, bundleDownload.error);
 						downloadFailed = true;
 					}
-					else
+					else if (bundleDownload.assetBundle == null)
 					{
-						try
-						{
-							var assetBundle = bundleDownload.assetBundle;
-						}
-						catch (Exception)
-						{
-							LogAssetBundleError(AssetBundleError.DownloadFailed, bundleDownload.url, bundleDownload.error);
-							downloadFailed = true;
-						}
+						LogAssetBundleError(AssetBundleError.DownloadFailed, bundleDownload.url, "The downloaded file is not an asset bundle.");
+						downloadFailed = true;
 					}
 
 					if (!downloadFailed && !Application.isWebPlayer && MD5Hash.GetHash(bundleDownload.bytes) != bundle.m_MD5)
@@ -1695,6 +1693,7 @@ namespace BelmeZa
 			{
 				var bundleResourceKey = bundle.GetKeyName();
 
+				CloseOpenedBundle(bundleResourceKey);
 				UpdateResourcesInfos(bundleResourceKey, bundle);
 
 				if (!string.IsNullOrEmpty(bundle.m_MD5))
