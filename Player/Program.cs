@@ -75,6 +75,20 @@ public static class Program
 						Console.WriteLine("No active object or button named '" + lRest + "' takes a click.");
 					}
 					break;
+				case "drag":
+					if (!Drag(lWords[1], Number(lWords[2])))
+					{
+						Console.WriteLine("No active object named '" + lWords[1] + "' takes a drag.");
+					}
+					break;
+				case "type":
+					// LABEL: TEXT, into the IMGUI field drawn after that label (a cheat's title).
+					int lColon = lRest.IndexOf(':');
+					if (lColon < 0 || !EngineHost.TypeGUIText(lRest.Substring(0, lColon), lRest.Substring(lColon + 1).Trim()))
+					{
+						Console.WriteLine("No text field beside a label '" + (lColon < 0 ? lRest : lRest.Substring(0, lColon)) + "' (type LABEL: TEXT).");
+					}
+					break;
 				case "back":
 					EngineHost.PressKey(KeyCode.Escape);
 					break;
@@ -101,7 +115,7 @@ public static class Program
 					PrintScreens();
 					break;
 				default:
-					Console.WriteLine("Unknown command '" + lWords[0] + "'. Commands: click NAME, back, tap X Y, swipe X1 Y1 X2 Y2, key NAME, wait SECONDS, screens, quit.");
+					Console.WriteLine("Unknown command '" + lWords[0] + "'. Commands: click NAME, drag NAME X, type LABEL: TEXT, back, tap X Y, swipe X1 Y1 X2 Y2, key NAME, wait SECONDS, screens, quit.");
 					break;
 			}
 		}
@@ -111,12 +125,27 @@ public static class Program
 		}
 	}
 
+	// A pointer drag on the active object of that name, from its centre across to aX of its width (0 its left edge, 1 its right).
+	public static bool Drag(string aName, float aX)
+	{
+		GameObject lTarget = GameObject.Find(aName);
+		RectTransform lRect = lTarget != null ? lTarget.transform as RectTransform : null;
+		if (lRect == null)
+		{
+			return false;
+		}
+		Vector3[] lCorners = new Vector3[4];
+		lRect.GetWorldCorners(lCorners);
+		Vector2 lFrom = lRect.position;
+		return EngineHost.Drag(aName, lFrom, new Vector2(Mathf.Lerp(lCorners[0].x, lCorners[3].x, aX), lFrom.y));
+	}
+
 	static float Number(string aText)
 	{
 		return float.Parse(aText, CultureInfo.InvariantCulture);
 	}
 
-	// The open screens, with the active buttons, texts and animator states in them.
+	// The open screens, with the active buttons, sliders, texts and animator states in them, then what IMGUI drew last frame.
 	static void PrintScreens()
 	{
 		foreach (UIScreen lScreen in Object.FindObjectsOfType<UIScreen>())
@@ -125,11 +154,16 @@ public static class Program
 			foreach (Transform lChild in lScreen.GetComponentsInChildren<Transform>())
 			{
 				Button lButton = lChild.GetComponent<Button>();
+				Slider lSlider = lChild.GetComponent<Slider>();
 				Text lText = lChild.GetComponent<Text>();
 				Animator lAnimator = lChild.GetComponent<Animator>();
 				if (lButton != null && lButton.IsInteractable())
 				{
 					Console.WriteLine("  button " + lChild.name);
+				}
+				if (lSlider != null && lSlider.IsInteractable())
+				{
+					Console.WriteLine("  slider " + lChild.name + ": " + lSlider.value.ToString(CultureInfo.InvariantCulture));
 				}
 				if (lText != null && lText.enabled)
 				{
@@ -147,6 +181,10 @@ public static class Program
 					}
 				}
 			}
+		}
+		if (EngineHost.DrawnGUI.Count > 0)
+		{
+			Console.WriteLine("IMGUI\n  " + string.Join("\n  ", EngineHost.DrawnGUI));
 		}
 	}
 }

@@ -69,10 +69,15 @@ public class OptionScreen : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Android back button acts like this screen's hide button, including its click sound.
+	/// Android back button acts like this screen's hide button, including its saving of the volumes and its click sound.
 	/// </summary>
 	private void OnBackButtonPressed()
 	{
+		AudioSettingsController audioSettings = GetComponent<AudioSettingsController>();
+		if (audioSettings != null)
+		{
+			audioSettings.SaveSettings();
+		}
 		ScreenHider componentInChildren = GetComponentInChildren<ScreenHider>();
 		if (componentInChildren != null)
 		{

@@ -1,4 +1,6 @@
-// Stand-in for the Unity player's input devices: the host's taps, swipes, keys and IMGUI button presses.
+// Stand-in for the Unity player's input devices: the host's taps, swipes, keys, IMGUI button presses and typed text.
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
 	public static partial class EngineHost
@@ -38,6 +40,18 @@ namespace UnityEngine
 		public static bool PressGUIButton(string aLabel)
 		{
 			return GUI.Host_Press(aLabel);
+		}
+
+		// The next frame's GUI.TextField drawn after the label aLabel returns aText. Tells whether one was drawn last frame.
+		public static bool TypeGUIText(string aLabel, string aText)
+		{
+			return GUI.Host_Type(aLabel, aText);
+		}
+
+		// What GUI drew last frame, in order: "box TITLE", "label TEXT", "button TEXT", "field LABEL: \"TEXT\"".
+		public static IReadOnlyList<string> DrawnGUI
+		{
+			get { return GUI.Host_LastDrawn; }
 		}
 	}
 }

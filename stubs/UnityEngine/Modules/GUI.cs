@@ -1,5 +1,6 @@
-// Stand-in for the Unity engine's immediate-mode GUI: nothing is drawn; the host presses buttons by label,
-// the button's own text or the text of the label drawn just before it on the same row.
+// Stand-in for the Unity engine's immediate-mode GUI: nothing is drawn; the host reads what was drawn last frame,
+// presses buttons by label (the button's own text or the text of the label drawn just before it on the same row)
+// and types into the text field drawn after a label.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -9,6 +10,10 @@ namespace UnityEngine
 		private static GUISkin s_Skin;
 		private static HashSet<string> s_DrawnButtons = new HashSet<string>();
 		private static HashSet<string> s_LastDrawnButtons = new HashSet<string>();
+		private static List<string> s_Drawn = new List<string>();
+		private static List<string> s_LastDrawn = new List<string>();
+		private static string s_TypedLabel;
+		private static string s_TypedText;
 		private static string s_PressedLabel;
 		private static bool s_PressArmed;
 		private static string s_RowLabel;
@@ -32,21 +37,30 @@ namespace UnityEngine
 
 		public static void Box(Rect aPosition, string aText)
 		{
+			Draw("box", aText);
 		}
 
 		public static void Box(Rect aPosition, string aText, GUIStyle aStyle)
 		{
+			Draw("box", aText);
 		}
 
 		public static void Label(Rect aPosition, string aText)
 		{
 			s_RowLabel = aText.Trim();
 			s_RowLabelY = aPosition.y;
+			Draw("label", aText);
 		}
 
-		// No keyboard reaches the field, so the text comes back unchanged.
+		// The text comes back unchanged, but for the host's typed text, once, in the field drawn after its label.
 		public static string TextField(Rect aPosition, string aText)
 		{
+			if (s_TypedLabel != null && s_TypedLabel == s_RowLabel)
+			{
+				aText = s_TypedText;
+				s_TypedLabel = null;
+			}
+			s_Drawn.Add("field " + s_RowLabel + ": \"" + aText + "\"");
 			return aText;
 		}
 
@@ -60,6 +74,7 @@ namespace UnityEngine
 			string lLabel = aText.Trim();
 			string lRowLabel = s_RowLabelY == aPosition.y ? s_RowLabel : null;
 			s_DrawnButtons.Add(lLabel);
+			Draw("button", lLabel);
 			if (lRowLabel != null)
 			{
 				s_DrawnButtons.Add(lRowLabel);
@@ -79,23 +94,47 @@ namespace UnityEngine
 			return s_LastDrawnButtons.Contains(s_PressedLabel);
 		}
 
-		internal static void Host_BeginFrame()
+		private static void Draw(string aKind, string aText)
 		{
-			s_PressArmed = s_PressedLabel != null;
+			if (aText.Trim() != "")
+			{
+				s_Drawn.Add(aKind + " " + aText.Trim());
+			}
 		}
 
-		// A press not taken by the frame after it was asked for is dropped.
+		internal static List<string> Host_LastDrawn
+		{
+			get { return s_LastDrawn; }
+		}
+
+		internal static bool Host_Type(string aLabel, string aText)
+		{
+			s_TypedLabel = aLabel.Trim();
+			s_TypedText = aText;
+			s_PressArmed = false;
+			return s_LastDrawn.Exists(lLine => lLine.StartsWith("field " + s_TypedLabel + ": "));
+		}
+
+		internal static void Host_BeginFrame()
+		{
+			s_PressArmed = s_PressedLabel != null || s_TypedLabel != null;
+		}
+
+		// A press or typed text not taken by the frame after it was asked for is dropped.
 		internal static void Host_EndFrame()
 		{
 			if (s_PressArmed)
 			{
 				s_PressedLabel = null;
+				s_TypedLabel = null;
 				s_PressArmed = false;
 			}
 			HashSet<string> lSwap = s_LastDrawnButtons;
 			s_LastDrawnButtons = s_DrawnButtons;
 			s_DrawnButtons = lSwap;
 			s_DrawnButtons.Clear();
+			s_LastDrawn = s_Drawn;
+			s_Drawn = new List<string>();
 		}
 	}
 
