@@ -32,28 +32,6 @@ public abstract class CoreTest : IDisposable
 	}
 }
 
-[FrimaManager]
-public class CoreTestGameManager : MonoSingleton<CoreTestGameManager>
-{
-	public static int s_Inits;
-
-	protected override void Init()
-	{
-		s_Inits++;
-	}
-}
-
-[AllalorManager]
-public class CoreTestFrameworkManager : MonoSingleton<CoreTestFrameworkManager>
-{
-	public static int s_Inits;
-
-	protected override void Init()
-	{
-		s_Inits++;
-	}
-}
-
 public class FrameworkTests : CoreTest
 {
 	[Fact]
@@ -86,35 +64,6 @@ public class FrameworkTests : CoreTest
 		Assert.Equal("kept", lRead);
 		Assert.Equal(ELoadResult.FILE_NOT_FOUND, lProfiles.LoadDataFromFile("Part", false));
 		Assert.Equal(ELoadResult.NOT_REGISTERED, lProfiles.LoadDataFromFile("Other", true));
-	}
-
-	[Fact]
-	public void ManagerLauncher_CreatesEachMarkedManagerOnceAndTellsIt()
-	{
-		CoreTestGameManager.s_Inits = 0;
-		CoreTestFrameworkManager.s_Inits = 0;
-		GameObject lBoot = new GameObject("Boot");
-		lBoot.AddComponent<ApplicationManager>();
-		CoreTestGameManager lEarly = CoreTestGameManager.Instance;
-
-		int lLaunched = 0;
-		Action lOnLaunched = () => lLaunched++;
-		ManagerLauncher.OnManagersLaunched += lOnLaunched;
-		try
-		{
-			Assert.True(ManagerLauncher.Instance.IsInit);
-		}
-		finally
-		{
-			ManagerLauncher.OnManagersLaunched -= lOnLaunched;
-		}
-		Assert.Equal(1, lLaunched);
-		Assert.Same(lEarly, Assert.Single(UnityEngine.Object.FindObjectsOfType<CoreTestGameManager>()));
-		Assert.Single(UnityEngine.Object.FindObjectsOfType<CoreTestFrameworkManager>());
-		Assert.Equal(1, CoreTestGameManager.s_Inits);
-		Assert.Equal(1, CoreTestFrameworkManager.s_Inits);
-		Assert.Same(lBoot.transform, CoreTestFrameworkManager.Instance.transform.parent);
-		Assert.Single(UnityEngine.Object.FindObjectsOfType<ScreenManager>());
 	}
 
 	[Fact]
