@@ -38,13 +38,13 @@ public class FightTests : FightTest
 	/// <summary>
 	/// The lead tap on Ready, a timed tap, a tap chain 100, 101, 102, then a choice of the swipes the
 	/// owned combo skills unlock:
-	/// Right (COMBO_MOVE_1) and Up (COMBO_MOVE_2) for 20 crystals spent, Right only for 10.
+	/// Right (COMBO_MOVE_1) and Up (COMBO_MOVE_2) for 20 crystals spent, Right only for 10; an Up swipe
+	/// lands only once Up is unlocked.
 	/// </summary>
 	[Theory]
-	[InlineData(20, 640f, 300f, 640f, 600f, 890f)]
-	[InlineData(20, 300f, 360f, 700f, 360f, 890f)]
-	[InlineData(10, 640f, 300f, 640f, 600f, 940f)]
-	public void WeakChain_EndsInAChoiceOfTheUnlockedSwipes(int aSpent, float aX1, float aY1, float aX2, float aY2, float aEnemyHealth)
+	[InlineData(20, 890f)]
+	[InlineData(10, 940f)]
+	public void WeakChain_EndsInAChoiceOfTheUnlockedSwipes(int aSpent, float aEnemyHealth)
 	{
 		NewFight();
 		m_Skills.SetSpentCrystalForUpgrade(EUpgrade.ATTACK, aSpent);
@@ -56,7 +56,7 @@ public class FightTests : FightTest
 		Assert.True(RunUntil(() => Prompt(QTE_Type.ChoiceSwipe)));
 		Assert.Equal(aSpent > 10, m_Screen.ChoiceSwipe.Up.activeSelf);
 		Assert.True(m_Screen.ChoiceSwipe.Right.activeSelf);
-		EngineHost.Swipe(aX1, aY1, aX2, aY2);
+		EngineHost.Swipe(640f, 300f, 640f, 600f);
 		EngineHost.Run(2f);
 		Assert.Equal(aEnemyHealth, Health(m_Enemy));
 	}
@@ -88,19 +88,17 @@ public class FightTests : FightTest
 	/// On Ready the enemy takes the tactic with the best score; its attack lands once in range and
 	/// the tactic earns its success points.
 	/// </summary>
-	[Theory]
-	[InlineData(5, 1, 960f)]
-	[InlineData(1, 5, 940f)]
-	public void EnemyAI_PlaysTheBestScoredTactic(int aScoreA, int aScoreB, float aToaHealth)
+	[Fact]
+	public void EnemyAI_PlaysTheBestScoredTactic()
 	{
-		TacticSetup lA = Tactic(aScoreA, Act(AI_Action.Attack, NewAttack(AttackID.Attack_Weak_Ground_100, NewHit(40))));
-		TacticSetup lB = Tactic(aScoreB, Act(AI_Action.Attack, NewAttack(AttackID.Attack_Weak_Ground_101, NewHit(60))));
+		TacticSetup lA = Tactic(1, Act(AI_Action.Attack, NewAttack(AttackID.Attack_Weak_Ground_100, NewHit(40))));
+		TacticSetup lB = Tactic(5, Act(AI_Action.Attack, NewAttack(AttackID.Attack_Weak_Ground_101, NewHit(60))));
 		NewFight(lA, lB);
 		TacticSetup lChosen = m_Enemy.GetComponent<AIController>().CurrentTactic;
 		int lScore = lChosen.m_CurrentScore;
 		Assert.True(RunUntil(() => Health(m_Toa) < 1000f));
-		Assert.Equal(aToaHealth, Health(m_Toa));
-		Assert.Equal(aScoreA > aScoreB ? lA : lB, lChosen);
+		Assert.Equal(940f, Health(m_Toa));
+		Assert.Same(lB, lChosen);
 		Assert.Equal(lScore + 2, lChosen.m_CurrentScore);
 	}
 

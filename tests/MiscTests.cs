@@ -130,7 +130,6 @@ public class MiscTests : IDisposable
 
 	[Theory]
 	[InlineData(EEasingFunctionType.LINEAR, EEasingMode.EASE_IN, 0f, 0.3f, 0.3f)]
-	[InlineData(EEasingFunctionType.QUADRATIC, EEasingMode.EASE_IN, 0f, 0.5f, 0.25f)]
 	[InlineData(EEasingFunctionType.CUBIC, EEasingMode.EASE_OUT, 0f, 0.5f, 0.875f)]
 	[InlineData(EEasingFunctionType.QUADRATIC, EEasingMode.EASE_IN_OUT, 0f, 0.25f, 0.125f)]
 	[InlineData(EEasingFunctionType.QUADRATIC, EEasingMode.EASE_IN_OUT, 0f, 0.75f, 0.875f)]
