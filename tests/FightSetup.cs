@@ -20,16 +20,18 @@ public abstract class FightTest : IDisposable
 	protected BattleLoaderTemp m_Loader;
 	protected SkillManager m_Skills;
 	protected int m_DefenseBought;
+	private readonly string m_Data = Directory.CreateTempSubdirectory("fight").FullName;
 
 	protected FightTest()
 	{
 		Forget();
-		EngineHost.DataPath = Directory.CreateTempSubdirectory("fight").FullName;
+		EngineHost.DataPath = m_Data;
 	}
 
 	public void Dispose()
 	{
 		Forget();
+		Directory.Delete(m_Data, true);
 	}
 
 	protected static T Add<T>(GameObject aParent, string aName, bool aActive = true) where T : Component

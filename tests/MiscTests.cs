@@ -19,12 +19,13 @@ public class MiscTests : IDisposable
 	private static readonly string s_Data = Path.Combine(AppContext.BaseDirectory, "Data", "Misc", "Resources");
 	private readonly List<string> m_Log = new List<string>();
 	private readonly bool m_WasDebugBuild = EngineHost.IsDebugBuild;
+	private readonly string m_Data = Directory.CreateTempSubdirectory("misc").FullName;
 
 	public MiscTests()
 	{
 		TestSetup.Forget();
 		EngineHost.ResourcesPath = s_Data;
-		EngineHost.DataPath = Directory.CreateTempSubdirectory("misc").FullName;
+		EngineHost.DataPath = m_Data;
 		EngineHost.IsDebugBuild = false;
 		Application.logMessageReceived += OnLog;
 	}
@@ -34,6 +35,7 @@ public class MiscTests : IDisposable
 		Application.logMessageReceived -= OnLog;
 		EngineHost.IsDebugBuild = m_WasDebugBuild;
 		TestSetup.Forget();
+		Directory.Delete(m_Data, true);
 	}
 
 	private void OnLog(string aMessage, string aStack, LogType aType)

@@ -81,5 +81,6 @@ public abstract class BootedTest : IDisposable
 	public virtual void Dispose()
 	{
 		TestSetup.Forget();
+		Directory.Delete(m_Data, true);
 	}
 }
