@@ -94,11 +94,9 @@ namespace UnityEngine
 
 		public void SetFloat(string aName, float aValue) { SetFloat(StringToHash(aName), aValue); }
 		public void SetFloat(int aId, float aValue) { Values[aId] = aValue; }
-		public float GetFloat(string aName) { return GetFloat(StringToHash(aName)); }
 		public float GetFloat(int aId) { float lValue; return Values.TryGetValue(aId, out lValue) ? lValue : 0f; }
 		public void SetInteger(string aName, int aValue) { SetInteger(StringToHash(aName), aValue); }
 		public void SetInteger(int aId, int aValue) { Values[aId] = aValue; }
-		public int GetInteger(string aName) { return GetInteger(StringToHash(aName)); }
 		public int GetInteger(int aId) { return (int)GetFloat(aId); }
 		public void SetBool(string aName, bool aValue) { SetBool(StringToHash(aName), aValue); }
 		public void SetBool(int aId, bool aValue) { Values[aId] = aValue ? 1f : 0f; }

@@ -15,12 +15,10 @@ namespace UnityEngine
 		Exception = 4
 	}
 
+	// The one language the host reports, with Unity's value.
 	public enum SystemLanguage
 	{
-		Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese,
-		Finnish, French, German, Greek, Hebrew, Hugarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian,
-		Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish,
-		Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown, Hungarian = 18
+		English = 10
 	}
 
 	public class UnityException : Exception
@@ -164,12 +162,6 @@ namespace UnityEngine
 			return Values.TryGetValue(aKey, out value) && value.ValueKind == JsonValueKind.Number ? (int)value.GetDouble() : aDefault;
 		}
 
-		public static float GetFloat(string aKey, float aDefault = 0f)
-		{
-			JsonElement value;
-			return Values.TryGetValue(aKey, out value) && value.ValueKind == JsonValueKind.Number ? (float)value.GetDouble() : aDefault;
-		}
-
 		public static string GetString(string aKey, string aDefault = "")
 		{
 			JsonElement value;
@@ -177,11 +169,6 @@ namespace UnityEngine
 		}
 
 		public static void SetInt(string aKey, int aValue)
-		{
-			Set(aKey, aValue);
-		}
-
-		public static void SetFloat(string aKey, float aValue)
 		{
 			Set(aKey, aValue);
 		}

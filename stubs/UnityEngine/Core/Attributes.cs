@@ -46,16 +46,10 @@ namespace UnityEngine
 	}
 }
 
+// The game imports this namespace (EnemyHitData) and uses none of its members, so it holds only this marker type.
 namespace UnityEngine.Serialization
 {
-	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-	public class FormerlySerializedAsAttribute : Attribute
+	internal static class SerializationNamespace
 	{
-		public FormerlySerializedAsAttribute(string aOldName)
-		{
-			oldName = aOldName;
-		}
-
-		public string oldName { get; private set; }
 	}
 }

@@ -33,8 +33,7 @@ namespace UnityEngine
 
 		internal static FieldInfo Field(Type aType, string aName)
 		{
-			return Fields(aType).FirstOrDefault(f => f.Name == aName)
-				?? Fields(aType).FirstOrDefault(f => f.GetCustomAttributes<UnityEngine.Serialization.FormerlySerializedAsAttribute>().Any(a => a.oldName == aName));
+			return Fields(aType).FirstOrDefault(f => f.Name == aName);
 		}
 
 		static bool IsSerializable(Type aType)

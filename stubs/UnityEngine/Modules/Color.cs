@@ -41,9 +41,6 @@ namespace UnityEngine
 		public static bool operator ==(Color aA, Color aB) { return aA.r == aB.r && aA.g == aB.g && aA.b == aB.b && aA.a == aB.a; }
 		public static bool operator !=(Color aA, Color aB) { return !(aA == aB); }
 
-		public static implicit operator Vector4(Color aC) { return new Vector4(aC.r, aC.g, aC.b, aC.a); }
-		public static implicit operator Color(Vector4 aV) { return new Color(aV.x, aV.y, aV.z, aV.w); }
-
 		public bool Equals(Color aOther) { return this == aOther; }
 		public override bool Equals(object aOther) { return aOther is Color lC && this == lC; }
 		public override int GetHashCode() { return r.GetHashCode() ^ (g.GetHashCode() << 2) ^ (b.GetHashCode() >> 2) ^ (a.GetHashCode() >> 1); }

@@ -48,7 +48,6 @@ namespace UnityEngine
 		public static Vector2 operator +(Vector2 aA, Vector2 aB) { return new Vector2(aA.x + aB.x, aA.y + aB.y); }
 		public static Vector2 operator -(Vector2 aA, Vector2 aB) { return new Vector2(aA.x - aB.x, aA.y - aB.y); }
 		public static Vector2 operator *(Vector2 aA, float aD) { return new Vector2(aA.x * aD, aA.y * aD); }
-		public static Vector2 operator *(float aD, Vector2 aA) { return new Vector2(aA.x * aD, aA.y * aD); }
 		public static Vector2 operator /(Vector2 aA, float aD) { return new Vector2(aA.x / aD, aA.y / aD); }
 		public static bool operator ==(Vector2 aA, Vector2 aB) { return (aA - aB).sqrMagnitude < 9.99999944e-11f; }
 		public static bool operator !=(Vector2 aA, Vector2 aB) { return !(aA == aB); }

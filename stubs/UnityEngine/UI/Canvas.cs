@@ -87,7 +87,6 @@ namespace UnityEngine.UI
 
 		public void PopulateUIVertex(ref UIVertex aVertex, int aIndex) { aVertex = m_Verts[aIndex]; }
 		public void SetUIVertex(UIVertex aVertex, int aIndex) { m_Verts[aIndex] = aVertex; }
-		public void AddVert(UIVertex aVertex) { m_Verts.Add(aVertex); }
 
 		public void AddVert(Vector3 aPosition, Color32 aColor, Vector2 aUv0)
 		{
