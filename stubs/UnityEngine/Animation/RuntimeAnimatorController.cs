@@ -35,7 +35,7 @@ namespace UnityEngine
 	{
 		internal const string ANY_STATE = "Any State";
 
-		public enum ConditionMode { If, IfNot, Greater, Less, Equals, NotEqual }
+		public enum ConditionMode { If, IfNot, Greater, Less, Equals }
 
 		[Serializable]
 		public class Condition

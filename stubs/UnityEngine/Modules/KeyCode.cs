@@ -3,9 +3,7 @@ namespace UnityEngine
 {
 	public enum KeyCode
 	{
-		None = 0,
 		Escape = 27,
-		Space = 32,
 		Plus = 43,
 		Minus = 45,
 		A = 97,

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's Sprite: a region of a texture with a pivot and 9-slice border; no mesh.
+// Stand-in for the Unity engine's Sprite: a region of a texture; no mesh.
 using System;
 
 namespace UnityEngine
@@ -11,9 +11,7 @@ namespace UnityEngine
 
 	public sealed class Sprite : Object
 	{
-		[SerializeField] private Texture2D m_Texture;
 		[SerializeField] private Rect m_Rect;
-		[SerializeField] private Vector2 m_Pivot = new Vector2(0.5f, 0.5f);
 
 		private Sprite()
 		{
@@ -24,7 +22,7 @@ namespace UnityEngine
 			return Create(aTexture, aRect, aPivot, 100f, 0, SpriteMeshType.Tight, Vector4.zero);
 		}
 
-		// aPivot is relative to the rect (0..1); aBorder is left, bottom, right, top in pixels.
+		// Only the rect is kept: nothing reads the pivot, border or the texture back.
 		public static Sprite Create(Texture2D aTexture, Rect aRect, Vector2 aPivot, float aPixelsPerUnit, uint aExtrude, SpriteMeshType aMeshType, Vector4 aBorder)
 		{
 			if (aTexture == null)
@@ -36,13 +34,9 @@ namespace UnityEngine
 				Debug.LogError("Could not create sprite (" + aRect.x + ", " + aRect.y + ", " + aRect.width + ", " + aRect.height + ") from a " + aTexture.width + "x" + aTexture.height + " texture.");
 				return null;
 			}
-			return new Sprite { m_Texture = aTexture, m_Rect = aRect, m_Pivot = aPivot };
+			return new Sprite { m_Rect = aRect };
 		}
 
-		public Texture2D texture { get { return m_Texture; } }
 		public Rect rect { get { return m_Rect; } }
-
-		// In pixels from the rect's bottom-left corner, as Unity gives it.
-		public Vector2 pivot { get { return new Vector2(m_Pivot.x * m_Rect.width, m_Pivot.y * m_Rect.height); } }
 	}
 }

@@ -19,10 +19,9 @@ namespace UnityEngine.UI
 
 		// Left to right, from 0 to maxValue.
 		public float maxValue { get { return m_MaxValue; } set { if (m_MaxValue != value) { m_MaxValue = value; Set(m_Value); } } }
-		public SliderEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
 		public virtual float value { get { return m_Value; } set { Set(value); } }
 
-		// Clamped to [0, maxValue]; onValueChanged hears real changes only.
+		// Clamped to [0, maxValue]; the listeners hear real changes only.
 		void Set(float aInput)
 		{
 			var lValue = Mathf.Clamp(aInput, 0f, m_MaxValue);

@@ -91,7 +91,6 @@ namespace UnityEngine.Events
 
 		public void AddListener(UnityAction<T0> aCall) { (m_Calls ??= new List<UnityAction<T0>>()).Add(aCall); }
 		public void RemoveListener(UnityAction<T0> aCall) { m_Calls?.Remove(aCall); }
-		public void RemoveAllListeners() { m_Calls?.Clear(); }
 
 		public void Invoke(T0 aArg0)
 		{

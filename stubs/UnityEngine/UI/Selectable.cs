@@ -53,8 +53,8 @@ namespace UnityEngine.UI
 
 	public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
 	{
-		// Animation transitions (animator triggers) are not kept: no caller uses them.
-		public enum Transition { None, ColorTint, SpriteSwap, Animation }
+		// Only the transitions the widgets use, with Unity's values.
+		public enum Transition { ColorTint = 1, SpriteSwap = 2 }
 
 		protected enum SelectionState { Normal, Highlighted, Pressed, Disabled }
 
