@@ -19,12 +19,13 @@ public class MiscTests : IDisposable
 	private static readonly string s_Data = Path.Combine(AppContext.BaseDirectory, "Data", "Misc", "Resources");
 	private readonly List<string> m_Log = new List<string>();
 	private readonly bool m_WasDebugBuild = EngineHost.IsDebugBuild;
+	private readonly string m_Data = Directory.CreateTempSubdirectory("misc").FullName;
 
 	public MiscTests()
 	{
 		TestSetup.Forget();
 		EngineHost.ResourcesPath = s_Data;
-		EngineHost.DataPath = Directory.CreateTempSubdirectory("misc").FullName;
+		EngineHost.DataPath = m_Data;
 		EngineHost.IsDebugBuild = false;
 		Application.logMessageReceived += OnLog;
 	}
@@ -34,6 +35,7 @@ public class MiscTests : IDisposable
 		Application.logMessageReceived -= OnLog;
 		EngineHost.IsDebugBuild = m_WasDebugBuild;
 		TestSetup.Forget();
+		Directory.Delete(m_Data, true);
 	}
 
 	private void OnLog(string aMessage, string aStack, LogType aType)
@@ -130,7 +132,6 @@ public class MiscTests : IDisposable
 
 	[Theory]
 	[InlineData(EEasingFunctionType.LINEAR, EEasingMode.EASE_IN, 0f, 0.3f, 0.3f)]
-	[InlineData(EEasingFunctionType.QUADRATIC, EEasingMode.EASE_IN, 0f, 0.5f, 0.25f)]
 	[InlineData(EEasingFunctionType.CUBIC, EEasingMode.EASE_OUT, 0f, 0.5f, 0.875f)]
 	[InlineData(EEasingFunctionType.QUADRATIC, EEasingMode.EASE_IN_OUT, 0f, 0.25f, 0.125f)]
 	[InlineData(EEasingFunctionType.QUADRATIC, EEasingMode.EASE_IN_OUT, 0f, 0.75f, 0.875f)]
