@@ -57,7 +57,7 @@ namespace BelmeZa {
 		}
 
 		private void RefreshImages() {
-			if (AtlasData.IsNotNull()) {
+			if (AtlasData.IsNotNull() && Texture.IsNotNull()) {
 				// SpriteState is a struct, so it is edited as a copy and assigned back afterwards.
 				var state = m_SpriteState;
 				foreach (var sprite in AtlasData.m_Sprites) {
