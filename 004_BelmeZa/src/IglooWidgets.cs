@@ -76,3 +76,37 @@ public class SliderIgloo : AbstractSliderIgloo<AtlasIgloo>
 		get { return m_ChildrenImages.ConvertAll<IImageOverride>(aImage => aImage); }
 	}
 }
+
+public class ToggleIgloo : AbstractToggleIgloo<AtlasIgloo>
+{
+	[SerializeField] private AtlasIgloo m_Atlas;
+	[SerializeField] private List<ImageIgloo> m_ChildrenImages = new List<ImageIgloo>();
+
+	public override AtlasIgloo Atlas
+	{
+		get { return m_Atlas; }
+		set { m_Atlas = value; }
+	}
+
+	public override List<IImageOverride> ChildrenImages
+	{
+		get { return m_ChildrenImages.ConvertAll<IImageOverride>(aImage => aImage); }
+	}
+}
+
+public class ScrollbarIgloo : AbstractScrollbarIgloo<AtlasIgloo>
+{
+	[SerializeField] private AtlasIgloo m_Atlas;
+	[SerializeField] private List<ImageIgloo> m_ChildrenImages = new List<ImageIgloo>();
+
+	public override AtlasIgloo Atlas
+	{
+		get { return m_Atlas; }
+		set { m_Atlas = value; }
+	}
+
+	public override List<IImageOverride> ChildrenImages
+	{
+		get { return m_ChildrenImages.ConvertAll<IImageOverride>(aImage => aImage); }
+	}
+}

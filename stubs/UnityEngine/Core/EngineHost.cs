@@ -98,6 +98,13 @@ namespace UnityEngine
 			}
 		}
 
+		// The window size that Screen reports from now on.
+		public static void SetScreenSize(int aWidth, int aHeight)
+		{
+			Screen.width = aWidth;
+			Screen.height = aHeight;
+		}
+
 		public static void Reset()
 		{
 			// Objects that OnDestroy handlers create while the scene is torn down go as well.

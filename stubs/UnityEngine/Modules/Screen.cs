@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's Screen: a window size the host sets (1280x720 unless told).
+// Stand-in for the Unity engine's Screen: a window size the host sets (EngineHost.SetScreenSize; 1280x720 unless told).
 namespace UnityEngine
 {
 	public struct Resolution
@@ -9,8 +9,8 @@ namespace UnityEngine
 
 	public static class Screen
 	{
-		public static int width { get; private set; } = 1280;
-		public static int height { get; private set; } = 720;
+		public static int width { get; internal set; } = 1280;
+		public static int height { get; internal set; } = 720;
 
 		public static Resolution currentResolution
 		{

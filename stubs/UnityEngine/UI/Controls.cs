@@ -5,8 +5,19 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-	// Only a base for the atlas toggle widget, which nothing builds: no on/off state is kept.
-	public class Toggle : Selectable { }
+	// A click turns it on or off; no graphic is shown or hidden and no group is kept.
+	public class Toggle : Selectable, IPointerClickHandler
+	{
+		[SerializeField] private bool m_IsOn;
+
+		public bool isOn { get { return m_IsOn; } }
+
+		public virtual void OnPointerClick(PointerEventData eventData)
+		{
+			if (IsActive() && IsInteractable())
+				m_IsOn = !m_IsOn;
+		}
+	}
 
 	public class Slider : Selectable, IDragHandler, IInitializePotentialDragHandler
 	{
