@@ -11,6 +11,7 @@ namespace UnityEngine
 
 	public sealed class Sprite : Object
 	{
+		[SerializeField] private Texture2D m_Texture;
 		[SerializeField] private Rect m_Rect;
 
 		private Sprite()
@@ -22,7 +23,7 @@ namespace UnityEngine
 			return Create(aTexture, aRect, aPivot, 100f, 0, SpriteMeshType.Tight, Vector4.zero);
 		}
 
-		// Only the rect is kept: nothing reads the pivot, border or the texture back.
+		// Only the texture and the rect are kept: nothing reads the pivot or border back.
 		public static Sprite Create(Texture2D aTexture, Rect aRect, Vector2 aPivot, float aPixelsPerUnit, uint aExtrude, SpriteMeshType aMeshType, Vector4 aBorder)
 		{
 			if (aTexture == null)
@@ -34,9 +35,10 @@ namespace UnityEngine
 				Debug.LogError("Could not create sprite (" + aRect.x + ", " + aRect.y + ", " + aRect.width + ", " + aRect.height + ") from a " + aTexture.width + "x" + aTexture.height + " texture.");
 				return null;
 			}
-			return new Sprite { m_Rect = aRect };
+			return new Sprite { m_Texture = aTexture, m_Rect = aRect };
 		}
 
+		public Texture2D texture { get { return m_Texture; } }
 		public Rect rect { get { return m_Rect; } }
 	}
 }
