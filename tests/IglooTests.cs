@@ -52,6 +52,8 @@ public class IglooTests : IDisposable
 		var Button = Widget<ButtonIgloo>("Button");
 		var Icon = Widget<LinkImageIgloo>("Button/Icon");
 		var Label = Widget<Text>("Button/Label");
+		// The link's first swap, to Normal, came before the image's own atlas had loaded.
+		Assert.Equal(new Rect(0, 16, 16, 16), Icon.overrideSprite.rect);
 
 		Step(() => Button.OnPointerEnter(m_Pointer));
 		Assert.Equal(new Rect(32, 0, 32, 16), Button.image.overrideSprite.rect);

@@ -157,9 +157,9 @@ namespace BelmeZa {
 			switch (state) {
 				case UGUISelectionState.Normal:
 					tintColor = m_Colors.normalColor;
-					// Normal and any unknown state use the image's own sprite. An unknown state
-					// tints black.
-					transitionSprite = Sprite;
+					// Normal and any unknown state use the image's own sprite, as loaded when it is
+					// drawn. An unknown state tints black.
+					transitionSprite = null;
 					break;
 				case UGUISelectionState.Highlighted:
 					tintColor = m_Colors.highlightedColor;
@@ -175,7 +175,7 @@ namespace BelmeZa {
 					break;
 				default:
 					tintColor = Color.black;
-					transitionSprite = Sprite;
+					transitionSprite = null;
 					break;
 			}
 

@@ -35,8 +35,6 @@ static class Program
 		var Pointer = new PointerEventData(EventSystem.current);
 
 		Console.WriteLine(ROW, "screen " + Screen.width + "x" + Screen.height, "Button", "Icon", "Icon tint", "Label tint", "Toggle", "Scrollbar");
-		// The linked image's first swap, to its Normal sprite, comes before its own atlas has loaded: it
-		// shows the blank placeholder ("none") until the button's state changes.
 		Step("start", () => { });
 		Step("hover Button", () => s_Button.OnPointerEnter(Pointer));
 		Step("press Button", () => s_Button.OnPointerDown(Pointer));
