@@ -159,7 +159,7 @@ public class HurtHandler : MonoBehaviour
 		}
 		else if (!this.IsHitInRange(aHit.HitSourcePosition, aHit.HitRange))
 		{
-			this.OnMissAttack?.Invoke();
+			this.OnMissAttack();
 			result = true;
 		}
 		else if (MonoSingleton<TugOfWarHandler>.Instance.WaitForAttack && aHit.IsDodgeable)
@@ -316,7 +316,7 @@ public class HurtHandler : MonoBehaviour
 
 	public event HurtHandler.DamageReceived OnDamageReceived;
 
-	public event HurtHandler.MissAttack OnMissAttack;
+	public event HurtHandler.MissAttack OnMissAttack = delegate { };
 
 	public EHitResult ReceiveHit(Hit aHit)
 	{
