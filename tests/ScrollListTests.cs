@@ -58,6 +58,21 @@ public class ScrollListTests
 	}
 
 	[Fact]
+	public void DampVector2KeepsAFinishedAxisAtItsEndAndAStillAxisAtItsStart()
+	{
+		// X reaches 5 at t = 1; Y, at speed 1 over 5, runs until t = 10.
+		var Damp = DampVector2.Start(new Vector2(10f, 1f), 0f, Vector2.zero, new Vector2(5f, 5f));
+		Vector2 Value;
+		Assert.False(Damp.Update(1.5f, out Value));
+		Assert.False(Damp.Update(2f, out Value));
+		Assert.Equal(5f, Value.x, 3);
+		// Y has no speed: it stays at 7 while X moves.
+		Damp = DampVector2.Start(new Vector2(10f, 0f), 0f, new Vector2(0f, 7f), new Vector2(5f, 7f));
+		Assert.False(Damp.Update(0.5f, out Value));
+		Assert.Equal(7f, Value.y, 3);
+	}
+
+	[Fact]
 	public void EntriesThatExactlyFillTheViewLeaveTheScrollbarAtZero()
 	{
 		// 8 entries of 50 in a 400-high list, built as the example builds its list.

@@ -5,7 +5,7 @@ namespace BelmeZa
 {
     /// <summary>
     /// Runs an independent DampFloat per axis. An axis whose speed is under the epsilon gets null
-    /// and counts as finished from the start.
+    /// and counts as finished from the start, staying at its start position.
     /// </summary>
     public class DampVector2
     {
@@ -13,31 +13,34 @@ namespace BelmeZa
 
         protected DampFloat m_DampingX;
         protected DampFloat m_DampingY;
+        // The last reported value, which an axis without damping keeps.
+        protected Vector2 m_Position;
 
         private DampVector2(Vector2 aSpeed, float aStartTime, Vector2 aStartPosition, Vector2 aEndPosition)
         {
             m_DampingX = DampFloat.StartWithEndPosition(aSpeed.x, aStartTime, aStartPosition.x, aEndPosition.x);
             m_DampingY = DampFloat.StartWithEndPosition(aSpeed.y, aStartTime, aStartPosition.y, aEndPosition.y);
+            m_Position = aStartPosition;
         }
 
         public bool Update(float aCurrentTime, out Vector2 aValue)
         {
             var XFinished = false;
-            // A null axis reports 0, not its position.
-            float XValue = 0;
+            // A null axis reports its last position: its start, or its end once it finished.
+            float XValue = m_Position.x;
             if (m_DampingX == null)
                 XFinished = true;
             else
                 XFinished = m_DampingX.Update(aCurrentTime, out XValue);
 
             var YFinished = false;
-            float YValue = 0;
+            float YValue = m_Position.y;
             if (m_DampingY == null)
                 YFinished = true;
             else
                 YFinished = m_DampingY.Update(aCurrentTime, out YValue);
 
-            // Dropping a finished axis means later Updates report 0 for it and count it as done.
+            // Dropping a finished axis means later Updates report its end and count it as done.
             if (m_DampingX != null && XFinished)
                 m_DampingX = null;
 
@@ -46,6 +49,7 @@ namespace BelmeZa
 
             var Finished = (XFinished && YFinished);
             aValue = new Vector2(XValue, YValue);
+            m_Position = aValue;
             return Finished;
         }
 
