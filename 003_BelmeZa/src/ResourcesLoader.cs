@@ -530,6 +530,11 @@ namespace BelmeZa
 			if (!CurrentDevice.HasStorageFreeSpace(a_AssetbundleUpdate.m_UpdateSize))
 			{
 				LogAssetBundleError(AssetBundleError.NotEnoughDiskSpace, a_AssetbundleUpdate.m_BundleVersionToUpdate.ToString(), "Unable to download an update because there is not enough available space on disk.");
+				if (s_OnBundleUpdateEnd != null)
+				{
+					s_OnBundleUpdateEnd();
+				}
+				_curentDownloadCoroutine = null;
 				yield break;
 			}
 
@@ -719,7 +724,7 @@ namespace BelmeZa
 			}
 
 			// Clearing this lets the next queued routine pass its wait loop. The early return on
-			// low disk space exits before this line.
+			// low disk space clears it too.
 			_curentDownloadCoroutine = null;
 		}
 
