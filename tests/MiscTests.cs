@@ -270,7 +270,7 @@ public class MiscTests : IDisposable
 	}
 
 	[Fact]
-	public void Analytics_LevelsAreTimedEvents_CancelOutranksWin_OnlyLoggedErrorsReachFlurry()
+	public void Analytics_LevelsAreTimedEvents_CancelOutranksWin_LoggedErrorsAndExceptionsReachFlurry()
 	{
 		Flurry lFlurry = Flurry.Instance;
 		lFlurry.InitFlurry();
@@ -288,7 +288,24 @@ public class MiscTests : IDisposable
 		string lEnd = m_Log.Find(aLine => aLine.StartsWith("FlurryAndroid.EndTimedEvent(TimeLevel 3, {Duration="));
 		Assert.Equal(2f, float.Parse(lEnd.Substring(lEnd.IndexOf('=') + 1).TrimEnd(')', '}')), 1);
 		Assert.Contains("FlurryAndroid.OnError(Uncaught Unity Exception, Missing prefab, Flurry)", m_Log);
-		Assert.DoesNotContain(m_Log, aLine => aLine.StartsWith("FlurryAndroid.OnError") && aLine.Contains("Broken"));
+		Assert.Contains("FlurryAndroid.OnError(Uncaught Unity Exception, InvalidOperationException: Broken, Flurry)", m_Log);
+	}
+
+	[Fact]
+	public void Analytics_ASecondCopyGoingLeavesTheLiveOne_ADestroyedOneReportsNoMoreErrors()
+	{
+		Flurry lFlurry = Flurry.Instance;
+		lFlurry.InitFlurry();
+		Object.Destroy(new GameObject("Copy").AddComponent<Flurry>().gameObject);
+		EngineHost.Step();
+		Assert.Same(lFlurry, Flurry.Instance);
+		Assert.DoesNotContain("FlurryAndroid.Dispose()", m_Log);
+
+		Object.Destroy(lFlurry.gameObject);
+		EngineHost.Step();
+		Assert.Contains("FlurryAndroid.Dispose()", m_Log);
+		UnityEngine.Debug.LogError("Missing prefab");
+		Assert.DoesNotContain(m_Log, aLine => aLine.StartsWith("FlurryAndroid.OnError"));
 	}
 
 	[Fact]

@@ -281,20 +281,21 @@ namespace Analytics
 
         protected override void OnDestroy()
         {
-            FlurryAndroid.Dispose();
-            // The plugin is disposed before the base clears the singleton. After this, Instance
-            // returns null.
+            Application.logMessageReceived -= ErrorHandler;
+            // Only the live instance disposes the plugin, before the base clears the singleton.
+            // After this, Instance returns null.
+            if (IsLiveInstance)
+                FlurryAndroid.Dispose();
             base.OnDestroy();
         }
 
         void ErrorHandler(string condition, string stackTrace, LogType type)
         {
-            // only handle logged errors
-            if (type != LogType.Error)
+            // only handle logged errors and exceptions
+            if (type != LogType.Error && type != LogType.Exception)
                 return;
 
-            // LogType.Exception and Assert messages are filtered out above, so only error-level
-            // messages reach Flurry. Passing this makes the reported target name "Flurry".
+            // Passing this makes the reported target name "Flurry".
             LogError("Uncaught Unity Exception", condition, this);
         }
 

@@ -13,8 +13,8 @@ namespace Analytics
         /// </summary>
         private static T s_Instance;
         /// <summary>
-        /// The flag is static per closed generic type, so each T tracks its own. Once set it is
-        /// never cleared, so Instance stays null for the rest of the run.
+        /// The flag is static per closed generic type, so each T tracks its own. It is set when the
+        /// live instance is destroyed and never cleared, so Instance stays null for the rest of the run.
         /// </summary>
         private static bool s_IsDestroyed;
 
@@ -49,8 +49,19 @@ namespace Analytics
             }
         }
 
+        /// <summary>
+        /// True for the instance that Instance returns, false for any other copy of T.
+        /// </summary>
+        protected bool IsLiveInstance
+        {
+            get { return ReferenceEquals(s_Instance, this); }
+        }
+
         protected virtual void OnDestroy()
         {
+            // Another copy going leaves the live instance and the flag as they are.
+            if (!IsLiveInstance)
+                return;
             // This destroys the component only, and its GameObject remains.
             if (s_Instance)
                 Destroy(s_Instance);
