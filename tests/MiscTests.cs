@@ -130,6 +130,17 @@ public class MiscTests : IDisposable
 		Assert.Equal(12f, lBlender.transform.position.z, 3);
 	}
 
+	[Fact]
+	public void CameraFactory_ASecondFactoryGoesAndTheFirstStillMakesTheControllers()
+	{
+		CameraBlender lBlender = CameraRig(Following("Wide", At("Near", 4f)));
+		CameraControllerFactory lFactory = CameraControllerFactory.Instance;
+		new GameObject("SecondFactory").AddComponent<CameraControllerFactory>();
+		EngineHost.Step();
+		Assert.Same(lFactory, CameraControllerFactory.Instance);
+		Assert.NotNull(lBlender.AddCameraTransition("Wide", EBlendType.CUT));
+	}
+
 	[Theory]
 	[InlineData(EEasingFunctionType.LINEAR, EEasingMode.EASE_IN, 0f, 0.3f, 0.3f)]
 	[InlineData(EEasingFunctionType.CUBIC, EEasingMode.EASE_OUT, 0f, 0.5f, 0.875f)]

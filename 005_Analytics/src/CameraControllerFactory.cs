@@ -21,7 +21,8 @@ public class CameraControllerFactory : MonoBehaviour
     }
 
     /// <summary>
-    /// Set in Awake and cleared in OnDestroy. It is null until the first factory has woken up.
+    /// Set in Awake and cleared when that factory is destroyed. It is null until the first factory
+    /// has woken up.
     /// </summary>
     public static CameraControllerFactory Instance { get; private set; }
 #endregion
@@ -42,7 +43,8 @@ public class CameraControllerFactory : MonoBehaviour
 #region Unity methods
     private void OnDestroy()
     {
-        Instance = null;
+        if (Instance == this)
+            Instance = null;
     }
 
     private void Awake()
