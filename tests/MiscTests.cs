@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using Analytics;
 using BelmeZa;
@@ -343,6 +344,63 @@ public class MiscTests : IDisposable
 		EngineHost.Run(1.5f);
 		Assert.Equal(new List<ECutsceneId> { ECutsceneId.UNITY_TAHU }, lEnded);
 		Assert.Null(Object.FindObjectOfType<CutsceneController>());
+	}
+
+	// A cutscene with a voice bank, as a derived controller names it.
+	private class VoiceCutscene : CutsceneController
+	{
+		protected override RData GetCutSceneVOSoundBank()
+		{
+			return ESoundBankMap.Value[SoundBank.ToaCombatSFX].m_RData;
+		}
+	}
+
+	[Fact]
+	public void Cutscene_WithAVoiceBankLoadsItOnceTheAudioManagerIsThere_AndUnloadsItWhenItGoes()
+	{
+		EngineHost.ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
+		CameraRig();
+		GameObject lCutscene = new GameObject("VoiceCutscene");
+		lCutscene.AddComponent<Animator>();
+		lCutscene.AddComponent<VoiceCutscene>();
+		EngineHost.Run(0.2f);
+		Assert.Null(AudioController.GetCategory("CombatSFX"));
+
+		Assert.NotNull(AudioManager.Instance);
+		EngineHost.Run(0.5f);
+		Assert.NotNull(AudioController.GetCategory("CombatSFX"));
+		Object.Destroy(lCutscene);
+		EngineHost.Run(0.1f);
+		Assert.Null(AudioController.GetCategory("CombatSFX"));
+	}
+
+	[Fact]
+	public void DottedNumbers_ReadTheSameUnderACommaDecimalCulture()
+	{
+		CultureInfo lWas = CultureInfo.CurrentCulture;
+		CultureInfo lComma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+		lComma.NumberFormat.NumberDecimalSeparator = ",";
+		lComma.NumberFormat.NumberGroupSeparator = ".";
+		CultureInfo.CurrentCulture = lComma;
+		try
+		{
+			ParameterSetter lSetter = ScriptableObject.CreateInstance<ParameterSetter>();
+			lSetter.ParameterName = "Speed";
+			lSetter.Type = ParameterSetter.ParameterType.Float;
+			lSetter.Value = "1.5";
+			Animator lAnimator = new GameObject("Actor").AddComponent<Animator>();
+			lAnimator.runtimeAnimatorController = new RuntimeAnimatorController { states = new List<State> { new State { name = "Idle", behaviours = new List<StateMachineBehaviour> { lSetter } } } };
+			EngineHost.Step();
+			Assert.Equal(1.5f, lAnimator.GetFloat(Animator.StringToHash("Speed")));
+
+			Vector3 lPosition = new Vector3();
+			lPosition.Parse("(1.5,0,-2.25)");
+			Assert.Equal(new Vector3(1.5f, 0f, -2.25f), lPosition);
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = lWas;
+		}
 	}
 
 	[Fact]

@@ -51,9 +51,8 @@ public class ParameterSetter : StateMachineBehaviour
 				animator.SetInteger(ParameterName, int.Parse(Value));
 				break;
 			case ParameterType.Float:
-				// float.Parse follows the current culture, so "1.5" can fail where a comma is the
-				// decimal separator.
-				animator.SetFloat(ParameterName, float.Parse(Value));
+				// The value is written with a dot whatever the device's culture.
+				animator.SetFloat(ParameterName, float.Parse(Value, System.Globalization.CultureInfo.InvariantCulture));
 				break;
 		}
 	}

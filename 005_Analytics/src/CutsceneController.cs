@@ -93,8 +93,8 @@ public class CutsceneController : MonoBehaviour
     }
 
     /// <summary>
-    /// Waits for the audio manager only when a bank exists; with no bank the start setup runs at
-    /// once.
+    /// Waits for the audio manager and loads the bank only when a bank exists, then runs the start
+    /// setup; with no bank the start setup runs at once.
     /// </summary>
     IEnumerator LoadSoundBank()
     {
@@ -107,6 +107,9 @@ public class CutsceneController : MonoBehaviour
                 yield return new WaitForEndOfFrame();
             }
 
+            // Voice plays with the fight's sounds, so the bank goes into their category.
+            yield return MonoSingleton<AudioManager>.Instance.LoadSoundBanks(new List<RDataAndEnum<SoundCategory>> { new RDataAndEnum<SoundCategory> { m_RData = m_AudioBank, m_Enum = SoundCategory.CombatSFX } });
+            OnARSoundBankLoaded(null);
         }
         else
         {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using BelmeZa;
@@ -111,13 +112,13 @@ public static class Function_Util
     }
 
     /// <summary>
-    /// Expects "(x,y,z)".
+    /// Expects "(x,y,z)", with a dot as the decimal separator whatever the device's culture.
     /// </summary>
     public static void Parse(this ref Vector3 aVec3, string aVec3String)
     {
         string[] content = aVec3String.Substring(1, aVec3String.Length - 2).Split(',');
-        aVec3.x = float.Parse(content[0]);
-        aVec3.y = float.Parse(content[1]);
-        aVec3.z = float.Parse(content[2]);
+        aVec3.x = float.Parse(content[0], CultureInfo.InvariantCulture);
+        aVec3.y = float.Parse(content[1], CultureInfo.InvariantCulture);
+        aVec3.z = float.Parse(content[2], CultureInfo.InvariantCulture);
     }
 }
