@@ -11,8 +11,8 @@ public static class CameraSnapshot
         RenderTexture savedTargetTexture = aCamera.targetTexture;
         RenderTexture savedRenderTexture = RenderTexture.active;
 
-        // The temporary texture has no depth buffer.
-        RenderTexture grabTexture = RenderTexture.GetTemporary( aCamera.pixelWidth, aCamera.pixelHeight, 0 );
+        // The temporary texture has a depth buffer, so the camera's geometry is depth tested.
+        RenderTexture grabTexture = RenderTexture.GetTemporary( aCamera.pixelWidth, aCamera.pixelHeight, 24 );
         aCamera.targetTexture = grabTexture;
         RenderTexture.active = grabTexture;
 

@@ -8,9 +8,13 @@ public class InputManager : MonoSingleton<InputManager>
 	
 	public event System.Action OnBackButtonPressed;
 
+	GameObject m_BackButtonWatcher;
+
 	protected override void OnDestroy ()
 	{
 		m_AndroidBackButtonWatcherRData = null;
+		// The watcher outlives scene loads, so it goes with this manager.
+		Destroy(m_BackButtonWatcher);
 
 		base.OnDestroy ();
 	}
@@ -26,7 +30,7 @@ public class InputManager : MonoSingleton<InputManager>
 		{
 			// The back button is forwarded only if the instantiated object has a
 			// BackButtonWatcher.
-			GameObject backButtonWatcher = Instantiate(m_AndroidBackButtonWatcherRData.target) as GameObject;
+			GameObject backButtonWatcher = m_BackButtonWatcher = Instantiate(m_AndroidBackButtonWatcherRData.target) as GameObject;
 			BackButtonWatcher watcher = backButtonWatcher.GetComponent<BackButtonWatcher>();
 			if (watcher != null)
 				watcher.OnBackButtonPressed += OnHandleBackButtonPressed;
