@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using Analytics;
 using BelmeZa;
@@ -128,6 +129,17 @@ public class MiscTests : IDisposable
 		Assert.Equal(4f + 4f * 16f / 30f, lBlender.transform.position.z, 2);
 		EngineHost.Run(0.6f);
 		Assert.Equal(12f, lBlender.transform.position.z, 3);
+	}
+
+	[Fact]
+	public void CameraFactory_ASecondFactoryGoesAndTheFirstStillMakesTheControllers()
+	{
+		CameraBlender lBlender = CameraRig(Following("Wide", At("Near", 4f)));
+		CameraControllerFactory lFactory = CameraControllerFactory.Instance;
+		new GameObject("SecondFactory").AddComponent<CameraControllerFactory>();
+		EngineHost.Step();
+		Assert.Same(lFactory, CameraControllerFactory.Instance);
+		Assert.NotNull(lBlender.AddCameraTransition("Wide", EBlendType.CUT));
 	}
 
 	[Theory]
@@ -270,7 +282,7 @@ public class MiscTests : IDisposable
 	}
 
 	[Fact]
-	public void Analytics_LevelsAreTimedEvents_CancelOutranksWin_OnlyLoggedErrorsReachFlurry()
+	public void Analytics_LevelsAreTimedEvents_CancelOutranksWin_LoggedErrorsAndExceptionsReachFlurry()
 	{
 		Flurry lFlurry = Flurry.Instance;
 		lFlurry.InitFlurry();
@@ -288,7 +300,24 @@ public class MiscTests : IDisposable
 		string lEnd = m_Log.Find(aLine => aLine.StartsWith("FlurryAndroid.EndTimedEvent(TimeLevel 3, {Duration="));
 		Assert.Equal(2f, float.Parse(lEnd.Substring(lEnd.IndexOf('=') + 1).TrimEnd(')', '}')), 1);
 		Assert.Contains("FlurryAndroid.OnError(Uncaught Unity Exception, Missing prefab, Flurry)", m_Log);
-		Assert.DoesNotContain(m_Log, aLine => aLine.StartsWith("FlurryAndroid.OnError") && aLine.Contains("Broken"));
+		Assert.Contains("FlurryAndroid.OnError(Uncaught Unity Exception, InvalidOperationException: Broken, Flurry)", m_Log);
+	}
+
+	[Fact]
+	public void Analytics_ASecondCopyGoingLeavesTheLiveOne_ADestroyedOneReportsNoMoreErrors()
+	{
+		Flurry lFlurry = Flurry.Instance;
+		lFlurry.InitFlurry();
+		Object.Destroy(new GameObject("Copy").AddComponent<Flurry>().gameObject);
+		EngineHost.Step();
+		Assert.Same(lFlurry, Flurry.Instance);
+		Assert.DoesNotContain("FlurryAndroid.Dispose()", m_Log);
+
+		Object.Destroy(lFlurry.gameObject);
+		EngineHost.Step();
+		Assert.Contains("FlurryAndroid.Dispose()", m_Log);
+		UnityEngine.Debug.LogError("Missing prefab");
+		Assert.DoesNotContain(m_Log, aLine => aLine.StartsWith("FlurryAndroid.OnError"));
 	}
 
 	[Fact]
@@ -315,6 +344,63 @@ public class MiscTests : IDisposable
 		EngineHost.Run(1.5f);
 		Assert.Equal(new List<ECutsceneId> { ECutsceneId.UNITY_TAHU }, lEnded);
 		Assert.Null(Object.FindObjectOfType<CutsceneController>());
+	}
+
+	// A cutscene with a voice bank, as a derived controller names it.
+	private class VoiceCutscene : CutsceneController
+	{
+		protected override RData GetCutSceneVOSoundBank()
+		{
+			return ESoundBankMap.Value[SoundBank.ToaCombatSFX].m_RData;
+		}
+	}
+
+	[Fact]
+	public void Cutscene_WithAVoiceBankLoadsItOnceTheAudioManagerIsThere_AndUnloadsItWhenItGoes()
+	{
+		EngineHost.ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
+		CameraRig();
+		GameObject lCutscene = new GameObject("VoiceCutscene");
+		lCutscene.AddComponent<Animator>();
+		lCutscene.AddComponent<VoiceCutscene>();
+		EngineHost.Run(0.2f);
+		Assert.Null(AudioController.GetCategory("CombatSFX"));
+
+		Assert.NotNull(AudioManager.Instance);
+		EngineHost.Run(0.5f);
+		Assert.NotNull(AudioController.GetCategory("CombatSFX"));
+		Object.Destroy(lCutscene);
+		EngineHost.Run(0.1f);
+		Assert.Null(AudioController.GetCategory("CombatSFX"));
+	}
+
+	[Fact]
+	public void DottedNumbers_ReadTheSameUnderACommaDecimalCulture()
+	{
+		CultureInfo lWas = CultureInfo.CurrentCulture;
+		CultureInfo lComma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+		lComma.NumberFormat.NumberDecimalSeparator = ",";
+		lComma.NumberFormat.NumberGroupSeparator = ".";
+		CultureInfo.CurrentCulture = lComma;
+		try
+		{
+			ParameterSetter lSetter = ScriptableObject.CreateInstance<ParameterSetter>();
+			lSetter.ParameterName = "Speed";
+			lSetter.Type = ParameterSetter.ParameterType.Float;
+			lSetter.Value = "1.5";
+			Animator lAnimator = new GameObject("Actor").AddComponent<Animator>();
+			lAnimator.runtimeAnimatorController = new RuntimeAnimatorController { states = new List<State> { new State { name = "Idle", behaviours = new List<StateMachineBehaviour> { lSetter } } } };
+			EngineHost.Step();
+			Assert.Equal(1.5f, lAnimator.GetFloat(Animator.StringToHash("Speed")));
+
+			Vector3 lPosition = new Vector3();
+			lPosition.Parse("(1.5,0,-2.25)");
+			Assert.Equal(new Vector3(1.5f, 0f, -2.25f), lPosition);
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = lWas;
+		}
 	}
 
 	[Fact]
