@@ -156,6 +156,24 @@ public class MenuFlowTests : BootedTest
 	}
 
 	[Fact]
+	public void APauseMenuShownWithoutItsCallbacksResumesAndRetreats()
+	{
+		// Shown as a plain screen shower would show it, with no init info.
+		void ShowPause()
+		{
+			BelmeZa.ScreenManager.Instance.ShowScreen(EScreenMap.Value[EScreen.FSelector_Pause_Options].m_Screen, EScreenMap.Value[EScreen.FSelector_Pause_Options].m_Layer);
+			EngineHost.Run(1f);
+		}
+		PlayIntro();
+		ShowPause();
+		Click("BTN_Resume");
+		Assert.Null(Object.FindObjectOfType<PauseMenu>());
+		ShowPause();
+		Click("BTN_Retreat", 3f);
+		Assert.NotNull(BattlefieldSelector.Instance);
+	}
+
+	[Fact]
 	public void AfterAWonFightRetreatAsksForConfirmation()
 	{
 		PlayIntro();

@@ -77,8 +77,9 @@ public class PauseMenu: UIScreenWithParams
 		m_RetreatButton.onClick.RemoveAllListeners();
 		
 		// Buttons act directly only when no fight on this battlefield is won yet and the caller
-		// didn't ask for confirmation. Otherwise each opens the confirm screen first.
-		if(ProgressionManager.Instance.GetCurrentBattlefieldWonFightsAmount() == 0 && !m_ChoiceStruct.m_NeedConfirm)
+		// didn't ask for confirmation (a menu shown without its struct asks for none). Otherwise
+		// each opens the confirm screen first.
+		if(ProgressionManager.Instance.GetCurrentBattlefieldWonFightsAmount() == 0 && (m_ChoiceStruct == null || !m_ChoiceStruct.m_NeedConfirm))
 		{
 			m_ResetButton.onClick.AddListener(restartFight);
 			m_RetreatButton.onClick.AddListener(quitToBattlefieldSelector);
@@ -189,7 +190,7 @@ public class PauseMenu: UIScreenWithParams
 	
 	public override void ExecWithString(string aStr)
 	{
-		if(aStr == "UI_Button_Default" && m_ChoiceStruct.m_DefaultAction != null)
+		if(aStr == "UI_Button_Default" && m_ChoiceStruct != null && m_ChoiceStruct.m_DefaultAction != null)
 		{
 			m_ChoiceStruct.m_DefaultAction();
 		}
