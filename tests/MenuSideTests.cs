@@ -70,6 +70,9 @@ public class MenuSideTests : BootedTest
 
 		Click("BTN_Reset");
 		Assert.Equal("20", Text("TXT_YouGet"));
+		// The preview counts the refund with the 5 unspent, so the first attack level shows affordable.
+		Assert.Equal("25", Text("TXT_Crystals"));
+		Assert.Equal("UI_BTN_BigRoundBlue_UI", GameObject.Find("BTN_Attack1").GetComponent<ImageIgloo>().SpriteName);
 		Click("BTN_ConfirmReset");
 		Assert.Equal(25, CurrencyManager.Instance.UnspentCrystal);
 		Assert.Equal(0, SkillManager.Instance.GetAllSpentCrystal());

@@ -289,15 +289,15 @@ public class UpgradeMenu_UpgradeLogic : MonoBehaviour
 	public void	EnterResetMenu()
 	{
 		m_SelectorGO.SetActive(false);
-        // The preview shows the refundable total, added to a new PlayerStats amount. The amount is
-        // then replaced with the current unspent crystals.
+        // The preview shows the refundable total, added to a new PlayerStats amount. The current
+        // unspent crystals are then added to it.
         PlayerStats	resetMenuPlayerStats = ScriptableObject.CreateInstance<PlayerStats>();
         resetMenuPlayerStats.m_UnspentCrystalAmount += SkillManager.Instance.GetAllSpentCrystal();
 		m_PreviewGO.SetResetPreview(resetMenuPlayerStats.m_UnspentCrystalAmount);
-        resetMenuPlayerStats.m_UnspentCrystalAmount = CurrencyManager.Instance.UnspentCrystal;
+        resetMenuPlayerStats.m_UnspentCrystalAmount += CurrencyManager.Instance.UnspentCrystal;
 		updateUnspentCrystalAmount(resetMenuPlayerStats.m_UnspentCrystalAmount);
-		// All categories are shown at level 0 using current unspent crystals only; the refund is
-		// not included.
+		// All categories are shown at level 0 with the crystals the player would hold after the
+		// reset: the refund plus the current unspent crystals.
 		setStatButtonStates(EUpgrade.ATTACK, 0, resetMenuPlayerStats.m_UnspentCrystalAmount);
 		setStatButtonStates(EUpgrade.DEFENSE, 0, resetMenuPlayerStats.m_UnspentCrystalAmount);
 		setStatButtonStates(EUpgrade.SPIRIT_ANIMAL, 0, resetMenuPlayerStats.m_UnspentCrystalAmount);
