@@ -139,6 +139,18 @@ public class MenuSideTests : BootedTest
 	}
 
 	[Fact]
+	public void APageNotLoadedWhenItsSlideOutEndsStillSlidesIn()
+	{
+		Click("BTN_Help");
+		// The second press lands before the first slide out ends, while the third page is not loaded yet.
+		Assert.True(EngineHost.Click("BTN_Next"));
+		Assert.True(EngineHost.Click("BTN_Next"));
+		EngineHost.Run(1f);
+		Assert.True(GameObject.Find("HelpPage03(Clone)").activeInHierarchy);
+		Assert.True(GameObject.Find("Pages").GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Shown"));
+	}
+
+	[Fact]
 	public void HelpFromTheUpgradeShopShowsTheSelectedSkill()
 	{
 		Click("BTN_Upgrade");

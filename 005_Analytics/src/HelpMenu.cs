@@ -210,6 +210,7 @@ public class HelpMenu : UIScreenWithParams
 		{
 			m_InstantiatedRDatas[m_LastShownScreenId].SetActive(false);
 			m_InstantiatedRDatas[m_WantedSubScreenId].SetActive(true);
+			m_HelpTransitionReporter.Animator.SetTrigger((m_LastShownScreenId < m_WantedSubScreenId) ? "LeftToRight_In" : "RightToLeft_In");
 			m_LastShownScreenId = m_WantedSubScreenId;
 		}
 	}
