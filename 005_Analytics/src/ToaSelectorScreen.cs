@@ -77,7 +77,7 @@ public class ToaSelectorScreen : UIScreenWithParams
 		ScreenManager.Instance.HideScreen(this);
 	}
 
-    void OnDestroy()
+    protected override void OnDestroy()
     {
         foreach (ToaButton tButton in m_ListToaButton)
         {
@@ -86,6 +86,7 @@ public class ToaSelectorScreen : UIScreenWithParams
         
         //remove the onBackButtonPressed Message
 		MonoSingleton<InputManager>.Instance.OnBackButtonPressed -= OnBackButtonPressed;
+		base.OnDestroy();
     }
     
     /// <summary>
