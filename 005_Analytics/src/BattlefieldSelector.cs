@@ -37,9 +37,12 @@ public class BattlefieldSelector : UIScreenWithParams
 	protected override void OnDestroy()
 	{
 		MonoSingleton<InputManager>.Instance.OnBackButtonPressed -= OnBackButtonPressed;
-		// Cleared unconditionally, so destroying an older duplicate also clears the newer
-		// instance.
-		s_Instance = null;
+		// Cleared only by the instance it holds, so destroying an older duplicate leaves the newer
+		// instance reachable.
+		if (s_Instance == this)
+		{
+			s_Instance = null;
+		}
 		base.OnDestroy();
 	}
     #endregion

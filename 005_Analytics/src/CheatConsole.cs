@@ -22,6 +22,7 @@ public class CheatConsole : UnityBehaviour {
 		// styles; it is built in Start, so styles made before then get none.
 		mDummyColor = new Texture2D(1 , 1);
 		mDummyColor.SetPixel(0 , 0 , Color.white);
+		mDummyColor.Apply();
 	}
 
 	public static int ScaleValue {

@@ -183,7 +183,7 @@ public class CreditPopup : UIScreenWithParams
 	/// </summary>
 	private void doUnloadLogic()
 	{
-		if(getRectLowerY(m_ScrolllistSpawnedItems[m_IndexToCheckForDespawn]) > m_ContentHigherY)
+		if(m_IndexToCheckForDespawn < m_ScrolllistSpawnedItems.Count && getRectLowerY(m_ScrolllistSpawnedItems[m_IndexToCheckForDespawn]) > m_ContentHigherY)
 		{
 			m_PoolGroup.ReleaseInstance(m_ScrolllistSpawnedItems[m_IndexToCheckForDespawn].gameObject);
 			m_ScrolllistSpawnedItems[m_IndexToCheckForDespawn] = null;

@@ -17,10 +17,10 @@ public class FPSMeter : Text
 
     void Update()
     {
-        m_Timeleft -= Time.deltaTime;
+        m_Timeleft -= Time.unscaledDeltaTime;
         // Sums per-frame FPS scaled by timeScale, so a paused game reads 0 and slow motion reads
         // low.
-        m_Accum += Time.timeScale / Time.deltaTime;
+        m_Accum += Time.timeScale / Time.unscaledDeltaTime;
         ++m_Frames;
         // Interval ended - update GUI text and start new interval
         if (m_Timeleft <= 0.0)

@@ -102,7 +102,7 @@ public class UpgradeCategory : MonoBehaviour
 
     public void PlayAnimation(int aButtonIndex)
     {
-        ParticleSystem[] particles = m_UnlockSkillFXs[aButtonIndex].GetComponentsInChildren<ParticleSystem>(false);
+        ParticleSystem[] particles = m_UnlockSkillFXs[aButtonIndex].GetComponentsInChildren<ParticleSystem>(true);
 
         foreach (var particle in particles)
         {

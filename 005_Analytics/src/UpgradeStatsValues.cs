@@ -173,9 +173,8 @@ public class UpgradeStatsValues : ScriptableObject
 	{
 		List<int> t_costs = GetListOfCostsOfUpgrade(aUpgrade);
 		
-		// Levels up to Count+1 pass; the loop below is capped at Count, so any level past Count
-		// returns the full sum of all tiers.
-		if (aLevel > t_costs.Count + 1)
+		// Levels 0 to Count can be reached; any level past Count is an error.
+		if (aLevel > t_costs.Count)
 		{
 			Debug.LogWarning("Trying to get price of an ungettable level");
 			return -1;
