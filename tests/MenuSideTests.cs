@@ -70,6 +70,9 @@ public class MenuSideTests : BootedTest
 
 		Click("BTN_Reset");
 		Assert.Equal("20", Text("TXT_YouGet"));
+		// The preview counts the refund with the 5 unspent, so the first attack level shows affordable.
+		Assert.Equal("25", Text("TXT_Crystals"));
+		Assert.Equal("UI_BTN_BigRoundBlue_UI", GameObject.Find("BTN_Attack1").GetComponent<ImageIgloo>().SpriteName);
 		Click("BTN_ConfirmReset");
 		Assert.Equal(25, CurrencyManager.Instance.UnspentCrystal);
 		Assert.Equal(0, SkillManager.Instance.GetAllSpentCrystal());
@@ -133,6 +136,18 @@ public class MenuSideTests : BootedTest
 		Click("BTN_Previous");
 		Assert.Equal("Battlefields", Text("TXT_Title"));
 		Assert.True(GameObject.Find("HelpPage01(Clone)").activeInHierarchy);
+	}
+
+	[Fact]
+	public void APageNotLoadedWhenItsSlideOutEndsStillSlidesIn()
+	{
+		Click("BTN_Help");
+		// The second press lands before the first slide out ends, while the third page is not loaded yet.
+		Assert.True(EngineHost.Click("BTN_Next"));
+		Assert.True(EngineHost.Click("BTN_Next"));
+		EngineHost.Run(1f);
+		Assert.True(GameObject.Find("HelpPage03(Clone)").activeInHierarchy);
+		Assert.True(GameObject.Find("Pages").GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Shown"));
 	}
 
 	[Fact]
