@@ -455,8 +455,8 @@ public class BattlefieldSelector_ProgressionLogic : MonoBehaviour
   }
 
   /// <summary>
-  /// aButtonId is zero-based. The offset to centre the button is computed and both positions are
-  /// then put back, so no scroll change remains visible.
+  /// aButtonId is zero-based. The scroll rect is moved to centre the button, the map's position is
+  /// taken there, and the scroll rect is put back, so only the map keeps the move.
   /// </summary>
   public void SnapTo( int aButtonId )
   {
