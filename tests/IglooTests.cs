@@ -94,4 +94,29 @@ public class IglooTests : IDisposable
 		Assert.Equal(new Rect(64, 0, 64, 32), Button.image.overrideSprite.rect);
 		Assert.Equal(new Rect(32, 32, 32, 32), Widget<LinkImageIgloo>("Button/Icon").overrideSprite.rect);
 	}
+
+	[Fact]
+	public void TheAtlasLoadedLastIsKeptAndOneLetGoIsUnloaded()
+	{
+		// Back to SD while the HD entry is still loading: HD's late load must not reach the widgets.
+		var Button = Widget<ButtonIgloo>("Button");
+		EngineHost.SetScreenSize(1920, 1080);
+		m_Panel.SetActive(false);
+		m_Panel.SetActive(true);
+		EngineHost.SetScreenSize(1280, 720);
+		Step(() => { m_Panel.SetActive(false); m_Panel.SetActive(true); });
+		Step(() => Button.OnPointerEnter(m_Pointer));
+		Assert.Equal(128, Button.image.sprite.texture.width);
+		Assert.Equal(128, Button.image.overrideSprite.texture.width);
+
+		// A holder given no atlas lets go of the one it had, so the last release unloads it.
+		var Hd = Resources.Load<AtlasIgloo>("IglooAtlas").GetAtlasData((int)EScreenResolution.HD);
+		var Holder = new AtlasDataController(() => { });
+		Step(() => Holder.LoadTexture(Hd));
+		var Loaded = Holder.Texture;
+		Assert.Equal(256, Loaded.width);
+		Holder.LoadTexture(null);
+		Holder.Release();
+		Assert.NotSame(Loaded, Resources.Load<Texture2D>("IglooAtlas_HD_Texture"));
+	}
 }

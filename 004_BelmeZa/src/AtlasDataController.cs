@@ -66,16 +66,20 @@ namespace BelmeZa
 
         public void LoadTexture(AtlasData aAtlasData)
         {
+            // The previous handle is let go first, also when no new atlas is given, and stops
+            // listening, so a late completion of it cannot overwrite the new texture.
+            if (m_TextureHandler.IsNotNull())
+            {
+                m_TextureHandler.LoadComplete -= TextureLoaded;
+                m_TextureHandler.Release();
+                m_TextureHandler = null;
+            }
+
             AtlasData = aAtlasData;
 
             if (AtlasData.IsNull())
             {
                 return;
-            }
-
-            if (m_TextureHandler.IsNotNull())
-            {
-                m_TextureHandler.Release();
             }
 
             // The editor bypasses the cache and uses the asset's texture. The warning only flags

@@ -179,15 +179,19 @@ namespace BelmeZa
             /// </summary>
             private void UnloadTexture()
             {
-                // While Loading there is no texture yet, so only the count and state are reset.
-                // The pending coroutine checks the count again when it finishes.
+                // While Loading there is no texture yet, so only the count is reset and the state
+                // stays: a caller in the meantime shares the pending load, and the coroutine checks
+                // the count again when it finishes.
                 if (State == AtlasMakerCacheState.Loaded)
                 {
                     Resources.UnloadAsset(Texture);
                 }
 
                 m_LoadCount = 0;
-                State = AtlasMakerCacheState.Null;
+                if (State != AtlasMakerCacheState.Loading)
+                {
+                    State = AtlasMakerCacheState.Null;
+                }
             }
 
             /// <summary>
