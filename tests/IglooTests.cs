@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using BelmeZa;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -96,6 +97,51 @@ public class IglooTests : IDisposable
 	}
 
 	[Fact]
+	public void ARefreshOrADestroyDestroysTheSpritesAndPaddedTexturesMadeBeforeButNotTheAtlas()
+	{
+		// Icon_Pressed has padding, so each widget makes a texture of its own for it.
+		var Image = Widget<ImageIgloo>("Button");
+		var Icon = Widget<LinkImageIgloo>("Button/Icon");
+		var Selectables = new Selectable[] { Widget<ButtonIgloo>("Button"), Widget<ToggleIgloo>("Toggle"), Widget<ScrollbarIgloo>("Scrollbar"), Widget<SliderIgloo>("Slider") };
+		var Atlas = Image.sprite.texture;
+		foreach (var Swap in Selectables)
+		{
+			((ISpriteSwapOverride)Swap).PressedSpriteName = "Icon_Pressed";
+		}
+		Action Refresh = () =>
+		{
+			Image.Refresh();
+			foreach (var Swap in Selectables)
+			{
+				((ISpriteSwapOverride)Swap).Refresh();
+			}
+			Icon.Refresh();
+		};
+		Func<Object[]> Made = () =>
+		{
+			var Sprites = new[] { Image.sprite, Icon.sprite, Icon.spriteState.pressedSprite, Selectables[0].spriteState.pressedSprite,
+				Selectables[1].spriteState.pressedSprite, Selectables[2].spriteState.pressedSprite, Selectables[3].spriteState.pressedSprite };
+			return Array.ConvertAll(Sprites, aSprite => (Object)aSprite).Concat(Array.ConvertAll(Sprites, aSprite => (Object)aSprite.texture)).Where(aMade => aMade != Atlas).ToArray();
+		};
+		Step(() => Image.ChangeSprite("Icon_Pressed"));
+		Step(Refresh);
+		var First = Made();
+		Assert.Equal(13, First.Length);
+
+		// Pressed, the link goes on showing its pressed sprite, the rebuilt one.
+		Step(() => Selectables[0].OnPointerDown(m_Pointer));
+		Step(Refresh);
+		Assert.All(First, aMade => Assert.True(aMade == null));
+		var Second = Made();
+		Assert.All(Second, aMade => Assert.True(aMade != null));
+		Assert.Same(Icon.spriteState.pressedSprite, Icon.overrideSprite);
+
+		Step(() => Object.Destroy(m_Panel));
+		Assert.All(Second, aMade => Assert.True(aMade == null));
+		Assert.True(Atlas != null);
+	}
+
+	[Fact]
 	public void TheAtlasLoadedLastIsKeptAndOneLetGoIsUnloaded()
 	{
 		// Back to SD while the HD entry is still loading: HD's late load must not reach the widgets.
@@ -118,5 +164,34 @@ public class IglooTests : IDisposable
 		Holder.LoadTexture(null);
 		Holder.Release();
 		Assert.NotSame(Loaded, Resources.Load<Texture2D>("IglooAtlas_HD_Texture"));
+	}
+
+	[Fact]
+	public void AFlippedPaddedSpriteIsMirroredInsideItsOwnTexture()
+	{
+		var Image = new GameObject("Flipped").AddComponent<FlippedImage>();
+		Image.Flip(true, false);
+		Step(() => Image.ChangeAtlasAndSprite(Resources.Load<AtlasIgloo>("IglooAtlas"), "Icon_Pressed"));
+		var Quad = new System.Collections.Generic.List<UIVertex>();
+		foreach (var Uv in new[] { new Vector2(0f, 0f), new Vector2(0f, 1f), new Vector2(1f, 1f), new Vector2(1f, 0f) })
+		{
+			var Vertex = UIVertex.simpleVert;
+			Vertex.uv0 = Uv;
+			Quad.Add(Vertex);
+		}
+		Image.Fill(Quad);
+		Assert.Equal(new[] { 1f, 1f, 0f, 0f }, Quad.ConvertAll(aVertex => aVertex.uv0.x));
+		Assert.Equal(new[] { 0f, 1f, 1f, 0f }, Quad.ConvertAll(aVertex => aVertex.uv0.y));
+	}
+}
+
+/// <summary>
+/// An ImageIgloo whose flipped mesh a test can read back.
+/// </summary>
+public class FlippedImage : ImageIgloo
+{
+	public void Fill(System.Collections.Generic.List<UIVertex> aVbo)
+	{
+		_OnFillVBO(aVbo);
 	}
 }

@@ -29,6 +29,11 @@ namespace BelmeZa
         /// </summary>
         private AtlasDataController m_AtlasController;
 
+        /// <summary>
+        /// [Non-Serialized by Unity] Sprites and padded textures made by Refresh; the shared atlas texture is never in it
+        /// </summary>
+        private readonly List<UnityEngine.Object> m_CreatedObjects = new List<UnityEngine.Object>();
+
         public abstract T Atlas { get; set; }
         
         /// <summary>
@@ -140,6 +145,8 @@ namespace BelmeZa
             // are notified either way.
             if(AtlasData.IsNotNull() && Texture.IsNotNull())
             {
+                // What the last Refresh made is destroyed before it is made again.
+                DestroyCreatedObjects();
                 var lSpriteState = spriteState;
                 foreach ( var lSpriteData in AtlasData.m_Sprites )
                 {
@@ -188,19 +195,20 @@ namespace BelmeZa
                         // draws from.
                         lTexture.Apply();
                         lRect = new Rect(0f, 0f, lTexture.width, lTexture.height);
+                        m_CreatedObjects.Add(lTexture);
                     }
 
                     // Set Sprites
                     if ( lSpriteData.m_Name == m_HighlightSpriteName )
-                        lSpriteState.highlightedSprite = Sprite.Create(lTexture, lRect, lPivot, AtlasData.m_PixelUnits, 0, SpriteMeshType.FullRect, lSpriteData.Border);
+                        m_CreatedObjects.Add(lSpriteState.highlightedSprite = Sprite.Create(lTexture, lRect, lPivot, AtlasData.m_PixelUnits, 0, SpriteMeshType.FullRect, lSpriteData.Border));
 
                     // One sprite entry may fill several slots, and a later entry with the same
                     // name replaces an earlier one.
                     if ( lSpriteData.m_Name == m_PressedSpriteName )
-                        lSpriteState.pressedSprite = Sprite.Create(lTexture, lRect, lPivot, AtlasData.m_PixelUnits, 0, SpriteMeshType.FullRect, lSpriteData.Border);
+                        m_CreatedObjects.Add(lSpriteState.pressedSprite = Sprite.Create(lTexture, lRect, lPivot, AtlasData.m_PixelUnits, 0, SpriteMeshType.FullRect, lSpriteData.Border));
 
                     if ( lSpriteData.m_Name == m_DisabledSpriteName )
-                        lSpriteState.disabledSprite = Sprite.Create(lTexture, lRect, lPivot, AtlasData.m_PixelUnits, 0, SpriteMeshType.FullRect, lSpriteData.Border);
+                        m_CreatedObjects.Add(lSpriteState.disabledSprite = Sprite.Create(lTexture, lRect, lPivot, AtlasData.m_PixelUnits, 0, SpriteMeshType.FullRect, lSpriteData.Border));
                 }
                 // SpriteState is a struct, so the edited copy takes effect only once it is
                 // assigned back.
@@ -210,12 +218,23 @@ namespace BelmeZa
         }
 
         /// <summary>
-        /// Makes sure atlas texture is unloaded
+        /// Destroys the sprites and padded textures that Refresh made
+        /// </summary>
+        private void DestroyCreatedObjects()
+        {
+            foreach ( var lCreated in m_CreatedObjects )
+                lCreated.Destroy();
+            m_CreatedObjects.Clear();
+        }
+
+        /// <summary>
+        /// Makes sure atlas texture is unloaded, and the sprites made from it destroyed
         /// </summary>
         protected override void OnDestroy()
         {
             StopAllCoroutines();
             ReleaseAtlasTexture();
+            DestroyCreatedObjects();
             base.OnDestroy();
         }
 

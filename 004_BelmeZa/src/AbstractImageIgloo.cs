@@ -16,6 +16,8 @@ namespace BelmeZa {
 
 		protected SpriteData m_SpriteData;
 		AtlasDataController m_AtlasController;
+		// A padded sprite's own texture, made by Refresh; never the shared atlas texture.
+		Texture2D m_PaddedTexture;
 		static Sprite m_InvisibleSprite;
 
 		public abstract T Atlas { get; set; }
@@ -94,12 +96,18 @@ namespace BelmeZa {
 		}
 
 		/// <summary>
-		/// Destroys only a sprite this image created, then falls back to the shared invisible one.
+		/// Destroys only a sprite this image created, with its padded texture, then falls back to
+		/// the shared invisible one.
 		/// </summary>
 		void ClearSprite() {
 			if (Sprite.IsNotNull() && Sprite != InvisibleSprite) {
 				Sprite.Destroy();
 				Sprite = InvisibleSprite;
+			}
+
+			if (m_PaddedTexture.IsNotNull()) {
+				m_PaddedTexture.Destroy();
+				m_PaddedTexture = null;
 			}
 		}
 
@@ -146,10 +154,11 @@ namespace BelmeZa {
 				return;
 			}
 
-			// Pixel rect to 0..1 UV space. For example, x=128 and width=64 on a 512-wide texture
-			// give 0.25 and 0.125, so center.x is 0.3125.
-			var outer = m_SpriteData.UVRect;
-			var texture = Texture;
+			// The shown sprite's pixel rect to 0..1 UV space of its own texture, which a padded
+			// sprite fills. For example, x=128 and width=64 on a 512-wide texture give 0.25 and
+			// 0.125, so center.x is 0.3125.
+			var outer = overrideSprite.rect;
+			var texture = overrideSprite.texture;
 			outer.x /= texture.width;
 			outer.y /= texture.height;
 			outer.width /= texture.width;
@@ -242,6 +251,8 @@ namespace BelmeZa {
 				return;
 			}
 
+			// The sprite and padded texture of the last Refresh are destroyed before new ones are made.
+			ClearSprite();
 			var pivot = new Vector2(m_SpriteData.m_PivotX, m_SpriteData.m_PivotY);
 
 			Texture2D spriteTexture;
@@ -252,7 +263,7 @@ namespace BelmeZa {
 				spriteTexture = Texture;
 				spriteRect = m_SpriteData.UVRect;
 			} else {
-				spriteTexture = new Texture2D(m_SpriteData.TotalWidth, m_SpriteData.TotalHeight, TextureFormat.ARGB32, false);
+				spriteTexture = m_PaddedTexture = new Texture2D(m_SpriteData.TotalWidth, m_SpriteData.TotalHeight, TextureFormat.ARGB32, false);
 				var colors = new Color32[m_SpriteData.TotalWidth*m_SpriteData.TotalHeight];
 				var visibleRegion = new Rect(m_SpriteData.m_PaddingLeft, m_SpriteData.m_PaddingTop, m_SpriteData.m_UVWidth, m_SpriteData.m_UVHeight);
 				for (var x = 0; x < m_SpriteData.TotalWidth; x++) {
@@ -337,6 +348,7 @@ namespace BelmeZa {
 		protected override void OnDestroy() {
 			StopAllCoroutines();
 			ReleaseAtlasTexture();
+			ClearSprite();
 			base.OnDestroy();
 		}
 

@@ -19,6 +19,8 @@ namespace BelmeZa {
 		[SerializeField] protected SpriteState m_SpriteState;
 
 		protected ISpriteSelectableOverride m_Selectable;
+		// State sprites and padded textures made by RefreshImages; the shared atlas texture is never in it.
+		readonly List<UnityEngine.Object> m_CreatedObjects = new List<UnityEngine.Object>();
 
 		public abstract List<IImageOverride> ChildrenImages { get; }
 
@@ -36,6 +38,13 @@ namespace BelmeZa {
 		}
 
 		private void InitLinkObject() {
+			// A call after the first (each OnValidate) drops the handler it added before, so
+			// handlers do not pile up and a changed link is looked up again.
+			if (m_Selectable.IsNotNull()) {
+				m_Selectable.StateUpdated -= UpdateStateSprite;
+				m_Selectable = null;
+			}
+
 			// The linked object's selectable takes priority; the parent's selectable is used only
 			// when the link has none.
 			if (m_Link != null) {
@@ -58,6 +67,12 @@ namespace BelmeZa {
 
 		private void RefreshImages() {
 			if (AtlasData.IsNotNull() && Texture.IsNotNull()) {
+				// What the last call made is destroyed before it is made again.
+				foreach (var created in m_CreatedObjects) {
+					created.Destroy();
+				}
+				m_CreatedObjects.Clear();
+
 				// SpriteState is a struct, so it is edited as a copy and assigned back afterwards.
 				var state = m_SpriteState;
 				foreach (var sprite in AtlasData.m_Sprites) {
@@ -89,24 +104,29 @@ namespace BelmeZa {
 						spriteTexture.Apply();
 
 						spriteRect = new Rect(0, 0, spriteTexture.width, spriteTexture.height);
+						m_CreatedObjects.Add(spriteTexture);
 					}
 
 					// One atlas sprite can fill several states if its name matches more than one
 					// of them.
 					if (sprite.m_Name == HighlightSpriteName) {
-						state.highlightedSprite = Sprite.Create(spriteTexture, spriteRect, pivot, AtlasData.m_PixelUnits, 0, SpriteMeshType.FullRect, sprite.Border);
+						m_CreatedObjects.Add(state.highlightedSprite = Sprite.Create(spriteTexture, spriteRect, pivot, AtlasData.m_PixelUnits, 0, SpriteMeshType.FullRect, sprite.Border));
 					}
 
 					if (sprite.m_Name == PressedSpriteName) {
-						state.pressedSprite = Sprite.Create(spriteTexture, spriteRect, pivot, AtlasData.m_PixelUnits, 0, SpriteMeshType.FullRect, sprite.Border);
+						m_CreatedObjects.Add(state.pressedSprite = Sprite.Create(spriteTexture, spriteRect, pivot, AtlasData.m_PixelUnits, 0, SpriteMeshType.FullRect, sprite.Border));
 					}
 
 					if (sprite.m_Name == DisabledSpriteName) {
-						state.disabledSprite = Sprite.Create(spriteTexture, spriteRect, pivot, AtlasData.m_PixelUnits, 0, SpriteMeshType.FullRect, sprite.Border);
+						m_CreatedObjects.Add(state.disabledSprite = Sprite.Create(spriteTexture, spriteRect, pivot, AtlasData.m_PixelUnits, 0, SpriteMeshType.FullRect, sprite.Border));
 					}
 				}
 
 				m_SpriteState = state;
+				// The state sprite on show was among those destroyed, so the state is shown again.
+				if (m_Selectable.IsNotNull()) {
+					UpdateStateSprite(m_Selectable.CurrentSelectionState, true);
+				}
 			}
 
 			// Child images are refreshed even when the atlas data is not loaded yet.
@@ -202,9 +222,23 @@ namespace BelmeZa {
 			}
 
 			// Image draws overrideSprite instead of sprite. A null state sprite therefore falls
-			// back to the normal sprite.
+			// back to the normal sprite. Only the image's own sprite is rebuilt: rebuilding the
+			// state sprites would destroy the one just swapped in.
 			overrideSprite = newSprite;
-			Refresh();
+			base.Refresh();
+		}
+
+		protected override void OnDestroy() {
+			// A selectable that outlives this image would still call it, so the handler is
+			// dropped; the sprites and textures made here go too.
+			if (m_Selectable.IsNotNull()) {
+				m_Selectable.StateUpdated -= UpdateStateSprite;
+			}
+
+			foreach (var created in m_CreatedObjects) {
+				created.Destroy();
+			}
+			base.OnDestroy();
 		}
 
 		private void StartColorTween(Color targetColor, bool instant) {

@@ -18,6 +18,8 @@ namespace BelmeZa {
 		protected AllalorEvent<int, bool> m_StateUpdated = new AllalorEvent<int, bool>();
 
 		AtlasDataController m_AtlasController;
+		// Sprites and padded textures made by Refresh; the shared atlas texture is never in it.
+		readonly List<UnityEngine.Object> m_CreatedObjects = new List<UnityEngine.Object>();
 
 		public abstract T Atlas { get; set; }
 
@@ -175,6 +177,8 @@ namespace BelmeZa {
 		/// </summary>
 		public void Refresh() {
 			if (AtlasData.IsNotNull() && Texture.IsNotNull()) {
+				// What the last Refresh made is destroyed before it is made again.
+				DestroyCreatedObjects();
 				var state = spriteState;
 				foreach (var sprite in AtlasData.m_Sprites) {
 					var pivot = new Vector2(sprite.m_PivotX, sprite.m_PivotY);
@@ -205,18 +209,19 @@ namespace BelmeZa {
 						spriteTexture.Apply();
 
 						spriteRect = new Rect(0, 0, spriteTexture.width, spriteTexture.height);
+						m_CreatedObjects.Add(spriteTexture);
 					}
 
 					if (sprite.m_Name == HighlightSpriteName) {
-						state.highlightedSprite = Sprite.Create(spriteTexture, spriteRect, pivot, AtlasData.m_PixelUnits, 0, SpriteMeshType.FullRect, sprite.Border);
+						m_CreatedObjects.Add(state.highlightedSprite = Sprite.Create(spriteTexture, spriteRect, pivot, AtlasData.m_PixelUnits, 0, SpriteMeshType.FullRect, sprite.Border));
 					}
 
 					if (sprite.m_Name == PressedSpriteName) {
-						state.pressedSprite = Sprite.Create(spriteTexture, spriteRect, pivot, AtlasData.m_PixelUnits, 0, SpriteMeshType.FullRect, sprite.Border);
+						m_CreatedObjects.Add(state.pressedSprite = Sprite.Create(spriteTexture, spriteRect, pivot, AtlasData.m_PixelUnits, 0, SpriteMeshType.FullRect, sprite.Border));
 					}
 
 					if (sprite.m_Name == DisabledSpriteName) {
-						state.disabledSprite = Sprite.Create(spriteTexture, spriteRect, pivot, AtlasData.m_PixelUnits, 0, SpriteMeshType.FullRect, sprite.Border);
+						m_CreatedObjects.Add(state.disabledSprite = Sprite.Create(spriteTexture, spriteRect, pivot, AtlasData.m_PixelUnits, 0, SpriteMeshType.FullRect, sprite.Border));
 					}
 				}
 
@@ -227,9 +232,18 @@ namespace BelmeZa {
 			m_StateUpdated.Invoke(CurrentSelectionState, true);
 		}
 
+		// Destroys the sprites and padded textures that Refresh made.
+		void DestroyCreatedObjects() {
+			foreach (var created in m_CreatedObjects) {
+				created.Destroy();
+			}
+			m_CreatedObjects.Clear();
+		}
+
 		protected override void OnDestroy() {
 			StopAllCoroutines();
 			ReleaseAtlasTexture();
+			DestroyCreatedObjects();
 			base.OnDestroy();
 		}
 

@@ -11,6 +11,9 @@ namespace BelmeZa
         public string m_DisabledSpriteName;
 
         private AtlasDataController m_AtlasController;
+
+        // Sprites and padded textures made by Refresh; the shared atlas texture is never in it.
+        private readonly List<Object> m_CreatedObjects = new List<Object>();
         private readonly InternalLogWrapper m_Logger = Debug.GetInternalLogger(typeof(AbstractToggleIgloo<T>));
         protected AllalorEvent<int, bool> m_StateUpdated = new();
         public abstract T Atlas { get; set; }
@@ -141,6 +144,8 @@ namespace BelmeZa
         {
             if (AtlasData.IsNotNull() && Texture.IsNotNull())
             {
+                // What the last Refresh made is destroyed before it is made again.
+                DestroyCreatedObjects();
                 SpriteState ss = spriteState;
                 foreach (SpriteData sprite in AtlasData.m_Sprites)
                 {
@@ -185,18 +190,19 @@ namespace BelmeZa
                         newTexture.Apply();
 
                         textureRect = new Rect(0, 0, newTexture.width, newTexture.height);
+                        m_CreatedObjects.Add(newTexture);
                     }
                     // A name matching several fields fills each of them. A state with no match
-                    // keeps its old sprite.
+                    // keeps its old sprite, or none if an earlier Refresh made it.
                     if (sprite.m_Name == m_HighlightSpriteName)
-                        ss.highlightedSprite = Sprite.Create(newTexture, textureRect, pivot, AtlasData.m_PixelUnits, 0,
-                            SpriteMeshType.FullRect, sprite.Border);
+                        m_CreatedObjects.Add(ss.highlightedSprite = Sprite.Create(newTexture, textureRect, pivot, AtlasData.m_PixelUnits, 0,
+                            SpriteMeshType.FullRect, sprite.Border));
                     if (sprite.m_Name == m_PressedSpriteName)
-                        ss.pressedSprite = Sprite.Create(newTexture, textureRect, pivot, AtlasData.m_PixelUnits, 0,
-                            SpriteMeshType.FullRect, sprite.Border);
+                        m_CreatedObjects.Add(ss.pressedSprite = Sprite.Create(newTexture, textureRect, pivot, AtlasData.m_PixelUnits, 0,
+                            SpriteMeshType.FullRect, sprite.Border));
                     if (sprite.m_Name == m_DisabledSpriteName)
-                        ss.disabledSprite = Sprite.Create(newTexture, textureRect, pivot, AtlasData.m_PixelUnits, 0,
-                            SpriteMeshType.FullRect, sprite.Border);
+                        m_CreatedObjects.Add(ss.disabledSprite = Sprite.Create(newTexture, textureRect, pivot, AtlasData.m_PixelUnits, 0,
+                            SpriteMeshType.FullRect, sprite.Border));
                 }
 
                 spriteState = ss;
@@ -205,10 +211,19 @@ namespace BelmeZa
             m_StateUpdated.Invoke(CurrentSelectionState, true);
         }
 
+        // Destroys the sprites and padded textures that Refresh made.
+        private void DestroyCreatedObjects()
+        {
+            foreach (Object created in m_CreatedObjects)
+                created.Destroy();
+            m_CreatedObjects.Clear();
+        }
+
         protected override void OnDestroy()
         {
             StopAllCoroutines();
             ReleaseAtlasTexture();
+            DestroyCreatedObjects();
             base.OnDestroy();
         }
 
