@@ -424,4 +424,167 @@ public class FightTests : FightTest
 		Assert.Equal(EHitResult.IGNORED, m_Toa.GetComponent<HurtHandler>().ReceiveHit(lHit));
 		Assert.Equal(1000f, Health(m_Toa));
 	}
+
+	#region QTE results, starts and gauges
+
+	/// <summary>
+	/// A fight where the Toa's lead prompt is ended and opens no more, so a case's own prompt runs
+	/// alone.
+	/// </summary>
+	private void NewQuietFight()
+	{
+		NewFight();
+		Combo.enabled = false;
+		Window.EndQTE();
+	}
+
+	/// <summary>
+	/// A choice or tap prompt that has given its result reports nothing more when the level ends it.
+	/// </summary>
+	[Theory]
+	[InlineData(QTE_Type.ChoiceSwipe)]
+	[InlineData(QTE_Type.SimpleTap)]
+	public void QTEEnd_AfterTheResultReportsNothingMore(QTE_Type aType)
+	{
+		NewQuietFight();
+		IQTE lQTE = aType == QTE_Type.ChoiceSwipe ? m_Screen.ChoiceSwipe : m_Screen.SimpleTap;
+		List<BaseQTEEventArgs> lResults = new List<BaseQTEEventArgs>();
+		lQTE.QTECompleted += lResults.Add;
+		Window.StartQTE(new BaseQTEParams { QTEType = aType, Amount = 1, SwipeOptions = new List<SwipeDirection> { SwipeDirection.Up } }, 3f, 1f);
+		EngineHost.Swipe(640f, 300f, 640f, 600f);
+		Assert.True(RunUntil(() => lResults.Count > 0));
+		lQTE.End();
+		Assert.Single(lResults);
+		Assert.True(lResults[0].IsSuccess);
+	}
+
+	/// <summary>
+	/// The QTE screen starting the same prompt twice forwards its one result once.
+	/// </summary>
+	[Fact]
+	public void QTEScreen_APromptStartedAgainForwardsItsResultOnce()
+	{
+		NewQuietFight();
+		int lForwarded = 0;
+		System.Action<BaseQTEEventArgs> lCount = r => lForwarded++;
+		QTEScreen.QTECompleted += lCount;
+		try
+		{
+			m_Screen.BeginQTE(new BaseQTEParams { QTEType = QTE_Type.SimpleTap, Amount = 1 });
+			m_Screen.BeginQTE(new BaseQTEParams { QTEType = QTE_Type.SimpleTap, Amount = 1 });
+			EngineHost.Tap(100f, 100f);
+			EngineHost.Run(0.5f);
+		}
+		finally
+		{
+			QTEScreen.QTECompleted -= lCount;
+		}
+		Assert.Equal(1, lForwarded);
+	}
+
+	/// <summary>
+	/// A listener may start the next prompt from the result of the last: its own result comes back.
+	/// </summary>
+	[Fact]
+	public void QTEResult_ThePromptAListenerStartsReportsItsOwnResult()
+	{
+		NewQuietFight();
+		List<BaseQTEEventArgs> lResults = new List<BaseQTEEventArgs>();
+		Window.QTECompleted += r =>
+		{
+			lResults.Add(r);
+			if (lResults.Count == 1) Window.StartQTE(new BaseQTEParams { QTEType = QTE_Type.TimedTap, Delay = 0.2f, Duration = 2f }, 3f, 1f);
+		};
+		Window.StartQTE(new BaseQTEParams { QTEType = QTE_Type.SimpleTap, Amount = 1 }, 3f, 1f);
+		EngineHost.Tap(100f, 100f);
+		Assert.True(RunUntil(() => lResults.Count == 1));
+		EngineHost.Run(0.3f);
+		Assert.True(Prompt(QTE_Type.TimedTap));
+		EngineHost.Tap(100f, 100f);
+		Assert.True(RunUntil(() => lResults.Count == 2, 4f));
+		Assert.True(lResults[1].IsSuccess);
+	}
+
+	/// <summary>
+	/// With no QTE screen a prompt cannot show; ending it, or starting another, leaves none running.
+	/// </summary>
+	[Fact]
+	public void QTEWindow_WithoutAScreenAnEndedPromptIsNoLongerRunning()
+	{
+		NewQuietFight();
+		Object.Destroy(m_Screen.gameObject);
+		EngineHost.Step();
+		BaseQTEParams lParams = new BaseQTEParams { QTEType = QTE_Type.SimpleTap, Amount = 1 };
+		Window.StartQTE(lParams, 1f, 1f);
+		Window.StartQTE(lParams, 1f, 1f);
+		Window.EndQTE();
+		Assert.False(Window.IsQTEStarted);
+	}
+
+	/// <summary>
+	/// A timed tap that was aborted takes no more taps.
+	/// </summary>
+	[Fact]
+	public void TimedTap_AbortedTakesNoTap()
+	{
+		NewQuietFight();
+		TimedTapQTE lTimed = m_Screen.TimedTap;
+		lTimed.Begin(new BaseQTEParams { QTEType = QTE_Type.TimedTap, Delay = 0.2f, Duration = 2f });
+		lTimed.Abort();
+		List<BaseQTEEventArgs> lResults = new List<BaseQTEEventArgs>();
+		lTimed.QTECompleted += lResults.Add;
+		EngineHost.Tap(100f, 100f);
+		EngineHost.Run(0.5f);
+		Assert.Empty(lResults);
+	}
+
+	/// <summary>
+	/// Once the tug of war is decided its gauge goes back to even.
+	/// </summary>
+	[Fact]
+	public void TugOfWar_TheGaugeShowsEvenOnceDecided()
+	{
+		NewQuietFight();
+		BaseQTEEventArgs lResult = null;
+		Window.QTECompleted += r => lResult = r;
+		Window.StartQTE(new BaseQTEParams { QTEType = QTE_Type.TugOfWar, EnemyForceCurve = Line(1f, 1f, 2f), PlayerForcePerTap = 2f, ForceToReach = 5f }, 0f, 1f);
+		for (int i = 0; i < 3; i++)
+		{
+			EngineHost.Tap(100f, 100f);
+		}
+		Assert.True(RunUntil(() => lResult != null));
+		Assert.True(lResult.IsSuccess);
+		Assert.Equal(0.25f, m_Screen.TugOfWar.m_Gauge.fillAmount);
+	}
+
+	/// <summary>
+	/// A tap prompt's feedback plays to its end before the prompt hides.
+	/// </summary>
+	[Fact]
+	public void SimpleTap_TheFeedbackPlaysBeforeThePromptHides()
+	{
+		NewFight();
+		RuntimeAnimatorController.State lGood = St("Good", "Good", 0.3f);
+		lGood.events.Add(new RuntimeAnimatorController.StateEvent { time = 1f, function = "OnQTEOutEnded" });
+		Animator lPrompt = Anim(m_Screen.SimpleTap.TapController_CD.gameObject, St("In", ""), lGood,
+			new RuntimeAnimatorController.State { name = "Any State", transitions = new List<RuntimeAnimatorController.Transition> { To("Good", "OutGoodTap") } });
+		TapWhenPrompted();
+		Assert.True(RunUntil(() => lPrompt.gameObject.activeSelf && lPrompt.GetCurrentAnimatorStateInfo(0).IsTag("Good"), 1f));
+		Assert.True(RunUntil(() => !lPrompt.gameObject.activeSelf, 1f));
+	}
+
+	/// <summary>
+	/// An enemy's crystals are spilled only as far as the scene has crystals and effects for them.
+	/// </summary>
+	[Fact]
+	public void EnemyDeath_SpillsNoMoreCrystalsThanTheSceneHasEffectsFor()
+	{
+		NewFight();
+		m_Loader.m_CrystalFXGOList.RemoveAt(2);
+		m_Enemy.GetComponent<HealthHandler>().SetInitialLife_Partially(1000f, 10f);
+		m_Enemy.GetComponent<HurtHandler>().ReceiveHit(new Hit { BaseHit = NewHit(80), CanKill = true, HitSourcePosition = m_Toa.transform.position });
+		Assert.Equal(new List<bool> { true, true, false }, m_Loader.m_CrystalGOList.ConvertAll(c => c.activeSelf));
+	}
+
+	#endregion
 }

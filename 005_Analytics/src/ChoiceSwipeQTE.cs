@@ -115,13 +115,13 @@ public class ChoiceSwipeQTE : SwipeDetector, IQTE
     }
 
     /// <summary>
-    /// Reports failure even when the player has already swiped, so QTECompleted can be raised
-    /// twice.
+    /// Reports failure only while no swipe has given a result yet, so QTECompleted is raised once.
     /// </summary>
     public void End()
     {
         //must be called by the level when the allotted time to the QTE has expired
-        CompletedWithFailure();
+        if (capturingSwipe)
+            CompletedWithFailure();
     }
 
     public void Abort()

@@ -100,7 +100,8 @@ public class FreeingSpiritQTE : MonoBehaviour, IQTE
     {
         // Maps force onto the gauge range, e.g. min 0.2, max 0.8 and force half the target gives a
         // fill of 0.5.
-        float ratio = m_CurrentForce / m_ForceToReach;
+        // With no target, as after End's Abort, the gauge shows its minimum.
+        float ratio = m_ForceToReach > 0 ? m_CurrentForce / m_ForceToReach : 0f;
         m_Gauge.fillAmount = m_MinGaugeFillValue + (m_MaxGaugeFillValue - m_MinGaugeFillValue) * ratio;
     }
 
@@ -135,6 +136,10 @@ public class FreeingSpiritQTE : MonoBehaviour, IQTE
     /// </summary>
     public void End()
     {
+        // A run that has already reported (Abort cleared force and target) reports nothing more.
+        if (!m_CapturingTap)
+            return;
+
         if (m_CurrentForce >= m_ForceToReach)
         {
             CompletedWithSuccess();

@@ -62,6 +62,7 @@ public class QTEScreen : UIScreen
 		if(requestedQTE != null)
 		{
 			requestedQTE.Abort();
+			ClearRequestedQTE();
 		}
 		
 		this.requestedQTE = QTEs.Find(a=>a.Type == aParams.QTEType);
@@ -74,13 +75,14 @@ public class QTEScreen : UIScreen
 
 	private void OnQTECompleted(BaseQTEEventArgs aEventArgs)
 	{
+		// Unhooks before forwarding, so a later EndQTE or AbortQTE does nothing and a subscriber
+		// may start the next QTE.
+		ClearRequestedQTE();
+
 		if( QTECompleted != null )
 		{
 			QTECompleted(aEventArgs);
 		}
-
-		// Unhooks after forwarding, so a later EndQTE or AbortQTE does nothing.
-		ClearRequestedQTE();
 	}
 	
 	public void EndQTE()

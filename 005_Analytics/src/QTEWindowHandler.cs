@@ -51,7 +51,7 @@ public class QTEWindowHandler : MonoBehaviour
         if (QTEScreen.ActiveScreen != null)
         {
             // The handler subscribes only when a screen exists; with none the QTE is flagged as
-            // started but never times out or completes.
+            // started until the next EndQTE or StartQTE, and never times out or completes.
             QTEScreen.QTECompleted += OnQTECompleted;
             QTEScreen.ActiveScreen.BeginQTE(aParams);
             TimeScaleManager.SetTimeScale(aWindowTimeScale);
@@ -80,7 +80,8 @@ public class QTEWindowHandler : MonoBehaviour
 
     private void OnQTETimeout(BaseQTEEventArgs aEventArgs)
     {
-        QTEScreen.ActiveScreen.EndQTE();
+        if (QTEScreen.ActiveScreen != null)
+            QTEScreen.ActiveScreen.EndQTE();
         OnQTECompleted(aEventArgs);
     }
 

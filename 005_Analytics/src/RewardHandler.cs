@@ -65,8 +65,8 @@ public class RewardHandler : MonoBehaviour
 			Debug.LogError("The enemy that died gives " + aCrystalAmount + " crystals, but the scene only holds " +
 			               listReward.Count + " (scene amount will be given; int values in the BattleLoaderTemp or " +
 			               "ProgressionStatsValues.asset should be changed)");
-			// The amount is capped at the scene count, and the spawn still goes ahead.
-			aCrystalAmount = listReward.Count;
+			// The amount is capped at the scene's crystal and FX counts, and the spawn still goes ahead.
+			aCrystalAmount = Mathf.Min(listReward.Count, listFX.Count);
 		}
 
 		for (var t = 0; t < aCrystalAmount; t++)

@@ -91,7 +91,9 @@ public class SimpleTapQTE : MonoBehaviour, IQTE
 
     public void End()
     {
-        CompletedWithFailure();
+        // Only a prompt still waiting for taps fails; a finished one has already reported.
+        if (capturingTap)
+            CompletedWithFailure();
     }
 
     public void Abort()
@@ -108,9 +110,6 @@ public class SimpleTapQTE : MonoBehaviour, IQTE
         QTECompleted(BaseQTEEventArgs.Success);
         TapController.SetTrigger(FeedbackGood);
         Abort();
-
-        TapController_CD.gameObject.SetActive(false);
-        TapController_NoCD.gameObject.SetActive(false);
     }
 
     private void CompletedWithFailure()
@@ -118,8 +117,5 @@ public class SimpleTapQTE : MonoBehaviour, IQTE
         QTECompleted(BaseQTEEventArgs.Failure);
         TapController.SetTrigger(FeedbackBad);
         Abort();
-
-        TapController_CD.gameObject.SetActive(false);
-        TapController_NoCD.gameObject.SetActive(false);
     }
 }

@@ -56,6 +56,9 @@ public class TimedTapQTE : MonoBehaviour, IQTE
 
     private void OnTapDetected()
     {
+        if (!qteStarted)
+            return;
+
         // A tap before MaxDuration counts as a hit, even one landing before the circle delay; only
         // a tap at or after MaxDuration fails.
         if (timeDone >= MaxDuration)

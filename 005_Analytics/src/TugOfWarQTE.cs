@@ -132,7 +132,8 @@ public class TugOfWarQTE : MonoBehaviour, IQTE
 
     private void UpdateUI()
     {
-        float result = m_CurrentForce / m_ForceToReach;
+        // With no target, as after End's Abort, the gauge shows even.
+        float result = m_ForceToReach > 0 ? m_CurrentForce / m_ForceToReach : 0f;
         // The fill runs 0 at -ForceToReach, 0.25 at even, and 0.5 at +ForceToReach.
         m_Gauge.fillAmount = DEFAULT_UI_GAUGE_FILL_AMOUT + DEFAULT_UI_GAUGE_FILL_AMOUT * result;
     }
@@ -163,6 +164,10 @@ public class TugOfWarQTE : MonoBehaviour, IQTE
 
     public void End()
     {
+        // A run that has already reported (Abort cleared its force) reports nothing more.
+        if (!m_CapturingTap)
+            return;
+
         // A force of exactly zero counts as a loss.
         if (m_CurrentForce > 0)
         {

@@ -58,7 +58,7 @@ public class UnityBoostQTE : CircleDetector, IQTE
 	private void OnPulseOut()
 	{
 		m_pulse = false;
-		m_IntroPulsePicture.rotation = new Quaternion(0, 0, 0, 0);
+		m_IntroPulsePicture.rotation = Quaternion.identity;
 	}
 
     public override void Update() 
@@ -82,8 +82,8 @@ public class UnityBoostQTE : CircleDetector, IQTE
             // circle.
             if (Mathf.Approximately(m_ProgressCirclePicture.fillAmount, 1))
 				End();
-
-			if (m_Timer >= m_Duration)
+			// Else End would report again, with the circles Abort has cleared.
+			else if (m_Timer >= m_Duration)
 				End();
 		}
 	}
