@@ -141,6 +141,7 @@ public class MiscTests : IDisposable
 	[InlineData(EEasingFunctionType.SIN, EEasingMode.EASE_IN_OUT, 0f, 0.25f, 0.14645f)]
 	[InlineData(EEasingFunctionType.EXPONENTIAL, EEasingMode.EASE_IN, 2f, 0.5f, 0.26894f)]
 	[InlineData(EEasingFunctionType.EXPONENTIAL, EEasingMode.EASE_IN_OUT, 2f, 0.75f, 0.86553f)]
+	[InlineData(EEasingFunctionType.EXPONENTIAL, EEasingMode.EASE_IN_OUT, 0f, 0.3f, 0.3f)]
 	[InlineData(EEasingFunctionType.CUBIC, EEasingMode.COUNT, 0f, 0.3f, 0.3f)]
 	public void Easing_EachFunctionAndModeShapesTheRatio(EEasingFunctionType aType, EEasingMode aMode, float aParam, float aRatio, float aExpected)
 	{
@@ -333,5 +334,20 @@ public class MiscTests : IDisposable
 		Assert.NotNull(Object.FindObjectOfType<Loading>());
 		EngineHost.Run(1f);
 		Assert.Null(Object.FindObjectOfType<Loading>());
+	}
+
+	/// <summary>
+	/// A pause with nothing listening, as with no QTE in the scene, freezes time; the resume gives
+	/// back the scale asked for.
+	/// </summary>
+	[Fact]
+	public void TimeScale_PauseAndResumeWithNoListener()
+	{
+		TimeScaleManager.SetTimeScale(0.5f);
+		TimeScaleManager.PauseGame();
+		Assert.Equal(0f, Time.timeScale);
+		Assert.Equal(0f, TimeScaleManager.UnscaledDeltaTimeWithPause);
+		TimeScaleManager.UnpauseGame();
+		Assert.Equal(0.5f, Time.timeScale);
 	}
 }

@@ -150,6 +150,9 @@ public class EasingFunctionFactory
     private static float EaseInExponential(float aRatio, float aExponent) 
     {
         aRatio = Mathf.Clamp01(aRatio);
+        // An exponent of 0 is the curve's limit, a straight line.
+        if (aExponent == 0.0f)
+            return aRatio;
         // Divided by e^k - 1 so that x = 1 maps to exactly 1 and x = 0 to exactly 0.
         return ( (float)System.Math.Exp(aExponent * aRatio) - 1.0f ) / ( (float)System.Math.Exp(aExponent) - 1.0f );
     }

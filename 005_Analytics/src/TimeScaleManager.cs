@@ -4,9 +4,9 @@ using BelmeZa;
 public class TimeScaleManager : MonoSingleton<TimeScaleManager>
 {
     public delegate void GamePause();
-    public event GamePause OnGamePause;
+    public event GamePause OnGamePause = delegate { };
     public delegate void GameResume();
-    public event GamePause OnGameResume;
+    public event GamePause OnGameResume = delegate { };
 
     private bool m_IsGamePaused = false;
     /// <summary>
