@@ -161,4 +161,39 @@ public class MiscBootTests : BootedTest
 		Assert.True(lTutorial.IsPlayerEnableToBlock());
 		Assert.False(lTutorial.IsPlayerEnableToAttack());
 	}
+
+	/// <summary>
+	/// Steps skipped by failures between two health-capped steps of a fight: the later cap moves
+	/// the tutorial on by one step only.
+	/// </summary>
+	[Fact]
+	public void Tutorial_AHealthCapAfterSkippedStepsMovesOnOneStep()
+	{
+		BattleLoaderTemp lLoader = new GameObject("BattleLoader").AddComponent<BattleLoaderTemp>();
+		lLoader.enabled = false;
+		GameObject lHud = new GameObject("HUD");
+		lHud.SetActive(false);
+		lLoader.m_HUDHeads = lHud.AddComponent<FightHud_ProgressionLogic>();
+		GameObject lEnemy = new GameObject("Enemy");
+		lEnemy.AddComponent<Character>();
+		lEnemy.AddComponent<HealthHandler>().SetInitialLife_Partially(1000f, 1000f);
+		TestSetup.Set(lLoader, "m_EnemiesGO", new[] { lEnemy });
+
+		TutorialManager lTutorial = TutorialManager.Instance;
+		TestSetup.Set(lTutorial, "m_CurrentStep", ETutorialStep.FreeFight1_3_1);
+		TestSetup.Set(lTutorial, "m_CurrentFight", ETutorialScreen.ThirdBattle);
+		lTutorial.StartTutorial();
+		foreach (ETutorialStep lNext in new[] { ETutorialStep.Clash, ETutorialStep.FreeFight1_3_2 })
+		{
+			for (int i = 0; i < 5; i++)
+			{
+				lTutorial.StepFailed();
+			}
+			EngineHost.Run(1f);
+			Assert.Equal(lNext, lTutorial.CurrentStep);
+		}
+		// FreeFight1_3_2 lasts until the enemy falls to its health cap (100).
+		lEnemy.GetComponent<HealthHandler>().TakeDamage(900f);
+		Assert.Equal(ETutorialStep.UnityForm, lTutorial.CurrentStep);
+	}
 }

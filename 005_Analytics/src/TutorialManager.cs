@@ -329,6 +329,8 @@ public class TutorialManager : MonoSingleton<TutorialManager>
         if (Function_Util.GetAttribute<TutorialStepAttribute> (m_CurrentStep).mHealthCap > -1)
         {
             m_HealthCap = Function_Util.GetAttribute<TutorialStepAttribute> (m_CurrentStep).mHealthCap;
+            // Dropped first, so a watch left by a step skipped before its cap is not doubled.
+            BattleLoaderTemp.Instance.CurrentEnemy.GetComponent<HealthHandler>().OnHealthUpdate -= CheckEnemyHealth;
             BattleLoaderTemp.Instance.CurrentEnemy.GetComponent<HealthHandler>().OnHealthUpdate += CheckEnemyHealth;
         }
     }
