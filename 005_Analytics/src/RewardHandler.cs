@@ -63,7 +63,7 @@ public class RewardHandler : MonoBehaviour
 		if (aCrystalAmount > listReward.Count || aCrystalAmount > listFX.Count)
 		{
 			Debug.LogError("The enemy that died gives " + aCrystalAmount + " crystals, but the scene only holds " +
-			               listReward.Count + " (scene amount will be given; int values in the BattleLoaderTemp or " +
+			               Mathf.Min(listReward.Count, listFX.Count) + " (scene amount will be given; int values in the BattleLoaderTemp or " +
 			               "ProgressionStatsValues.asset should be changed)");
 			// The amount is capped at the scene's crystal and FX counts, and the spawn still goes ahead.
 			aCrystalAmount = Mathf.Min(listReward.Count, listFX.Count);
