@@ -1,9 +1,12 @@
+using System;
 using System.Collections.Generic;
+using System.Reflection;
 using BelmeZa;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 using static TestSetup;
+using Object = UnityEngine.Object;
 
 public class FightTests : FightTest
 {
@@ -23,6 +26,31 @@ public class FightTests : FightTest
 	}
 
 	private QTEWindowHandler Window { get { return m_Toa.GetComponent<QTEWindowHandler>(); } }
+
+	/// <summary>
+	/// Raises one of the loader's events to the fighters' handlers, as the loader does.
+	/// </summary>
+	private void Raise(string aEvent, params object[] aArgs)
+	{
+		foreach (Delegate lHandler in ((Delegate)typeof(BattleLoaderTemp).GetField(aEvent, ANY).GetValue(m_Loader)).GetInvocationList())
+		{
+			GameObject lOn = (lHandler.Target as Component)?.gameObject;
+			if (lOn == m_Toa || lOn == m_Enemy) lHandler.DynamicInvoke(aArgs);
+		}
+	}
+
+	/// <summary>
+	/// Runs the fight for aSeconds and gives the exceptions logged meanwhile.
+	/// </summary>
+	private static List<string> ThrownWithin(float aSeconds)
+	{
+		List<string> lThrown = new List<string>();
+		Application.LogCallback lOnLog = (aMessage, aStack, aType) => { if (aType == LogType.Exception) lThrown.Add(aMessage + aStack); };
+		Application.logMessageReceived += lOnLog;
+		EngineHost.Run(aSeconds);
+		Application.logMessageReceived -= lOnLog;
+		return lThrown;
+	}
 
 	private bool Prompt(QTE_Type aType)
 	{
@@ -423,5 +451,29 @@ public class FightTests : FightTest
 		Hit lHit = new Hit { BaseHit = NewHit(80, 1f), HitSourcePosition = m_Enemy.transform.position };
 		Assert.Equal(EHitResult.IGNORED, m_Toa.GetComponent<HurtHandler>().ReceiveHit(lHit));
 		Assert.Equal(1000f, Health(m_Toa));
+	}
+
+	/// <summary>
+	/// A fighter dies, is disabled, and the loader finds no next one and reports none: the other
+	/// fighter waits without throwing, the enemy's AI (with no tactic, so no attack in flight)
+	/// holding and the Toa opening no window, and an FX listener starting on it finds no opponent.
+	/// </summary>
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void OpponentGone_TheOtherFighterWaitsWithoutThrowing(bool aToaGone)
+	{
+		NewFight();
+		m_Enemy.GetComponent<AIController>().enabled = true;
+		GameObject lGone = aToaGone ? m_Toa : m_Enemy;
+		GameObject lLeft = aToaGone ? m_Enemy : m_Toa;
+		lGone.GetComponent<HealthHandler>().SetInitialLife_Partially(1000f, 10f);
+		lGone.GetComponent<HurtHandler>().ReceiveHit(new Hit { BaseHit = NewHit(80), CanKill = true, HitSourcePosition = lLeft.transform.position });
+		lGone.SetActive(false);
+		if (aToaGone) Set(m_Loader, "m_CurrentToaId", (ETOA?)ETOA.Lewa); else Set(m_Loader, "m_CurrentEnemyId", 1);
+		Raise(aToaGone ? "OnToaChange" : "OnEnemyChange", null, lGone);
+		lLeft.AddComponent<FxListener>();
+		Assert.Empty(ThrownWithin(1f));
+		Assert.False(Window.IsQTEStarted);
 	}
 }

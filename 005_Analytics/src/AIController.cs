@@ -220,6 +220,8 @@ public class AIController : MonoBehaviour
           m_OpponentCounterHandler = null;
           m_OpponentUnityHandler = null;
           m_OpponentHealthHandler = null;
+          m_OpponentComboHandler = null;
+          m_OpponentQTEWindowHandler = null;
         }
         else
         {

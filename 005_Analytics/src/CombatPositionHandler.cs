@@ -75,7 +75,10 @@ public class CombatPositionHandler : MonoBehaviour
 
         // aOldUnit is null here, so the branch that reads m_Animator, which is not yet assigned,
         // is skipped.
-        OnOpponentChange(opponent.gameObject, null);
+        if (opponent != null)
+        {
+            OnOpponentChange(opponent.gameObject, null);
+        }
         m_Animator = GetComponent<Animator>();
     }
 

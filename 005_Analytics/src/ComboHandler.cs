@@ -54,10 +54,10 @@ public class ComboHandler : MonoBehaviour
     public static readonly int ID_Hurt = Animator.StringToHash("ID_Hurt");
 
     /// <summary>
-    /// A new QTE only opens when none is running and no summon, enemy summon or cutscene is in
-    /// progress.
+    /// A new QTE only opens when an enemy is there, none is running and no summon, enemy summon or
+    /// cutscene is in progress.
     /// </summary>
-    public bool CanStartQTE { get { return !m_QTEHandler.IsQTEStarted && !m_SummonHandler.IsInSummon && !m_EnemySummonHandler.SummonActive && !m_UnityHandler.InCutscene; } }
+    public bool CanStartQTE { get { return !m_QTEHandler.IsQTEStarted && !m_SummonHandler.IsInSummon && m_EnemySummonHandler != null && !m_EnemySummonHandler.SummonActive && !m_UnityHandler.InCutscene; } }
 
     public bool IsReady { get; private set; }
 
@@ -548,8 +548,7 @@ public class ComboHandler : MonoBehaviour
     }
 
     /// <summary>
-    /// A null new enemy leaves the handlers null; anything reading them before the next enemy
-    /// arrives will fail.
+    /// A null new enemy leaves the handlers null, so no window opens until the next enemy arrives.
     /// </summary>
     private void onEnemyChange(GameObject aNewEnemy, GameObject aOldEnemy)
     {

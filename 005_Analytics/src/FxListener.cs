@@ -63,7 +63,10 @@ public class FxListener : MonoBehaviour
 				BattleLoaderTemp.Instance.OnToaChange += OnOpponentChange;
 			}
 
-			OnOpponentChange(opponent.gameObject, null);
+			if (opponent != null)
+			{
+				OnOpponentChange(opponent.gameObject, null);
+			}
 		}
 		else
 		{

@@ -501,12 +501,16 @@ public class HurtHandler : MonoBehaviour
 	/// </summary>
 	private void onToaChange(GameObject aNewToa, GameObject aOldToa)
 	{
-		this.m_ToaUnityHandler = aNewToa.GetComponent<UnityHandler>();
-		this.m_ToaSummonHandler = aNewToa.GetComponent<SummonHandler>();
+		this.m_ToaUnityHandler = (aNewToa != null) ? aNewToa.GetComponent<UnityHandler>() : null;
+		this.m_ToaSummonHandler = (aNewToa != null) ? aNewToa.GetComponent<SummonHandler>() : null;
 	}
 
 	private void onOpponentChange(GameObject aNewUnit, GameObject aOldUnit)
 	{
-		this.m_OpponentHealthHandler = aNewUnit.GetComponent<HealthHandler>();
+		// With no new opponent the field is left as it is, as Start does when there is none.
+		if (aNewUnit != null)
+		{
+			this.m_OpponentHealthHandler = aNewUnit.GetComponent<HealthHandler>();
+		}
 	}
 }
