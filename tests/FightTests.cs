@@ -476,4 +476,44 @@ public class FightTests : FightTest
 		Assert.Empty(ThrownWithin(1f));
 		Assert.False(Window.IsQTEStarted);
 	}
+
+	/// <summary>
+	/// New tactics replace the old ones wholly: an attack id the old tactics used hits with the new
+	/// tactics' hit data.
+	/// </summary>
+	[Fact]
+	public void ChangeTacticsSetup_TheNewAttackDataHits()
+	{
+		NewFight();
+		AIController lAI = m_Enemy.GetComponent<AIController>();
+		lAI.ChangeTacticsSetup(new List<TacticSetup> { Tactic(1, Act(AI_Action.Attack, NewAttack(AttackID.Attack_Weak_Ground_100, NewHit(40)))) });
+		lAI.ChangeTacticsSetup(new List<TacticSetup> { Tactic(1, Act(AI_Action.Attack, NewAttack(AttackID.Attack_Weak_Ground_100, NewHit(60)))) });
+		lAI.enabled = true;
+		Assert.True(RunUntil(() => Health(m_Toa) < 1000f));
+		Assert.Equal(940f, Health(m_Toa));
+	}
+
+	/// <summary>
+	/// Fighters destroyed while the loader lives on, after the enemy changed tactics, leave none of
+	/// their AI or unity handlers on the loader's events.
+	/// </summary>
+	[Fact]
+	public void DestroyedFighters_LeaveNoHandlerOnTheLoader()
+	{
+		NewFight();
+		m_Enemy.GetComponent<AIController>().ChangeTacticsSetup(new List<TacticSetup>());
+		Object.Destroy(m_Enemy);
+		Object.Destroy(m_Toa);
+		EngineHost.Step();
+		List<object> lLeft = new List<object>();
+		foreach (FieldInfo lEvent in typeof(BattleLoaderTemp).GetFields(ANY))
+		{
+			Delegate lHandlers = lEvent.GetValue(m_Loader) as Delegate;
+			foreach (Delegate lHandler in lHandlers?.GetInvocationList() ?? new Delegate[0])
+			{
+				if (lHandler.Target is AIController || lHandler.Target is UnityHandler) lLeft.Add(lEvent.Name + " " + lHandler.Method.Name);
+			}
+		}
+		Assert.Empty(lLeft);
+	}
 }

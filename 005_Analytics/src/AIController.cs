@@ -104,6 +104,7 @@ public class AIController : MonoBehaviour
         m_CurrentHitIndex = -1;
         currentAttackId = -1;
         m_CurrentTactic = null;
+        m_AvailableAttack.Clear();
 
         // Each tactic asset is replaced by a runtime copy in which every DelayBeforeAction and
         // DelayAfterAction becomes its own Wait action. Example: an attack with 0.5 before and 1
@@ -116,9 +117,8 @@ public class AIController : MonoBehaviour
             {
                 if (action.Attack != null)
                 {
-                    // Every attack and counter attack is recorded so that Hit can look up its hit
-                    // data from the animation's attack id. Calling SetUpTactics again adds them to
-                    // the list again.
+                    // Every attack and counter attack of the tactics in use is recorded so that Hit
+                    // can look up its hit data from the animation's attack id.
                     m_AvailableAttack.Add(action.Attack);
                 }
 
@@ -147,8 +147,8 @@ public class AIController : MonoBehaviour
         
         PopulateTacticScores();
 
-        // This subscribes again on every ChangeTacticsSetup call, so onEnemyDied can be called
-        // more than once for each death.
+        // Removed first, so a ChangeTacticsSetup call leaves one subscription for OnDestroy to remove.
+        BattleLoaderTemp.Instance.OnEnemyDied -= onEnemyDied;
         BattleLoaderTemp.Instance.OnEnemyDied += onEnemyDied;
     }
 

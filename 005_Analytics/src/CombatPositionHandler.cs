@@ -91,6 +91,7 @@ public class CombatPositionHandler : MonoBehaviour
             BattleLoaderTemp.Instance.OnEnemyDisabled -= onEnemyDisabled;
             BattleLoaderTemp.Instance.OnToaDisabled -= onToaDisabled;
             BattleLoaderTemp.Instance.OnEnemyDied -= onOpponentDied;
+            BattleLoaderTemp.Instance.OnToaDied -= onOpponentDied;
         }
     }
 

@@ -154,6 +154,7 @@ public class UnityHandler : MonoBehaviour
     if (BattleLoaderTemp.IsInstantiated)
     {
       BattleLoaderTemp.Instance.OnToaChange -= onToaChange;
+      BattleLoaderTemp.Instance.OnEnemyChange -= onEnemyChange;
       BattleLoaderTemp.Instance.OnEnemyDisabled -= onEnemyDisabled;
     }
 
