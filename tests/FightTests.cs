@@ -516,4 +516,20 @@ public class FightTests : FightTest
 		}
 		Assert.Empty(lLeft);
 	}
+
+	/// <summary>
+	/// A hurt Toa leaves its combo cameras; one whose transition assets are left unassigned is
+	/// skipped, as the other camera checks skip it.
+	/// </summary>
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void Hurt_SkipsAComboCameraWithoutAssets(bool aAerial)
+	{
+		NewFight();
+		if (aAerial) Combo.m_CameraAerialIn = Combo.m_CameraAerialOut = null; else Combo.m_CameraRangedIn = Combo.m_CameraRangedOut = null;
+		m_Toa.GetComponent<HurtHandler>().ReceiveHit(new Hit { BaseHit = NewHit(80), HitSourcePosition = m_Enemy.transform.position });
+		Assert.Empty(ThrownWithin(0.2f));
+		Assert.True(InState(m_Toa, "Hurt"));
+	}
 }

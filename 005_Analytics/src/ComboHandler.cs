@@ -632,15 +632,16 @@ public class ComboHandler : MonoBehaviour
     }
 
     /// <summary>
-    /// On hurt, any combo camera still active is left; uses the Out assets without a null check.
+    /// On hurt, any combo camera still active is left; as in the checks above, a missing
+    /// transition asset disables that camera.
     /// </summary>
     private void CheckUnregisterAllComboCamera()
     {
-        if (IsCurrentCamera(m_CameraAerialIn))
+        if (m_CameraAerialIn != null && m_CameraAerialOut != null && IsCurrentCamera(m_CameraAerialIn))
         {
             m_CameraBlender.AddCameraTransition(m_CameraAerialOut.m_Transition);
         }
-        else if (IsCurrentCamera(m_CameraRangedIn))
+        else if (m_CameraRangedIn != null && m_CameraRangedOut != null && IsCurrentCamera(m_CameraRangedIn))
         {
             m_CameraBlender.AddCameraTransition(m_CameraRangedOut.m_Transition);
         }
