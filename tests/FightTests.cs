@@ -322,13 +322,16 @@ public class FightTests : FightTest
 	}
 
 	/// <summary>
-	/// The enemy's shadow trap holds the Toa and drains its health while the freeing prompt runs:
-	/// taps free it, otherwise the drain stops at 1 health and the prompt ends as a failure.
+	/// The enemy's shadow trap holds the Toa and drains its health, and its unity if set to, while
+	/// the freeing prompt runs: taps free it, otherwise the drain stops at 1 health and the prompt
+	/// ends as a failure; either way the Toa may generate unity again.
 	/// </summary>
 	[Theory]
-	[InlineData(4, "Good")]
-	[InlineData(0, "Bad")]
-	public void ShadowTrap_TapsFreeTheToaBeforeTheDrain(int aTaps, string aFeedback)
+	[InlineData(4, "Good", false)]
+	[InlineData(0, "Bad", false)]
+	[InlineData(4, "Good", true)]
+	[InlineData(0, "Bad", true)]
+	public void ShadowTrap_TapsFreeTheToaBeforeTheDrain(int aTaps, string aFeedback, bool aDrainsUnity)
 	{
 		EnemySummonData lData = ScriptableObject.CreateInstance<EnemySummonData>();
 		lData.SummonId = AI_Summon_ID.Shadow_Trap_Fire;
@@ -339,6 +342,8 @@ public class FightTests : FightTest
 		lData.QTE_ForceToReach = 5f;
 		lData.QTE_PlayerForcePerTap = 2f;
 		lData.QTE_OpposedForceSpeed = 1f;
+		lData.UnityDepleter = aDrainsUnity;
+		lData.UnityPointsReducedPerSecond = 10f;
 		ActionData lSummon = Act(AI_Action.Summon);
 		lSummon.Summon = lData;
 		lSummon.DelayBeforeAction = 0.5f;
@@ -351,6 +356,8 @@ public class FightTests : FightTest
 			m_Summon = lTrap, m_SummonAnimator = lTrapAnimator, m_StateEventDispatcher = lTrap.AddComponent<AnimatorStateChangeDispatcher>() };
 		NewFight(Tactic(1, lSummon));
 		m_Enemy.GetComponent<EnemySummonHandler>().m_Summons.Add(lSummonAI);
+		UnityHandler lUnity = m_Toa.GetComponent<UnityHandler>();
+		lUnity.CHEATS_ADD_PERCENT(0.5f);
 
 		Assert.True(RunUntil(() => Prompt(QTE_Type.FreeingSpirit)));
 		Assert.True(InState(m_Toa, "HurtSummon"));
@@ -363,6 +370,7 @@ public class FightTests : FightTest
 		Assert.True(InState(m_Toa, "Ready"));
 		Assert.Equal(aTaps > 0, Health(m_Toa) > 1f);
 		Assert.True(m_Screen.FreeingSpirit.m_TapController.GetCurrentAnimatorStateInfo(0).IsTag(aFeedback));
+		Assert.True(lUnity.CanGenerateUnity);
 	}
 
 	/// <summary>

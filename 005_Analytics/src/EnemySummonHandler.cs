@@ -156,6 +156,8 @@ public class EnemySummonHandler : MonoBehaviour
     {
         SummonActive = false;
         m_ApplyDepleter = false;
+        // The unity drain stops the opponent's unity generation; however the summon ends, it comes back.
+        m_OpponentUnityHandler.CanGenerateUnity = true;
 
         m_CurrentSummon.m_SummonAnimator.SetTrigger("Stop");
 
