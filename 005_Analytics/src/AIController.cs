@@ -622,11 +622,11 @@ public class AIController : MonoBehaviour
 
             m_IsDodging = false;
             // If the opponent is dodging, the next action is held back until OnDodgeEnded reports
-            // that the player's dodge has finished.
+            // that the player's dodge has finished; the end of the last attack is still handled
+            // below.
             if (m_OpponentCounterHandler.IsDodging)
             {
                 m_WasDeniedDoingNextAction = true;
-                return;
             }
             else
             {

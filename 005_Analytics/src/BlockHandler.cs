@@ -71,6 +71,17 @@ public class BlockHandler : MonoBehaviour
         onQTEEnded();
 	}
 
+    private void OnEnable()
+    {
+        // Adds back what OnDisable removed; the first time, before Start has run, Start adds them.
+        AIController aiController = GetComponent<AIController>();
+        if (m_Animator != null && !m_IsPlayer && aiController != null)
+        {
+            aiController.OnEnemyStartAttacking += onEnemyStartAttacking;
+            aiController.OnEnemyStopAttacking += onEnemyStopAttacking;
+        }
+    }
+
     private void OnDisable()
     {
         AIController aiController = GetComponent<AIController>();

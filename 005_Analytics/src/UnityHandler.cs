@@ -284,7 +284,7 @@ public class UnityHandler : MonoBehaviour
       m_SkinnedMeshRenderers[i].material.SetFloat("_UnityMomentGlow", m_MomentGlow);
       m_SkinnedMeshRenderers[i].material.SetFloat("_UnityMomentMask", m_MomentMask);
       m_SkinnedMeshRenderers[i].material.SetTexture("_UnityMomentNoise", m_MomentNoise.target as Texture);
-      m_SkinnedMeshRenderers[i].material.SetFloat("_UnityMomentNoise", m_MomentNoiseScale);
+      m_SkinnedMeshRenderers[i].material.SetFloat("_UnityMomentNoiseScale", m_MomentNoiseScale);
     }
   }
 
