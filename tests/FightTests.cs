@@ -28,14 +28,15 @@ public class FightTests : FightTest
 	private QTEWindowHandler Window { get { return m_Toa.GetComponent<QTEWindowHandler>(); } }
 
 	/// <summary>
-	/// Raises one of the loader's events to the fighters' handlers, as the loader does.
+	/// Raises one of the loader's events as the loader does, to every handler or only to those on
+	/// the fighters.
 	/// </summary>
-	private void Raise(string aEvent, params object[] aArgs)
+	private void Raise(string aEvent, bool aFightersOnly, params object[] aArgs)
 	{
 		foreach (Delegate lHandler in ((Delegate)typeof(BattleLoaderTemp).GetField(aEvent, ANY).GetValue(m_Loader)).GetInvocationList())
 		{
 			GameObject lOn = (lHandler.Target as Component)?.gameObject;
-			if (lOn == m_Toa || lOn == m_Enemy) lHandler.DynamicInvoke(aArgs);
+			if (!aFightersOnly || lOn == m_Toa || lOn == m_Enemy) lHandler.DynamicInvoke(aArgs);
 		}
 	}
 
@@ -479,7 +480,7 @@ public class FightTests : FightTest
 		lGone.GetComponent<HurtHandler>().ReceiveHit(new Hit { BaseHit = NewHit(80), CanKill = true, HitSourcePosition = lLeft.transform.position });
 		lGone.SetActive(false);
 		if (aToaGone) Set(m_Loader, "m_CurrentToaId", (ETOA?)ETOA.Lewa); else Set(m_Loader, "m_CurrentEnemyId", 1);
-		Raise(aToaGone ? "OnToaChange" : "OnEnemyChange", null, lGone);
+		Raise(aToaGone ? "OnToaChange" : "OnEnemyChange", true, null, lGone);
 		lLeft.AddComponent<FxListener>();
 		Assert.Empty(ThrownWithin(1f));
 		Assert.False(Window.IsQTEStarted);
@@ -539,5 +540,76 @@ public class FightTests : FightTest
 		m_Toa.GetComponent<HurtHandler>().ReceiveHit(new Hit { BaseHit = NewHit(80), HitSourcePosition = m_Enemy.transform.position });
 		Assert.Empty(ThrownWithin(0.2f));
 		Assert.True(InState(m_Toa, "Hurt"));
+	}
+
+	/// <summary>
+	/// HUD pieces that start with the Toa already in the fight follow it at once, and only once
+	/// when the loader then reports that Toa: the tap rings and the hit word follow its combo, the
+	/// unity button's fill its meter, and the enemy's bar, having shown the summon's hit, goes back
+	/// to the health before the summon when its cutscene ends and then takes the hit again.
+	/// </summary>
+	[Fact]
+	public void FightHud_FollowsTheToaAlreadyThere()
+	{
+		NewFight();
+		GameObject lHud = m_Screen.gameObject;
+		BasicTapFeedback lTaps = Add<BasicTapFeedback>(lHud, "TapFeedback");
+		Anim(lTaps.gameObject);
+		lTaps.m_TapFeedback = new List<TapFeedback>();
+		for (int i = 0; i < 3; i++)
+		{
+			TapFeedback lRing = Add<TapFeedback>(lTaps.gameObject, "Ring" + i);
+			Anim(lRing.gameObject);
+			lRing.m_Fill = Add<ImageIgloo>(lRing.gameObject, "Fill");
+			lTaps.m_TapFeedback.Add(lRing);
+		}
+		ComboHitNotifier lWords = Add<ComboHitNotifier>(lHud, "HitWords");
+		lWords.m_HitTermsLocalization = new List<string> { "POW", "WHAM", "ZAP", "BAM" };
+		lWords.m_HitScale = new List<Vector3> { Vector3.one, Vector3.one, Vector3.one, Vector3.one };
+		lWords.m_HitColor = new List<Color> { Color.white, Color.white, Color.white, Color.white };
+		lWords.m_ComboHitAnimator = Anim(lWords.gameObject);
+		lWords.m_TextField = Add<Text>(lHud, "Word");
+		lWords.m_TextPanel = Add<RectTransform>(lHud, "WordPanel");
+		GameUnityFormButton lButton = Add<GameUnityFormButton>(lHud, "UnityButton");
+		lButton.m_Animator = Anim(lButton.gameObject);
+		lButton.m_UnityBackFill = Add<ImageIgloo>(lHud, "BackFill");
+		lButton.m_UnityFrontFill = Add<ImageIgloo>(lHud, "FrontFill");
+		lButton.m_SummonFill = Add<ImageIgloo>(lHud, "SummonFill");
+		HealthDoubleSlider lBar = Add<HealthDoubleSlider>(lHud, "EnemyBar");
+		lBar.m_FightSide = FightSide.Right;
+		lBar.m_FrontSlider = Add<Slider>(lHud, "Front");
+		lBar.m_BackSlider = Add<Slider>(lHud, "Back");
+		lBar.m_LerpDelayDamage = 0f;
+		EngineHost.Step();
+
+		TapWhenPrompted();
+		Assert.True(RunUntil(() => Health(m_Enemy) < 1000f));
+		Assert.Equal("POW", lWords.m_TextField.text);
+		Assert.True(RunUntil(() => Window.IsQTEStarted));
+		EngineHost.Run(0.2f);
+		Assert.True(lTaps.m_TapFeedback[1].m_Fill.fillAmount < 1f);
+		UnityHandler lUnity = m_Toa.GetComponent<UnityHandler>();
+		lUnity.CHEATS_ADD_PERCENT(0.5f);
+		EngineHost.Step();
+		Assert.Equal(lUnity.m_CurrentPoints / lUnity.m_PointsNeeded, lButton.m_UnityBackFill.fillAmount);
+		Cutscene(ECutsceneId.SUMMON_IKIR, (0.1f, "SendCustomAnimEvent", "StartQTE"), (0.5f, "SendCustomAnimEvent", "SummonHit"), (1f, "End", null));
+		SummonHandler lSummon = m_Toa.GetComponent<SummonHandler>();
+		for (int i = 0; i < 2; i++)
+		{
+			if (i == 1)
+			{
+				// The loader's own report of the Toa, as when the first Toa spawns.
+				Raise("OnToaChange", false, m_Toa, null);
+			}
+			float lBefore = Health(m_Enemy);
+			lSummon.StartSummon();
+			Assert.True(RunUntil(() => !lSummon.IsInSummon, 5f));
+			Assert.Equal(lBefore, lBar.m_BackSlider.value);
+			EngineHost.Run(1f);
+			Assert.Equal(Health(m_Enemy), lBar.m_BackSlider.value);
+		}
+		Combo.OnHit(Combo.AttackDataList[0]);
+		Combo.OnHit(Combo.AttackDataList[1]);
+		Assert.Equal("WHAM", lWords.m_TextField.text);
 	}
 }

@@ -17,7 +17,7 @@ public class BasicTapFeedback : MonoBehaviour
 
 
     /// <summary>
-    /// Subscribing waits until a Toa exists, so changes before then go unhandled.
+    /// Subscribing waits until a Toa exists, then registers the combo handler of that Toa.
     /// </summary>
     private IEnumerator Start()
     {
@@ -29,6 +29,7 @@ public class BasicTapFeedback : MonoBehaviour
         }
 
         BattleLoaderTemp.Instance.OnToaChange += OnToaChange;
+        RegisterComboHandler();
     }
 
     private void Update()
@@ -44,6 +45,8 @@ public class BasicTapFeedback : MonoBehaviour
 
     private void RegisterComboHandler()
     {
+        // Unregistered first, so the loader reporting the Toa already taken at Start adds nothing twice.
+        UnregisterComboHandler();
 		m_ComboHandler = BattleLoaderTemp.Instance.CurrentToa.GetComponent<ComboHandler>();
 		m_ComboHandler.OnWindowStart += OnWindowStart;
 		m_ComboHandler.OnWindowEnd += OnWindowEnd;

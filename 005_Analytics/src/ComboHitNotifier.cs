@@ -26,18 +26,20 @@ public class ComboHitNotifier : MonoBehaviour
 	/*Public methods*/
 	private IEnumerator Start ()
 	{
-		// Waits for a first Toa before subscribing, so the handler of that first Toa is only
-		// registered when a later change reports it.
+		// Waits for a first Toa before subscribing, then registers the handler of that first Toa.
 		while(MonoSingleton<BattleLoaderTemp>.Instance.CurrentToa == null)
 		{
 			yield return null;
 		}
 
 		MonoSingleton<BattleLoaderTemp>.Instance.OnToaChange += OnToaChange;
+		RegisterComboHandler();
 	}
 
 	private void RegisterComboHandler ()
 	{
+		// Unregistered first, so the loader reporting the Toa already taken at Start adds nothing twice.
+		UnregisterComboHandler();
 		m_ComboHandler = MonoSingleton<BattleLoaderTemp>.Instance.CurrentToa.GetComponent<ComboHandler>();
 		m_ComboHandler.OnHit 		+= OnHit;
 		m_ComboHandler.OnReady 		+= OnReady;

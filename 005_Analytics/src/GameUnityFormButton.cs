@@ -33,8 +33,8 @@ public class GameUnityFormButton : MonoBehaviour
 	private bool					m_IsMatchCompleted;
 
 	/// <summary>
-	/// Waits for the toa before subscribing. Without the battle loader nothing is ever bound and
-	/// Update does nothing.
+	/// Waits for the toa before subscribing, then binds that toa's handlers. Without the battle
+	/// loader nothing is ever bound and Update does nothing.
 	/// </summary>
 	private IEnumerator Start()
 	{
@@ -51,6 +51,7 @@ public class GameUnityFormButton : MonoBehaviour
 		m_IsLerping = false;
 		BattleLoaderTemp.Instance.OnToaChange += OnToaChange;
 		BattleLoaderTemp.Instance.OnCombatEnd += OnCombatEnd;
+		OnToaChange(BattleLoaderTemp.Instance.CurrentToa, null);
 	}
 
 	private void OnDestroy()
@@ -228,8 +229,8 @@ public class GameUnityFormButton : MonoBehaviour
 
 	private void OnToaChange(GameObject aNewToa, GameObject aOldToa)
 	{
-		//Delink the handlers from the current toa
-		if (aOldToa != null)
+		//Delink the handlers from the current toa, also when the loader reports the toa bound at Start
+		if (m_UnityHandler != null)
 		{
 			m_UnityHandler.OnUnityReady -= OnUnityReady;
 			m_UnityHandler.OnPointUpdate -= OnPointUpdate;

@@ -58,6 +58,7 @@ public class HealthDoubleSlider : MonoBehaviour
 			BattleLoaderTemp.Instance.OnEnemyChange += onHealthOwnerChange;
 			m_HealthHandler = BattleLoaderTemp.Instance.CurrentEnemy.GetComponent<HealthHandler>();
 			BattleLoaderTemp.Instance.OnToaChange += onToaChange;
+			onToaChange(BattleLoaderTemp.Instance.CurrentToa, null);
 		}
 		
 		m_HealthHandler.OnHealthUpdate += onHealthUpdate;
@@ -252,6 +253,9 @@ public class HealthDoubleSlider : MonoBehaviour
 			SummonHandler newSummonHandler = aNewToa.GetComponent<SummonHandler>();
 			if (newSummonHandler != null)
 			{
+				// Removed first, so the loader reporting the toa already taken at Start adds nothing twice.
+				newSummonHandler.OnSummonCutsceneStarted -= onSummonCutsceneStarted;
+				newSummonHandler.OnSummonCutsceneEnded -= onSummonCutsceneEnded;
 				newSummonHandler.OnSummonCutsceneStarted += onSummonCutsceneStarted;
 				newSummonHandler.OnSummonCutsceneEnded += onSummonCutsceneEnded;
 			}
