@@ -1,9 +1,12 @@
+using System;
 using System.Collections.Generic;
+using System.Reflection;
 using BelmeZa;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 using static TestSetup;
+using Object = UnityEngine.Object;
 
 public class FightTests : FightTest
 {
@@ -23,6 +26,32 @@ public class FightTests : FightTest
 	}
 
 	private QTEWindowHandler Window { get { return m_Toa.GetComponent<QTEWindowHandler>(); } }
+
+	/// <summary>
+	/// Raises one of the loader's events as the loader does, to every handler or only to those on
+	/// the fighters.
+	/// </summary>
+	private void Raise(string aEvent, bool aFightersOnly, params object[] aArgs)
+	{
+		foreach (Delegate lHandler in ((Delegate)typeof(BattleLoaderTemp).GetField(aEvent, ANY).GetValue(m_Loader)).GetInvocationList())
+		{
+			GameObject lOn = (lHandler.Target as Component)?.gameObject;
+			if (!aFightersOnly || lOn == m_Toa || lOn == m_Enemy) lHandler.DynamicInvoke(aArgs);
+		}
+	}
+
+	/// <summary>
+	/// Runs the fight for aSeconds and gives the exceptions logged meanwhile.
+	/// </summary>
+	private static List<string> ThrownWithin(float aSeconds)
+	{
+		List<string> lThrown = new List<string>();
+		Application.LogCallback lOnLog = (aMessage, aStack, aType) => { if (aType == LogType.Exception) lThrown.Add(aMessage + aStack); };
+		Application.logMessageReceived += lOnLog;
+		EngineHost.Run(aSeconds);
+		Application.logMessageReceived -= lOnLog;
+		return lThrown;
+	}
 
 	private bool Prompt(QTE_Type aType)
 	{
@@ -294,13 +323,16 @@ public class FightTests : FightTest
 	}
 
 	/// <summary>
-	/// The enemy's shadow trap holds the Toa and drains its health while the freeing prompt runs:
-	/// taps free it, otherwise the drain stops at 1 health and the prompt ends as a failure.
+	/// The enemy's shadow trap holds the Toa and drains its health, and its unity if set to, while
+	/// the freeing prompt runs: taps free it, otherwise the drain stops at 1 health and the prompt
+	/// ends as a failure; either way the Toa may generate unity again.
 	/// </summary>
 	[Theory]
-	[InlineData(4, "Good")]
-	[InlineData(0, "Bad")]
-	public void ShadowTrap_TapsFreeTheToaBeforeTheDrain(int aTaps, string aFeedback)
+	[InlineData(4, "Good", false)]
+	[InlineData(0, "Bad", false)]
+	[InlineData(4, "Good", true)]
+	[InlineData(0, "Bad", true)]
+	public void ShadowTrap_TapsFreeTheToaBeforeTheDrain(int aTaps, string aFeedback, bool aDrainsUnity)
 	{
 		EnemySummonData lData = ScriptableObject.CreateInstance<EnemySummonData>();
 		lData.SummonId = AI_Summon_ID.Shadow_Trap_Fire;
@@ -311,6 +343,8 @@ public class FightTests : FightTest
 		lData.QTE_ForceToReach = 5f;
 		lData.QTE_PlayerForcePerTap = 2f;
 		lData.QTE_OpposedForceSpeed = 1f;
+		lData.UnityDepleter = aDrainsUnity;
+		lData.UnityPointsReducedPerSecond = 10f;
 		ActionData lSummon = Act(AI_Action.Summon);
 		lSummon.Summon = lData;
 		lSummon.DelayBeforeAction = 0.5f;
@@ -323,6 +357,8 @@ public class FightTests : FightTest
 			m_Summon = lTrap, m_SummonAnimator = lTrapAnimator, m_StateEventDispatcher = lTrap.AddComponent<AnimatorStateChangeDispatcher>() };
 		NewFight(Tactic(1, lSummon));
 		m_Enemy.GetComponent<EnemySummonHandler>().m_Summons.Add(lSummonAI);
+		UnityHandler lUnity = m_Toa.GetComponent<UnityHandler>();
+		lUnity.CHEATS_ADD_PERCENT(0.5f);
 
 		Assert.True(RunUntil(() => Prompt(QTE_Type.FreeingSpirit)));
 		Assert.True(InState(m_Toa, "HurtSummon"));
@@ -335,6 +371,7 @@ public class FightTests : FightTest
 		Assert.True(InState(m_Toa, "Ready"));
 		Assert.Equal(aTaps > 0, Health(m_Toa) > 1f);
 		Assert.True(m_Screen.FreeingSpirit.m_TapController.GetCurrentAnimatorStateInfo(0).IsTag(aFeedback));
+		Assert.True(lUnity.CanGenerateUnity);
 	}
 
 	/// <summary>
@@ -423,6 +460,157 @@ public class FightTests : FightTest
 		Hit lHit = new Hit { BaseHit = NewHit(80, 1f), HitSourcePosition = m_Enemy.transform.position };
 		Assert.Equal(EHitResult.IGNORED, m_Toa.GetComponent<HurtHandler>().ReceiveHit(lHit));
 		Assert.Equal(1000f, Health(m_Toa));
+	}
+
+	/// <summary>
+	/// A fighter dies, is disabled, and the loader finds no next one and reports none: the other
+	/// fighter waits without throwing, the enemy's AI (with no tactic, so no attack in flight)
+	/// holding and the Toa opening no window, and an FX listener starting on it finds no opponent.
+	/// </summary>
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void OpponentGone_TheOtherFighterWaitsWithoutThrowing(bool aToaGone)
+	{
+		NewFight();
+		m_Enemy.GetComponent<AIController>().enabled = true;
+		GameObject lGone = aToaGone ? m_Toa : m_Enemy;
+		GameObject lLeft = aToaGone ? m_Enemy : m_Toa;
+		lGone.GetComponent<HealthHandler>().SetInitialLife_Partially(1000f, 10f);
+		lGone.GetComponent<HurtHandler>().ReceiveHit(new Hit { BaseHit = NewHit(80), CanKill = true, HitSourcePosition = lLeft.transform.position });
+		lGone.SetActive(false);
+		if (aToaGone) Set(m_Loader, "m_CurrentToaId", (ETOA?)ETOA.Lewa); else Set(m_Loader, "m_CurrentEnemyId", 1);
+		Raise(aToaGone ? "OnToaChange" : "OnEnemyChange", true, null, lGone);
+		lLeft.AddComponent<FxListener>();
+		Assert.Empty(ThrownWithin(1f));
+		Assert.False(Window.IsQTEStarted);
+	}
+
+	/// <summary>
+	/// New tactics replace the old ones wholly: an attack id the old tactics used hits with the new
+	/// tactics' hit data.
+	/// </summary>
+	[Fact]
+	public void ChangeTacticsSetup_TheNewAttackDataHits()
+	{
+		NewFight();
+		AIController lAI = m_Enemy.GetComponent<AIController>();
+		lAI.ChangeTacticsSetup(new List<TacticSetup> { Tactic(1, Act(AI_Action.Attack, NewAttack(AttackID.Attack_Weak_Ground_100, NewHit(40)))) });
+		lAI.ChangeTacticsSetup(new List<TacticSetup> { Tactic(1, Act(AI_Action.Attack, NewAttack(AttackID.Attack_Weak_Ground_100, NewHit(60)))) });
+		lAI.enabled = true;
+		Assert.True(RunUntil(() => Health(m_Toa) < 1000f));
+		Assert.Equal(940f, Health(m_Toa));
+	}
+
+	/// <summary>
+	/// Fighters destroyed while the loader lives on, after the enemy changed tactics, leave none of
+	/// their AI or unity handlers on the loader's events.
+	/// </summary>
+	[Fact]
+	public void DestroyedFighters_LeaveNoHandlerOnTheLoader()
+	{
+		NewFight();
+		m_Enemy.GetComponent<AIController>().ChangeTacticsSetup(new List<TacticSetup>());
+		Object.Destroy(m_Enemy);
+		Object.Destroy(m_Toa);
+		EngineHost.Step();
+		List<object> lLeft = new List<object>();
+		foreach (FieldInfo lEvent in typeof(BattleLoaderTemp).GetFields(ANY))
+		{
+			Delegate lHandlers = lEvent.GetValue(m_Loader) as Delegate;
+			foreach (Delegate lHandler in lHandlers?.GetInvocationList() ?? new Delegate[0])
+			{
+				if (lHandler.Target is AIController || lHandler.Target is UnityHandler) lLeft.Add(lEvent.Name + " " + lHandler.Method.Name);
+			}
+		}
+		Assert.Empty(lLeft);
+	}
+
+	/// <summary>
+	/// A hurt Toa leaves its combo cameras; one whose transition assets are left unassigned is
+	/// skipped, as the other camera checks skip it.
+	/// </summary>
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void Hurt_SkipsAComboCameraWithoutAssets(bool aAerial)
+	{
+		NewFight();
+		if (aAerial) Combo.m_CameraAerialIn = Combo.m_CameraAerialOut = null; else Combo.m_CameraRangedIn = Combo.m_CameraRangedOut = null;
+		m_Toa.GetComponent<HurtHandler>().ReceiveHit(new Hit { BaseHit = NewHit(80), HitSourcePosition = m_Enemy.transform.position });
+		Assert.Empty(ThrownWithin(0.2f));
+		Assert.True(InState(m_Toa, "Hurt"));
+	}
+
+	/// <summary>
+	/// HUD pieces that start with the Toa already in the fight follow it at once, and only once
+	/// when the loader then reports that Toa: the tap rings and the hit word follow its combo, the
+	/// unity button's fill its meter, and the enemy's bar, having shown the summon's hit, goes back
+	/// to the health before the summon when its cutscene ends and then takes the hit again.
+	/// </summary>
+	[Fact]
+	public void FightHud_FollowsTheToaAlreadyThere()
+	{
+		NewFight();
+		GameObject lHud = m_Screen.gameObject;
+		BasicTapFeedback lTaps = Add<BasicTapFeedback>(lHud, "TapFeedback");
+		Anim(lTaps.gameObject);
+		lTaps.m_TapFeedback = new List<TapFeedback>();
+		for (int i = 0; i < 3; i++)
+		{
+			TapFeedback lRing = Add<TapFeedback>(lTaps.gameObject, "Ring" + i);
+			Anim(lRing.gameObject);
+			lRing.m_Fill = Add<ImageIgloo>(lRing.gameObject, "Fill");
+			lTaps.m_TapFeedback.Add(lRing);
+		}
+		ComboHitNotifier lWords = Add<ComboHitNotifier>(lHud, "HitWords");
+		lWords.m_HitTermsLocalization = new List<string> { "POW", "WHAM", "ZAP", "BAM" };
+		lWords.m_HitScale = new List<Vector3> { Vector3.one, Vector3.one, Vector3.one, Vector3.one };
+		lWords.m_HitColor = new List<Color> { Color.white, Color.white, Color.white, Color.white };
+		lWords.m_ComboHitAnimator = Anim(lWords.gameObject);
+		lWords.m_TextField = Add<Text>(lHud, "Word");
+		lWords.m_TextPanel = Add<RectTransform>(lHud, "WordPanel");
+		GameUnityFormButton lButton = Add<GameUnityFormButton>(lHud, "UnityButton");
+		lButton.m_Animator = Anim(lButton.gameObject);
+		lButton.m_UnityBackFill = Add<ImageIgloo>(lHud, "BackFill");
+		lButton.m_UnityFrontFill = Add<ImageIgloo>(lHud, "FrontFill");
+		lButton.m_SummonFill = Add<ImageIgloo>(lHud, "SummonFill");
+		HealthDoubleSlider lBar = Add<HealthDoubleSlider>(lHud, "EnemyBar");
+		lBar.m_FightSide = FightSide.Right;
+		lBar.m_FrontSlider = Add<Slider>(lHud, "Front");
+		lBar.m_BackSlider = Add<Slider>(lHud, "Back");
+		lBar.m_LerpDelayDamage = 0f;
+		EngineHost.Step();
+
+		TapWhenPrompted();
+		Assert.True(RunUntil(() => Health(m_Enemy) < 1000f));
+		Assert.Equal("POW", lWords.m_TextField.text);
+		Assert.True(RunUntil(() => Window.IsQTEStarted));
+		EngineHost.Run(0.2f);
+		Assert.True(lTaps.m_TapFeedback[1].m_Fill.fillAmount < 1f);
+		UnityHandler lUnity = m_Toa.GetComponent<UnityHandler>();
+		lUnity.CHEATS_ADD_PERCENT(0.5f);
+		EngineHost.Step();
+		Assert.Equal(lUnity.m_CurrentPoints / lUnity.m_PointsNeeded, lButton.m_UnityBackFill.fillAmount);
+		Cutscene(ECutsceneId.SUMMON_IKIR, (0.1f, "SendCustomAnimEvent", "StartQTE"), (0.5f, "SendCustomAnimEvent", "SummonHit"), (1f, "End", null));
+		SummonHandler lSummon = m_Toa.GetComponent<SummonHandler>();
+		for (int i = 0; i < 2; i++)
+		{
+			if (i == 1)
+			{
+				// The loader's own report of the Toa, as when the first Toa spawns.
+				Raise("OnToaChange", false, m_Toa, null);
+			}
+			float lBefore = Health(m_Enemy);
+			lSummon.StartSummon();
+			Assert.True(RunUntil(() => !lSummon.IsInSummon, 5f));
+			Assert.Equal(lBefore, lBar.m_BackSlider.value);
+			EngineHost.Run(1f);
+			Assert.Equal(Health(m_Enemy), lBar.m_BackSlider.value);
+		}
+		Combo.OnHit(Combo.AttackDataList[0]);
+		Combo.OnHit(Combo.AttackDataList[1]);
+		Assert.Equal("WHAM", lWords.m_TextField.text);
 	}
 
 	#region QTE results, starts and gauges
