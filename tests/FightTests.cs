@@ -28,15 +28,13 @@ public class FightTests : FightTest
 	private QTEWindowHandler Window { get { return m_Toa.GetComponent<QTEWindowHandler>(); } }
 
 	/// <summary>
-	/// Raises one of the loader's events as the loader does, to every handler or only to those on
-	/// the fighters.
+	/// Raises one of the loader's events as the loader does, to every handler.
 	/// </summary>
-	private void Raise(string aEvent, bool aFightersOnly, params object[] aArgs)
+	private void Raise(string aEvent, params object[] aArgs)
 	{
 		foreach (Delegate lHandler in ((Delegate)typeof(BattleLoaderTemp).GetField(aEvent, ANY).GetValue(m_Loader)).GetInvocationList())
 		{
-			GameObject lOn = (lHandler.Target as Component)?.gameObject;
-			if (!aFightersOnly || lOn == m_Toa || lOn == m_Enemy) lHandler.DynamicInvoke(aArgs);
+			lHandler.DynamicInvoke(aArgs);
 		}
 	}
 
@@ -480,7 +478,7 @@ public class FightTests : FightTest
 		lGone.GetComponent<HurtHandler>().ReceiveHit(new Hit { BaseHit = NewHit(80), CanKill = true, HitSourcePosition = lLeft.transform.position });
 		lGone.SetActive(false);
 		if (aToaGone) Set(m_Loader, "m_CurrentToaId", (ETOA?)ETOA.Lewa); else Set(m_Loader, "m_CurrentEnemyId", 1);
-		Raise(aToaGone ? "OnToaChange" : "OnEnemyChange", true, null, lGone);
+		Raise(aToaGone ? "OnToaChange" : "OnEnemyChange", null, lGone);
 		lLeft.AddComponent<FxListener>();
 		Assert.Empty(ThrownWithin(1f));
 		Assert.False(Window.IsQTEStarted);
@@ -599,7 +597,7 @@ public class FightTests : FightTest
 			if (i == 1)
 			{
 				// The loader's own report of the Toa, as when the first Toa spawns.
-				Raise("OnToaChange", false, m_Toa, null);
+				Raise("OnToaChange", m_Toa, null);
 			}
 			float lBefore = Health(m_Enemy);
 			lSummon.StartSummon();

@@ -229,8 +229,8 @@ public class TugOfWarQTE : MonoBehaviour, IQTE
 
     private void onToaChange(GameObject aNewToa, GameObject aOldToa)
     {
-        // This may be null when the new Toa has no UnityHandler; ApplyPlayerForce then uses the
-        // plain per-tap force.
-        m_ToaUnityHandler = aNewToa.GetComponent<UnityHandler>();
+        // This may be null when there is no new Toa or it has no UnityHandler; ApplyPlayerForce then
+        // uses the plain per-tap force.
+        m_ToaUnityHandler = (aNewToa != null) ? aNewToa.GetComponent<UnityHandler>() : null;
     }
 }
