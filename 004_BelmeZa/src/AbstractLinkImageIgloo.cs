@@ -68,10 +68,7 @@ namespace BelmeZa {
 		private void RefreshImages() {
 			if (AtlasData.IsNotNull() && Texture.IsNotNull()) {
 				// What the last call made is destroyed before it is made again.
-				foreach (var created in m_CreatedObjects) {
-					created.Destroy();
-				}
-				m_CreatedObjects.Clear();
+				DestroyCreatedObjects();
 
 				// SpriteState is a struct, so it is edited as a copy and assigned back afterwards.
 				var state = m_SpriteState;
@@ -235,10 +232,16 @@ namespace BelmeZa {
 				m_Selectable.StateUpdated -= UpdateStateSprite;
 			}
 
+			DestroyCreatedObjects();
+			base.OnDestroy();
+		}
+
+		// Destroys the state sprites and padded textures that RefreshImages made.
+		void DestroyCreatedObjects() {
 			foreach (var created in m_CreatedObjects) {
 				created.Destroy();
 			}
-			base.OnDestroy();
+			m_CreatedObjects.Clear();
 		}
 
 		private void StartColorTween(Color targetColor, bool instant) {
