@@ -105,22 +105,30 @@ public class MiscBootTests : BootedTest
 		Assert.True(lSession >= 0 && lSession < lStart && lStart < lTitle, string.Join("\n", m_Log));
 	}
 
-	[Fact]
-	public void Tutorial_StepsAllowTheirActions_AdvanceOnFailuresOrOnTheEnemyHealthCap_AndLogTrackedSteps()
+	/// <summary>
+	/// The arena's loader as it stands once a tutorial fight is set up, with its enemy.
+	/// </summary>
+	private static BattleLoaderTemp NewTutorialLoader(out GameObject aEnemy)
 	{
-		// The arena's loader as it stands once the first tutorial fight is set up.
 		BattleLoaderTemp lLoader = new GameObject("BattleLoader").AddComponent<BattleLoaderTemp>();
 		lLoader.enabled = false;
 		GameObject lHud = new GameObject("HUD");
 		lHud.SetActive(false);
 		lLoader.m_HUDHeads = lHud.AddComponent<FightHud_ProgressionLogic>();
+		aEnemy = new GameObject("Enemy");
+		aEnemy.AddComponent<Character>();
+		aEnemy.AddComponent<HealthHandler>().SetInitialLife_Partially(1000f, 1000f);
+		TestSetup.Set(lLoader, "m_EnemiesGO", new[] { aEnemy });
+		return lLoader;
+	}
+
+	[Fact]
+	public void Tutorial_StepsAllowTheirActions_AdvanceOnFailuresOrOnTheEnemyHealthCap_AndLogTrackedSteps()
+	{
+		BattleLoaderTemp lLoader = NewTutorialLoader(out GameObject lEnemy);
 		lLoader.m_HUDHeads.m_BlockButton = new GameObject("BTN_Block");
 		lLoader.m_HUDHeads.m_BlockFeedback = new GameObject("Block feedback");
 		lLoader.m_HUDHeads.m_BlockButton.SetActive(false);
-		GameObject lEnemy = new GameObject("Enemy");
-		lEnemy.AddComponent<Character>();
-		lEnemy.AddComponent<HealthHandler>().SetInitialLife_Partially(1000f, 1000f);
-		TestSetup.Set(lLoader, "m_EnemiesGO", new[] { lEnemy });
 
 		TutorialManager lTutorial = TutorialManager.Instance;
 		Assert.True(lTutorial.IsTutorialCompleted);
@@ -169,15 +177,7 @@ public class MiscBootTests : BootedTest
 	[Fact]
 	public void Tutorial_AHealthCapAfterSkippedStepsMovesOnOneStep()
 	{
-		BattleLoaderTemp lLoader = new GameObject("BattleLoader").AddComponent<BattleLoaderTemp>();
-		lLoader.enabled = false;
-		GameObject lHud = new GameObject("HUD");
-		lHud.SetActive(false);
-		lLoader.m_HUDHeads = lHud.AddComponent<FightHud_ProgressionLogic>();
-		GameObject lEnemy = new GameObject("Enemy");
-		lEnemy.AddComponent<Character>();
-		lEnemy.AddComponent<HealthHandler>().SetInitialLife_Partially(1000f, 1000f);
-		TestSetup.Set(lLoader, "m_EnemiesGO", new[] { lEnemy });
+		NewTutorialLoader(out GameObject lEnemy);
 
 		TutorialManager lTutorial = TutorialManager.Instance;
 		TestSetup.Set(lTutorial, "m_CurrentStep", ETutorialStep.FreeFight1_3_1);
